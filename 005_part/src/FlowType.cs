@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum FlowType{
+
+	/// <summary>
+	/// How a flow is applied: dropped or spread out.
+	/// </summary>
+	Drop,
+	Spread
+}

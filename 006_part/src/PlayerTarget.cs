@@ -1,0 +1,56 @@
+using System;
+using UnityEngine;
+using System.Runtime.CompilerServices;
+
+[Serializable]
+public class PlayerTarget : MonoBehaviour
+{
+	private Player player;
+	public float height = 3f;
+	public GameObject locked;
+	private Material projectorMaterial;
+	public Texture2D textureRegular;
+	public Texture2D textureLocked;
+	
+	public virtual void Initialize()
+	{
+		this.player = PlayerManager.GetScript();
+	}
+	
+	/// <summary>
+	/// Looks the player up again every frame until one is found.
+	/// </summary>
+	public virtual void Update()
+	{
+		if ( !player )
+		{
+			Initialize();
+		}
+		else
+		{
+			if ( player.targetObject )
+			{
+				transform.position = player.targetObject.transform.position + Vector3.up * height;
+			}
+			else
+			{
+				// Parks the marker far away instead of disabling it while nothing is targeted.
+				transform.position = new Vector3(9999f, 9999f, 9999f);
+			}
+			if ( (bool)Player.lockedTarget )
+			{
+				// projectorMaterial is private and never assigned here, so it has to be set before
+				// the player is found.
+				projectorMaterial.mainTexture = textureLocked;
+			}
+			else
+			{
+				projectorMaterial.mainTexture = textureRegular;
+			}
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public partial class Sombrero : MonoBehaviour
+{
+	public string identifier = string.Empty;
+	public GameObject[] GroupLeft = new GameObject[0];
+	public GameObject[] GroupRight = new GameObject[0];
+	public int yieldCount = 1;
+	
+	/// <summary>
+	/// Reacts when the player leaves, not enters, and picks a side from the exit position.
+	/// </summary>
+	public virtual void OnTriggerExit( Collider coll )
+	{
+		if ( ((Component)coll).gameObject.tag != "Player" )
+		{
+			return;
+		}
+		// Both positions go through TransformDirection before their x values are compared; 1 is
+		// passed when this object's x is greater, else 2.
+		if ( ((Component)this).transform.TransformDirection(((Component)this).transform.position).x > ((Component)this).transform.TransformDirection(((Component)coll).gameObject.transform.position).x )
+		{
+			StartCoroutine_Auto(HandleSide(1));
+		}
+		else
+		{
+			StartCoroutine_Auto(HandleSide(2));
+		}
+	}
+	
+	public virtual void Main()
+	{
+	}
+}
