@@ -121,7 +121,8 @@ namespace DungeonUtils
             try
             {
                 Process process = new Process();
-                process.StartInfo.FileName = utility;
+                // Mono's Process.Start ignores MONO_IOMAP, so the computed backslash path is mapped here.
+                process.StartInfo.FileName = utility.Replace('\\', Path.DirectorySeparatorChar);
                 process.StartInfo.Arguments = args;
                 // UseShellExecute must be false for CreateNoWindow to take effect. Start returns
                 // without waiting, so the tool's exit code and output are never seen here.
