@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using GameSpecific;
+using static GameSpecific;
+using GuiRectangles = WildUtilities.WildUtilities.GUI2;
 
 [System.Serializable]
 public class Black : MonoBehaviour

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using Boo.Lang.Runtime;
-using GameSpecific;
+using static GameSpecific;
 using UnityEngine;
 
 [Serializable]

@@ -15,7 +15,7 @@ public class LoadingImages : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		// Needs at least one image. An empty array throws here.
-		GUI.DrawTexture(WildUtilities.WildUtilities.GuiRectangles.Rect2(25, 25, 50, 50), images[index]);
+		GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25, 25, 50, 50), images[index]);
 		if (Time.time >= nextSwitch)
 		{
 			nextSwitch = Time.time + delay;

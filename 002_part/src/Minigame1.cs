@@ -137,12 +137,12 @@ public class Minigame1 : MonoBehaviour
 				string b = traductionsOpponent[OptionManager.Get().GetLanguageIndex()];
 				// Integer percentage: 7 points over 20 spawns gives 700 / 20 = 35, shown as "35%".
 				// The totalSpawn > 0 check prevents division by zero.
-				GUI.Label(WildUtilities.WildUtilities.GuiRectangles.Rect2(10.0f, 10.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(a, " : "), playerPoints), " ("), (checked(playerPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
-				GUI.Label(WildUtilities.WildUtilities.GuiRectangles.Rect2(10.0f, 15.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(b, " : "), opponentPoints), " ("), (checked(opponentPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
+				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 10.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(a, " : "), playerPoints), " ("), (checked(playerPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
+				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 15.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(b, " : "), opponentPoints), " ("), (checked(opponentPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
 			}
 			for (int i = 0; i < spawns.Count; i = checked(i + 1))
 			{
-				GUI.DrawTexture(WildUtilities.WildUtilities.GuiRectangles.Rect2(spawnsPosition[i].x, spawnsPosition[i].y, 5f, 5f), imgs[spawns[i]]);
+				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(spawnsPosition[i].x, spawnsPosition[i].y, 5f, 5f), imgs[spawns[i]]);
 				// Arrows move here rather than in Update. Unity can call OnGUI several times per
 				// frame, so the fall speed depends on the number of OnGUI calls.
 				spawnsPosition[i] = new Vector2(spawnsPosition[i].x, spawnsPosition[i].y + Time.deltaTime * (float)speed);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using GameSpecific;
+using static GameSpecific;
 using UnityEngine;
 /// <summary>
 /// Footrace: the player follows the statistics waypoints, and speed is gained by alternating key1
@@ -181,6 +181,6 @@ public class Minigame2 : MonoBehaviour
 	public void OnGUI()
 	{
 		GUI.skin = guiskin;
-		GUI.Label(WildUtilities.WildUtilities.GuiRectangles.Rect2(45.0f, 45.0f, 10.0f, 10.0f), gText, "MessageText");
+		GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(45.0f, 45.0f, 10.0f, 10.0f), gText, "MessageText");
 	}
 }

@@ -168,11 +168,11 @@ public class Minigame3 : MonoBehaviour
 			if (gText != string.Empty)
 			{
 				GUI.skin = guiskin;
-				GUI.Label(WildUtilities.WildUtilities.GuiRectangles.Rect2(46f, 20f, 10f, 10f), gText, "MessageText");
+				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(46f, 20f, 10f, 10f), gText, "MessageText");
 			}
 			if (playing)
 			{
-				GUI.DrawTexture(WildUtilities.WildUtilities.GuiRectangles.Rect2(currentX - 2.5f, 65f, 5f, 10f), markerX);
+				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(currentX - 2.5f, 65f, 5f, 10f), markerX);
 				if (runningX)
 				{
 					currentX += Time.deltaTime * (float)speedX * (float)directionX;
@@ -184,7 +184,7 @@ public class Minigame3 : MonoBehaviour
 					currentX = Mathf.Clamp(currentX, checked((float)(50 - sizeX / 2)), checked((float)(50 + sizeX / 2)));
 					directionX = checked(directionX * -1);
 				}
-				GUI.DrawTexture(WildUtilities.WildUtilities.GuiRectangles.Rect2(35f, currentY - 3.5f, 6f, 7f), markerY);
+				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(35f, currentY - 3.5f, 6f, 7f), markerY);
 				if (runningY)
 				{
 					currentY += Time.deltaTime * (float)speedY * (float)directionY;

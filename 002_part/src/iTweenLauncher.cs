@@ -1,7 +1,7 @@
 using UnityEngine;
 using Boo.Lang;
 
-using GameSpecific;
+using static GameSpecific;
 
 [System.Serializable]
 public class iTweenLauncher : MonoBehaviour

@@ -48,6 +48,16 @@ namespace WildUtilities
 	  			Vector2 scale = new Vector2(Screen.width * 0.01f, Screen.height * 0.01f);
 	  			return new Rect(rect.x * scale.x, rect.y * scale.y, rect.width * scale.x, rect.height * scale.y);
 	  		}
+	  		
+	  		/// <summary>
+	  		/// Pixel values laid out for a screen referenceWidth pixels wide, scaled to this
+	  		/// screen's width; a referenceWidth of zero or less leaves them as they are.
+	  		/// </summary>
+	  		public static Rect Rect(float x, float y, float w, float h, float referenceWidth)
+	  		{
+	  			float scale = referenceWidth > 0 ? Screen.width / referenceWidth : 1f;
+	  			return new Rect(x * scale, y * scale, w * scale, h * scale);
+	  		}
 	  	}
 	  	
 	  	//generic class for adding, removing or moving an object from an array 

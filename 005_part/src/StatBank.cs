@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using GameSpecific;
+using static GameSpecific;
 
 public class StatBank : MonoBehaviour {
 

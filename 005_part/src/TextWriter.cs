@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.IO;
-using GameSpecific;
+using static GameSpecific;
 
 /// <summary>
 /// Appends the game's translatable text to files under Assets/$Traductions; that folder must

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using GameSpecific;
+using static GameSpecific;
 
 [System.Serializable]
 public class Action {
@@ -158,6 +158,10 @@ public class Action {
 	public virtual string  Identifier() {
 		int language = OptionManager.Get().GetLanguageIndex();
 		return identifiers[language];
+	}
+
+	public virtual Action Clone() {
+		return MemberwiseClone() as Action;
 	}
 
 	public virtual void Main() {}

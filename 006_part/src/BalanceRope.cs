@@ -1,4 +1,4 @@
-using GameSpecific;
+using static GameSpecific;
 using System;
 
 /// <summary>

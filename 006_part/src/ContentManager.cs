@@ -375,6 +375,26 @@ public class ContentManager : MonoBehaviour
 		return result;
 	}
 
+	/// <summary>
+	/// A number kept as the text of the dialogsOther entry named section-label-setting, e.g.
+	/// "UI-screenRes-x"; the last match is used, and no entry or a text that is not a number gives 0.
+	/// </summary>
+	public virtual float GetLabelSettingFloat(string section, string label, string setting)
+	{
+		float result = 0f;
+		int num = 0;
+		GameSpecific.DialogText[] array = dialogsOther;
+		int length = ((System.Array)array).Length;
+		for (; num < length; num = checked(num + 1))
+		{
+			if (array[num].identifier == section + "-" + label + "-" + setting && !float.TryParse(array[num].textEnglish, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
+			{
+				result = 0f;
+			}
+		}
+		return result;
+	}
+
 	public virtual void AddDialog(GameSpecific.DialogText dialog)
 	{
 		WildUtilities.WildUtilities.ArrayModifier<GameSpecific.DialogText> arrayModifier = new WildUtilities.WildUtilities.ArrayModifier<GameSpecific.DialogText>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using WildUtilities;
-using GameSpecific;
+using static GameSpecific;
 using Boo.Lang;
 
 //Base class for all creatures and moving objects in the game.
@@ -1471,7 +1471,7 @@ public class Creature : MonoBehaviour
 			spawn.SendMessage("SetCaster", gameObject, SendMessageOptions.DontRequireReceiver);
 			// The spawned effect gets a copy, so restoring this action's damage below does not
 			// change the values it already received.
-			spawn.SendMessage("SetAction", action.MemberwiseClone() as Action, SendMessageOptions.DontRequireReceiver);
+			spawn.SendMessage("SetAction", action.Clone(), SendMessageOptions.DontRequireReceiver);
 		}
 			
 		if (action.targetRequired && targetObject != null && spawn != null)

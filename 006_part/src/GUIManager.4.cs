@@ -1,4 +1,4 @@
-using GameSpecific;
+using static GameSpecific;
 using Boo.Lang.Runtime;
 using System.Collections.Generic;
 using System;
@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using Boo.Lang.Runtime.DynamicDispatching;
 using UnityScript;
 using UnityScript.Lang;
-using Extensions = UnityScript.Lang.Extensions;
 
 public partial class GUIManager : UnityEngine.MonoBehaviour
 {
@@ -35,7 +34,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		float num = 0f;
 		int i = 0;
 		GameSpecific.SkillNode skillNode;
-		for (; i < Extensions.get_length(transformation.skillTree.branch1); i = checked(i + 1))
+		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch1); i = checked(i + 1))
 		{
 			skillNode = transformation.skillTree.branch1[i];
 			// A "%" node is drawn with the character textures, and its button is placed 1.8 lower
@@ -103,7 +102,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// 52.9, 44.9 and 36.9 for icons.
 		num = 0;
 		i = 0;
-		for (; i < Extensions.get_length(transformation.skillTree.branch2); i = checked(i + 1))
+		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch2); i = checked(i + 1))
 		{
 			skillNode = transformation.skillTree.branch2[i];
 			if (skillNode.identifier.Contains("%"))
@@ -154,7 +153,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		num = 0;
 		i = 0;
 		// Same layout and unlock rule as branch1, one row higher.
-		for (; i < Extensions.get_length(transformation.skillTree.branch3); i = checked(i + 1))
+		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch3); i = checked(i + 1))
 		{
 			skillNode = transformation.skillTree.branch3[i];
 			if (skillNode.identifier.Contains("%"))
@@ -204,7 +203,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// The root pair: branch0[0] is the small node and branch0[1] is the icon that every branch
 		// start depends on. This block reads index 1, so branch0 needs at least two entries once
 		// it has one.
-		if (Extensions.get_length(transformation.skillTree.branch0) >= 1)
+		if (UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch0) >= 1)
 		{
 			skillNode = transformation.skillTree.branch0[0];
 			if (skillNode.enabled)
@@ -243,7 +242,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// The top row reads branch0 up to index 12, so any tree with three or more root entries
 		// must supply at least 13, or indexing throws. Even indices 2 to 10 are small nodes and
 		// odd indices 3 to 11 are icons, in pairs about 4.2 apart.
-		if (Extensions.get_length(transformation.skillTree.branch0) >= 3)
+		if (UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch0) >= 3)
 		{
 			skillNode = transformation.skillTree.branch0[2];
 			if (skillNode.enabled)

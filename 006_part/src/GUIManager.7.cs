@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using WildUtilities;
-using GameSpecific;
+using static GameSpecific;
 using GUI2 = WildUtilities.WildUtilities.GUI2;
 
 #pragma warning disable 219, 168

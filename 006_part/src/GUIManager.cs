@@ -291,6 +291,71 @@ using System.Text.RegularExpressions;
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer, 74.5f, 12.5f, 19), mainMenuContinue);
     }
 
+    /// <summary>
+    /// The main menu's pages, opened by the MenuButtons through menuPage; the hovered button's
+    /// name shows under the menu. The page controls wait while a load is starting
+    /// (sceneMenuLoad) and while the delete box is open.
+    /// </summary>
+    void ShowMenu()
+    {
+        if (menuHighlight != 0) GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(6, 48, 59, 5), content.GetOtherDialogText("menu-" + (ButtonPurpose)menuHighlight), "MainMenuText");
+        GUI.enabled = !sceneMenuLoad && !showDelete;
+        if (menuPage == "New")
+        {
+            MenuNewGame();
+            GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(_menuNew + 1, 57.5f, 10, 3), content.GetOtherDialogText("menu-ProfileName"), "MenuTextSmall");
+            // The name starts as the machine's user name and keeps only letters and digits.
+            LevelManager.Get().profile = CleanString(GUI.TextField(WildUtilities.WildUtilities.GUI2.Rect2(_menuNew + 1, 61, 8, 4), LevelManager.Get().profile));
+            // CreateProfile refuses a name already in use, with its message; an empty name does nothing.
+            if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(_menuNew + 9, 60.5f, 2.5f, 5), iconConfirm, "Clear") && LevelManager.Get().profile != string.Empty && LevelManager.Get().CreateProfile(LevelManager.Get().profile))
+                StartProfile(LevelManager.Get().profile);
+        }
+        else if (menuPage == "Continue")
+        {
+            MenuContinue();
+            for (int i = 0; i < profiles.Length; i++)
+            {
+                if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(_menuContinue + 1, 64 + i * 4.5f, 8.5f, 4), profiles[i], "MainMenuText")) StartProfile(profiles[i]);
+                // Opens ConfirmDelete for this profile.
+                if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(_menuContinue + 9.5f, 64 + i * 4.5f, 2, 4), iconRemove, "Clear"))
+                {
+                    profileDelete = profiles[i];
+                    showDelete = true;
+                }
+            }
+        }
+        else if (menuPage == "Multiplayer")
+        {
+            MenuMultiplayer();
+            GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 0.5f, 76, 4, 3.5f), content.GetOtherDialogText("menu-AccountName"), "MenuTextSmall");
+            playerAccountName = GUI.TextField(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 4.5f, 76, 7, 3.5f), playerAccountName);
+            GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 0.5f, 80, 4, 3.5f), content.GetOtherDialogText("menu-AccountMail"), "MenuTextSmall");
+            playerAccountMail = GUI.TextField(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 4.5f, 80, 7, 3.5f), playerAccountMail);
+            GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 0.5f, 84, 4, 3.5f), content.GetOtherDialogText("menu-AccountPass"), "MenuTextSmall");
+            playerAccountPass = GUI.PasswordField(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 4.5f, 84, 7, 3.5f), playerAccountPass, '*');
+            if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(_menuMultiplayer + 5, 88, 2.5f, 5), iconConfirm, "Clear") && playerAccountName != string.Empty)
+            {
+                AudioPlayer.Get().PlayAudio(content.soundSuccess, 1);
+                LockSceneControl();
+                // The lobby's NetworkManager reads the name back as the account's "username".
+                PlayerAccount.Instance.Remember("username", playerAccountName);
+                menuPage = string.Empty;
+                Application.LoadLevel("119_MultiplayerLobby");
+            }
+        }
+        GUI.enabled = true;
+    }
+
+    void StartProfile(string _profile)
+    {
+        // Loads the profile's row (model, options, save counter) and starts its game.
+        AudioPlayer.Get().PlayAudio(content.soundSuccess, 1);
+        LockSceneControl();
+        LevelManager.Get().LoadProfile(_profile);
+        menuPage = string.Empty;
+        LevelManager.Get().StartCoroutine(LevelManager.Get().StartGame(_profile));
+    }
+
     void ShowCustomization()
     {
         if (!initialCustomization)

@@ -322,6 +322,17 @@ public class GameManager : MonoBehaviour
 	}
 	public virtual void FindManagers()
 	{
+		content = ContentManager.Get();
+		events = EventManager.Get();
+		gui = GUIManager.Get();
+		levels = LevelManager.Get();
+		options = OptionManager.Get();
+		player = PlayerManager.Get();
+		quests = QuestManager.Get();
+	}
+	public virtual void LockCursor()
+	{
+		Screen.lockCursor = (bool)(true);
 	}
 	private void RememberProfile()
 	{
@@ -338,9 +349,9 @@ public class GameManager : MonoBehaviour
 		{
 			language = Application.systemLanguage.ToString();
 		}
-		// Only a stored or system language equal to "Francais" selects French. Any other value,
-		// including the system language names, falls back to English.
-		if (language == "Francais")
+		// A stored "Francais" or the system language French selects French; any other value
+		// falls back to English.
+		if (language == "Francais" || language == "French")
 		{
 			OptionManager.Get().language = GameSpecific.GameLanguage.Francais;
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameSpecific;
+using static GameSpecific;
 
 [Serializable]
 public class InstantCast : Spell

@@ -1,15 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WildUtilities2;
+using WildUtilities;
 using UnityEngine;
 using Mono.Data.Sqlite;
 using System.Xml.Serialization;
 using System.IO;
 using System.Text;
 using System.Linq;
-using GameSpecific;
-using EventSpecific;
+using static GameSpecific;
+using static EventSpecific;
 
 [Serializable]
 public class LevelManager : MonoBehaviour

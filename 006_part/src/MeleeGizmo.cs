@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityScript.Lang;
-using GameSpecific;
+using static GameSpecific;
 
 [Serializable]
 public class MeleeGizmo : Spell
@@ -13,7 +13,7 @@ public class MeleeGizmo : Spell
 	public bool player;
 	public Collider[] gizmoColliders;
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		// Colliders are toggled only when the owning hierarchy contains a Player.
 		player = (transform.root.gameObject.GetComponentInChildren<Player>() != null);
@@ -121,7 +121,7 @@ public class MeleeGizmo : Spell
 		}
 	}
 	
-	protected override void DisableGizmo() 
+	protected virtual void DisableGizmo() 
 	{
 		armed = false;
 		if ( player ) 

@@ -109,3 +109,7 @@ public class MusicArea : MonoBehaviour {
 	}
 
 }
+
+public enum AreaType { Block, Wall }
+
+public enum MusicType { Exploration, Combat }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using WildUtilities;
-using GameSpecific;
+using static GameSpecific;
 using UnityScript.Lang;
 using System.Collections.Generic;
 using Boo.Lang;
@@ -38,7 +38,7 @@ public class NPC : Creature
 
 	public static bool timeUpdate = true;
 
-	public override IEnumerator OnBecameVisible()
+	public virtual IEnumerator OnBecameVisible()
 	{
 		if (renderers == null)
 			renderers = GetComponentsInChildren<Renderer>(true);
@@ -51,7 +51,7 @@ public class NPC : Creature
 		}
 	}
 	
-	public override IEnumerator OnBecameInvisible()
+	public virtual IEnumerator OnBecameInvisible()
 	{
 		if (renderers == null)
 			renderers = GetComponentsInChildren<Renderer>(true); 
@@ -63,14 +63,14 @@ public class NPC : Creature
 		}
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		SetupCore();
 		SetupAnimations();
 		SetupNPC();
 	}
 
-	public override void SetupNPC()
+	public virtual void SetupNPC()
 	{
 		m_pVec3Destination = transform.position;
 		
@@ -93,18 +93,18 @@ public class NPC : Creature
 	}
 
 	[ContextMenu("pause update")]
-	public override void pauseUpdate()
+	public virtual void pauseUpdate()
 	{
  		timeUpdate = true;
 	}
 
 	[ContextMenu("unpause update")]
-	public override void unpauseUpdate()
+	public virtual void unpauseUpdate()
 	{
 		timeUpdate = false;
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 		NPC npc = this;
 		if (Time.time < 1) return;
@@ -138,7 +138,7 @@ public class NPC : Creature
 		npc.HandleArea();
 	}
 
-	public override IEnumerator HandleSleep()
+	public virtual IEnumerator HandleSleep()
 	{
 		if (GameManager.Get() == null || PlayerManager.GetObj() == null) yield break;
 		
@@ -176,7 +176,7 @@ public class NPC : Creature
 		if (bSleeping) IdleAnimations();
 	}
 
-	public override void WatchAndListen()
+	public virtual void WatchAndListen()
 	{
 		if (Time.time < m_fNextWatch) return;
 		m_fNextWatch = Time.time + 0.75f;
@@ -187,7 +187,7 @@ public class NPC : Creature
 			EvaluateTarget();
 	}
 
-	public override void HandleAction()
+	public virtual void HandleAction()
 	{
 		if (targetObject != null && statistics.canFight)
 		{
@@ -251,7 +251,7 @@ public class NPC : Creature
 		Destroy(gameObject);
 	}
 
-	public override void EvaluateTargets(Collider[] targets)
+	public virtual void EvaluateTargets(Collider[] targets)
 	{
 		statistics.targetIdentifier = string.Empty;
         m_fTargetDistance = Mathf.Infinity;
@@ -285,7 +285,7 @@ public class NPC : Creature
             targetObject = null;
 	}
 	
-	public override void EvaluateTarget()
+	public virtual void EvaluateTarget()
 	{
 		if (PlayerManager.GetScript() == null) return;
         
@@ -325,7 +325,7 @@ public class NPC : Creature
         if (statistics.targetIdentifier == string.Empty) targetObject = null;
 	}
 
-	public override IEnumerator Flee()
+	public virtual IEnumerator Flee()
 	{
 		fleeing = true;
 		Lockdown(new CreatureLockdown("Flee", Mathf.Infinity));
@@ -346,12 +346,12 @@ public class NPC : Creature
 		RemoveLockdown("Flee");
 	}
 	
-	public override void StopFleeing()
+	public virtual void StopFleeing()
 	{
 		fleeing = false;
 	}
 	
-	public override void HandleIdle()
+	public virtual void HandleIdle()
 	{
         if (statistics.idleMode == IdleMode.Immobile)
             IdleAnimations();
@@ -361,7 +361,7 @@ public class NPC : Creature
             HandleWaypoint();
 	}
 
-    public override void HandleWandering()
+    public virtual void HandleWandering()
     {
         if (Vector3.Distance(m_pVec3Destination, transform.position) < statistics.rangeMinimum)
             m_pVec3Destination = transform.position + new Vector3(UnityEngine.Random.Range(-25, 25), 0, UnityEngine.Random.Range(-25, 25));
@@ -369,7 +369,7 @@ public class NPC : Creature
             WalkTowardDestination(m_pVec3Destination);
     }
 	
-	public override void HandleWaypoint()
+	public virtual void HandleWaypoint()
 	{
 		m_pVec3Destination = statistics.waypoints[waypointIndex].waypoint;
 		m_pVec3Destination.y = transform.position.y;
@@ -391,7 +391,7 @@ public class NPC : Creature
 		WalkTowardDestination(m_pVec3Destination);
 	}
 	
-	public override void GetWaypoint()
+	public virtual void GetWaypoint()
 	{
 		if (statistics.waypointMode == WaypointMode.OneWay)
 		{
@@ -430,7 +430,7 @@ public class NPC : Creature
 			waypointIndex = UnityEngine.Random.Range(0, statistics.waypoints.Length);
 	}
 	
-	public override void WalkTowardDestination(Vector3 _destination)
+	public virtual void WalkTowardDestination(Vector3 _destination)
 	{
 		_destination.y = transform.position.y;
 
@@ -441,7 +441,7 @@ public class NPC : Creature
 		WalkToward(transform.TransformDirection(Vector3.forward * 1.4f));
 	}
 	
-	public override void RunTowardDestination(Vector3 _destination)
+	public virtual void RunTowardDestination(Vector3 _destination)
 	{
 		if (!statistics.canRun)
 			WalkTowardDestination(_destination);
@@ -455,7 +455,7 @@ public class NPC : Creature
 		}
 	}
 
-	public override IEnumerator SideStep(Vector3 collision)
+	public virtual IEnumerator SideStep(Vector3 collision)
 	{
 		// A side step needs the creature to be fighting, not within a parry cooldown, and at least
 		// 1 second after the last step; it then walks for 10 frames.
@@ -471,14 +471,14 @@ public class NPC : Creature
 		}
 	}
 	
-	public override void StepBack()
+	public virtual void StepBack()
 	{
 		if (Time.time < m_fNextParade) return;
 		
 		WalkToward(transform.TransformDirection(Vector3.back));
 	}
 
-	public override void HandleCombat()
+	public virtual void HandleCombat()
 	{
 		NPC npc = this;
 		m_pVec3Destination = targetObject.transform.position;
@@ -517,12 +517,12 @@ public class NPC : Creature
 		return false;
 	}
 
-	public override void SetAttackOnSight(bool value)
+	public virtual void SetAttackOnSight(bool value)
     {
         statistics.attackOnSight = value;
     }
 
-	public override void HandleAttack()
+	public virtual void HandleAttack()
 	{
 		Action[] availableActions = new Action[0];
 		WildUtilities.WildUtilities.ArrayModifier<Action> modifier = new WildUtilities.WildUtilities.ArrayModifier<Action>();
@@ -558,7 +558,7 @@ public class NPC : Creature
 		StartCoroutine_Auto(ExecuteAction(randomAction));
 	}
 	
-	public override void HandleObstacles()
+	public virtual void HandleObstacles()
 	{
 		if (!statistics.detectCollision) return;
 		// Obstacle handling is skipped within 5 units of the destination so the creature can reach

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 using WildUtilities;
-using GameSpecific;
+using static GameSpecific;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -53,12 +53,12 @@ public class Player : Creature
 
 
     [ContextMenu ("LoseHealth(999999)")]
-    public override void test()
+    public virtual void test()
     {
         StartCoroutine(LoseHealth(999999));
     }
 
-    public override void Awake ()
+    public virtual void Awake ()
     {
 
         SetupCore();
@@ -81,7 +81,7 @@ public class Player : Creature
     }
  
   
-    public override void SetupPlayer ()
+    public virtual void SetupPlayer ()
     {
 
         Player player = this;
@@ -122,7 +122,7 @@ public class Player : Creature
         initialized = true;
     }
 
-    public override void Update ()
+    public virtual void Update ()
     {
         Player player = this;
 
@@ -332,7 +332,7 @@ public class Player : Creature
         }
     }
 
-    public override IEnumerator Dodge (KeyCode key)
+    public virtual IEnumerator Dodge (KeyCode key)
     {
 
         // A dodge needs a double tap. The first press arms the key and UnDodge disarms it after
@@ -397,7 +397,7 @@ public class Player : Creature
 
     }
 
-    public override void UnDodge ()
+    public virtual void UnDodge ()
     {
         preparedDodgeKey = KeyCode.None;
     }
@@ -650,7 +650,7 @@ public class Player : Creature
 
 
 
-    public override void HandleAction (int index)
+    public virtual void HandleAction (int index)
     {
         Player player = this;
 
@@ -690,7 +690,7 @@ public class Player : Creature
 
     }
 
-    protected override void HandleAction (Action action)
+    protected virtual void HandleAction (Action action)
     {
         Player player = this;
 
@@ -1202,7 +1202,7 @@ public class Player : Creature
         }
     }
 
-    public override void CancelNextCombo ()
+    public virtual void CancelNextCombo ()
     {
         StartCoroutine(_CancelNextCombo());
     }
@@ -1211,14 +1211,14 @@ public class Player : Creature
     /// Clearing waits one frame, so a combo queued in this frame is still seen before it is
     /// dropped.
     /// </summary>
-    public override IEnumerator _CancelNextCombo ()
+    public virtual IEnumerator _CancelNextCombo ()
     {
         yield return null;
 
         nextCombo = String.Empty;
     }
 
-    public override void DropCombo ()
+    protected override void DropCombo ()
     {
         comboCount = 0;
         PlayerManager.Get().combos = new List<String>();
@@ -1228,7 +1228,7 @@ public class Player : Creature
 
 
 
-    public override IEnumerator Jump ()
+    public virtual IEnumerator Jump ()
     {
 
         if(!statistics.canJump || statistics.jumping || statistics.flying || statistics.attacking || statistics.blocking || statistics.balancing || statistics.climbing)
@@ -1299,7 +1299,7 @@ public class Player : Creature
 
     }
 
-    public override void LandJump (float startTime)
+    public virtual void LandJump (float startTime)
     {
         statistics.jumping = false;
 
@@ -1348,7 +1348,7 @@ public class Player : Creature
 
     }
 
-    protected override void Landing ()
+    protected virtual void Landing ()
     {
         if(!statistics.flying)
             return;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameSpecific;
+using static GameSpecific;
 using Boo.Lang;
 
 [Serializable]
@@ -42,7 +42,7 @@ public class Projectile : Spell
 		initialDirection = transform.TransformDirection ( Vector3.forward );
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		Vector3 dir = initialDirection.normalized;
 		// Tracking steers toward the offset point while facing the target's origin.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using GameSpecific;
+using static GameSpecific;
 
 [System.Serializable]
 public class QuestManager : MonoBehaviour {

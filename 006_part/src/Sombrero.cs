@@ -30,6 +30,24 @@ public partial class Sombrero : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// As the village copies do: turns off both groups, then turns on the side's group (1 left,
+	/// else right), waiting yieldCount seconds before each effect.
+	/// </summary>
+	public virtual System.Collections.IEnumerator HandleSide(int side)
+	{
+		GameObject[][] groups = new GameObject[][] { GroupLeft, GroupRight, (side == 1) ? GroupLeft : GroupRight };
+		for (int i = 0; i < groups.Length; i = checked(i + 1))
+		{
+			foreach (GameObject effect in groups[i])
+			{
+				yield return new WaitForSeconds(yieldCount);
+				effect.GetComponent<ParticleRenderer>().enabled = i == 2;
+				effect.particleEmitter.emit = i == 2;
+			}
+		}
+	}
+	
 	public virtual void Main()
 	{
 	}
