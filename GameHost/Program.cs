@@ -7,7 +7,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 
-public static class GameHost
+public static partial class GameHost
 {
 	public static void Main(string[] args)
 	{
@@ -15,6 +15,11 @@ public static class GameHost
 		EngineHost.LoadLevel("0_Black");
 		EngineHost.RunConsole(Console.In, Console.Out);
 	}
+
+	// The gameplay levels and their prefabs, the dream room, and the multiplayer scenes, each in its own file.
+	static partial void RegisterLevels(GameObject system);
+	static partial void RegisterDream();
+	static partial void RegisterMultiplayer();
 
 	// Registers the prefabs and the scenes; the caller loads the first scene.
 	public static void Setup()
@@ -62,6 +67,9 @@ public static class GameHost
 			images.images = new Texture2D[] { Placeholder("Loading1"), Placeholder("Loading2") };
 			images.delay = 1f;
 		});
+		RegisterLevels(system);
+		RegisterDream();
+		RegisterMultiplayer();
 	}
 
 	// The persistent system object, as the prefab "$GameSystem".
@@ -89,21 +97,22 @@ public static class GameHost
 		return system;
 	}
 
-	private static void CreateCamera()
+	internal static GameObject CreateCamera()
 	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent(typeof(Camera));
 		camera.AddComponent(typeof(AudioListener));
+		return camera;
 	}
 
-	private static Component Create(string name, Type type)
+	internal static Component Create(string name, Type type)
 	{
 		return Fill(new GameObject(name).AddComponent(type));
 	}
 
 	// Missing art and sound: every empty texture, clip and material field gets a blank placeholder.
-	private static Component Fill(Component component)
+	internal static Component Fill(Component component)
 	{
 		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
@@ -123,7 +132,7 @@ public static class GameHost
 		return component;
 	}
 
-	private static Texture2D Placeholder(string name)
+	internal static Texture2D Placeholder(string name)
 	{
 		Texture2D texture = new Texture2D(2, 2);
 		texture.name = name;
