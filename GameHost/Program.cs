@@ -16,10 +16,13 @@ public static partial class GameHost
 		EngineHost.RunConsole(Console.In, Console.Out);
 	}
 
-	// The gameplay levels and their prefabs, the dream room, and the multiplayer scenes, each in its own file.
+	// The gameplay levels and the player's prefabs, the dream room, the multiplayer scenes, the spell and
+	// creature prefabs of combat, and the content data of the in-game screens, each in its own file.
 	static partial void RegisterLevels(GameObject system);
 	static partial void RegisterDream();
 	static partial void RegisterMultiplayer();
+	static partial void RegisterCombat();
+	static partial void RegisterContent(GameObject system);
 
 	// Registers the prefabs and the scenes; the caller loads the first scene.
 	public static void Setup()
@@ -67,6 +70,8 @@ public static partial class GameHost
 			images.images = new Texture2D[] { Placeholder("Loading1"), Placeholder("Loading2") };
 			images.delay = 1f;
 		});
+		RegisterContent(system);
+		RegisterCombat();
 		RegisterLevels(system);
 		RegisterDream();
 		RegisterMultiplayer();
