@@ -3,7 +3,9 @@
 // "$GameSystem", registers for each scene only the project's script objects that the code looks
 // for there, then runs the engine loop on typed commands. Art stays blank placeholders.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -17,7 +19,8 @@ public static partial class GameHost
 	}
 
 	// The gameplay levels and the player's prefabs, the dream room, the multiplayer scenes, the spell and
-	// creature prefabs of combat, and the content data of the in-game screens, each in its own file.
+	// creature prefabs of combat (which arm the player's prefabs and forms, so they come after the levels and
+	// the content), and the content data of the in-game screens (the forms among them), each in its own file.
 	static partial void RegisterLevels(GameObject system);
 	static partial void RegisterDream();
 	static partial void RegisterMultiplayer();
@@ -70,19 +73,36 @@ public static partial class GameHost
 			images.images = new Texture2D[] { Placeholder("Loading1"), Placeholder("Loading2") };
 			images.delay = 1f;
 		});
+		RegisterLevels(system);
 		RegisterContent(system);
 		RegisterCombat();
-		RegisterLevels(system);
 		RegisterDream();
 		RegisterMultiplayer();
+
+		// The build's scene list, each name at its index, for the loads by scene name.
+		List<string> names = new List<string>();
+		foreach (string scene in EngineHost.Scenes)
+		{
+			int index = int.Parse(new string(scene.TakeWhile(char.IsDigit).ToArray()));
+			while (names.Count <= index)
+				names.Add(string.Empty);
+			names[index] = scene;
+		}
+		((LevelManager)system.GetComponent(typeof(LevelManager))).sceneList = names.ToArray();
 	}
 
 	// The persistent system object, as the prefab "$GameSystem".
 	private static GameObject CreateSystem()
 	{
 		GameObject system = EngineHost.NewPrefab("$GameSystem");
-		foreach (Type type in new Type[] { typeof(ContentManager), typeof(OptionManager), typeof(GUIManager), typeof(LevelManager), typeof(PlayerManager), typeof(QuestManager), typeof(EventManager), typeof(EventFunctions), typeof(CameraFX), typeof(MusicManager), typeof(GameManager) })
+		foreach (Type type in new Type[] { typeof(ContentManager), typeof(OptionManager), typeof(GUIManager), typeof(LevelManager), typeof(PlayerManager), typeof(QuestManager), typeof(EventManager), typeof(EventFunctions), typeof(CameraFX), typeof(GameManager) })
 			Fill(system.AddComponent(type));
+
+		// The music manager and its relay on the child that MusicManagerRelay and the events' "%MusicM" find by name.
+		GameObject music = new GameObject("MusicManager");
+		music.transform.parent = system.transform;
+		Fill(music.AddComponent(typeof(MusicManager)));
+		music.AddComponent(typeof(MusicManagerRelay));
 
 		GameObject audio = new GameObject("AudioPlayer");
 		audio.transform.parent = system.transform;
@@ -102,7 +122,7 @@ public static partial class GameHost
 		return system;
 	}
 
-	internal static GameObject CreateCamera()
+	public static GameObject CreateCamera()
 	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";

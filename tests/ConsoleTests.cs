@@ -21,6 +21,7 @@ public class ConsoleTests : IDisposable
 		info.UseShellExecute = false;
 		info.RedirectStandardInput = info.RedirectStandardOutput = true;
 		info.EnvironmentVariables["HOME"] = home;
+		info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
 		info.EnvironmentVariables["MONO_IOMAP"] = "all";
 		using (var process = Process.Start(info))
 		{

@@ -16,6 +16,7 @@ static class Play
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Data);
 		EngineHost.PrefsFile = Path.Combine(Data, "playerprefs.txt");
 		PhotonNetwork.Reset();
+		GameManager.paused = GameManager.map = false;
 		GameHost.Setup();
 		EngineHost.LoadLevel(scene);
 		EngineHost.Frames(2);

@@ -7,9 +7,9 @@ public class CameraFX : MonoBehaviour
 {
 	public GameObject camera1;
 
-	private GameObject camera2;
+	public GameObject camera2;
 
-	private GameObject camera3;
+	public GameObject camera3;
 
 	public Texture2D black;
 
@@ -133,15 +133,15 @@ public class CameraFX : MonoBehaviour
 	public virtual void FadeIn()
 	{
 		float duration = 0.5f;
-		iTween.CameraFadeAdd(black, (int)duration);
-		iTween.CameraFadeFrom(2f, 1f);
+		iTween.CameraFadeAdd(black, 0);
+		iTween.CameraFadeFrom(2f, duration);
 	}
 
 	public virtual void FadeOut()
 	{
 		float duration = 0.5f;
-		iTween.CameraFadeAdd(black, (int)duration);
-		iTween.CameraFadeTo(1f, 2f);
+		iTween.CameraFadeAdd(black, 0);
+		iTween.CameraFadeTo(1f, duration);
 	}
 
 	/// <summary>

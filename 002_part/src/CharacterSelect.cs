@@ -50,6 +50,8 @@ public class CharacterSelect : MonoBehaviour
 			// Dysan starts from a fresh clone of the default statistics, so the default is never
 			// edited.
 			PlayerManager.Get().playerStatistics = PlayerManager.Get().defaultDysan.GetClone();
+			// The player takes the new statistics, so the customization's changes and derived values are its own.
+			PlayerManager.GetScript().statistics = PlayerManager.Get().playerStatistics;
 			GUIManager.Get().StartInitialCustomization();
 			DestroySelectors();
 		}

@@ -9,7 +9,7 @@ public class Cut_cinematic : MonoBehaviour
 		{
 			// LoadLevel takes effect after this frame, so the lines below still run in the current
 			// scene. A new EventManager is added beside the old one before the old one is removed.
-			Application.LoadLevel("4_choice");
+			Application.LoadLevel("4_Choice");
 			EventManager oldEventManager = (EventManager) FindObjectOfType(typeof(EventManager));
 			EventManager eventManager = (EventManager)oldEventManager.gameObject.AddComponent(typeof(EventManager));
 			EventManager.debug = EventManager.debug;

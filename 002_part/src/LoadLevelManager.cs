@@ -48,10 +48,10 @@ public class LoadLevelManager : MonoBehaviour
 		GameObject prefab = Resources.Load(RuntimeServices.op_Addition("Creatures/", model)) as GameObject;
 		// Spawn point (0, 5.75, 0). Update and TeleportBack measure from the same point.
 		player = UnityEngine.Object.Instantiate(prefab, new Vector3(0f, 5.75f, 0f), Quaternion.identity) as GameObject;
-		float y = player.transform.rotation.y + 180f;
-		Quaternion rotation = player.transform.rotation;
+		float y = player.transform.eulerAngles.y + 180f;
+		Vector3 rotation = player.transform.eulerAngles;
 		rotation.y = y;
-		player.transform.rotation = rotation;
+		player.transform.eulerAngles = rotation;
 		// Unity expects one AudioListener in a scene, so the creature's own is removed.
 		UnityEngine.Object.Destroy((AudioListener)player.GetComponent(typeof(AudioListener)));
 		if (PlayerManager.GetScript() == null)
@@ -76,10 +76,10 @@ public class LoadLevelManager : MonoBehaviour
 		// Destroyed only after its statistics have been copied.
 		UnityEngine.Object.Destroy((NPC)player.GetComponent(typeof(NPC)));
 		Camera.main.gameObject.SendMessage("Initialize");
-		float cameraY = Camera.main.transform.rotation.y + 180f;
-		Quaternion cameraRotation = Camera.main.transform.rotation;
+		float cameraY = Camera.main.transform.eulerAngles.y + 180f;
+		Vector3 cameraRotation = Camera.main.transform.eulerAngles;
 		cameraRotation.y = cameraY;
-		Camera.main.transform.rotation = cameraRotation;
+		Camera.main.transform.eulerAngles = cameraRotation;
 	}
 
 	public virtual void Update()
@@ -95,8 +95,8 @@ public class LoadLevelManager : MonoBehaviour
 
 	private IEnumerator LoadImage(int index)
 	{
-		string text = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).Replace("Roaming", "LocalLow\\Example Company\\DungeonGate");
-		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("file://", text), "\\"), LevelManager.Get().profile), "-"), index), ".png"));
+		string text = Application.persistentDataPath;
+		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("file://", text), "/"), LevelManager.Get().profile), "-"), index), ".png"));
 		images[checked(index - 1)] = new Texture2D(1024, 1024, TextureFormat.RGB24, false);
 		while (!www.isDone)
 		{

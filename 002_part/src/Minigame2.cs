@@ -111,7 +111,14 @@ public class Minigame2 : MonoBehaviour
 			}
 			else
 			{
-				// At the last waypoint, Update stops steering, moving and reading keys.
+				// At the last waypoint the race ends: won unless the opponent already stands at its
+				// own last waypoint.
+				Waypoint[] path = ((Creature)(NPC)ctrlO.GetComponent(typeof(NPC))).statistics.waypoints;
+				Vector3 end = path[checked(path.Length - 1)].waypoint;
+				end.y = ctrlO.transform.position.y;
+				string result = ((Vector3.Distance(end, ctrlO.transform.position) < 1f) ? "loseMinigame2" : "winMinigame2");
+				StopGame();
+				EventManager.Get().HandleEvent(result);
 				return;
 			}
 		}

@@ -131,11 +131,11 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 
 	public virtual void Update ()
 	{
-		if (! photonView.isMine)
+		if (! photonView.isMine && lastStateIndex >= 0)
 		{
-			// Rendering lags Network.time by limitInterpolation (0.1 s), so stored states usually
+			// Rendering lags the server's clock by limitInterpolation (0.1 s), so stored states usually
 			// surround the render time.
-			double interpolationTime = Network.time - limitInterpolation;
+			double interpolationTime = PhotonNetwork.time - limitInterpolation;
 			NetworkPlayerState interpolationState = null;
 			if (states[0].timestamp > interpolationTime)
 				interpolationState = InterpolateState(interpolationTime);
@@ -293,15 +293,15 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 
 	NetworkPlayerState RetrievePreviousState (int currentIndex)
 	{
-		// An index of -1 wraps to the last slot and one past the end wraps to 0. The slot at the
-		// resulting index is then returned.
+		// Steps back from the current slot, wrapping from 0 to the last slot, to the nearest stored
+		// state; with a single state stored, that state is returned.
 		int index = currentIndex;
 		do
 		{
+			index--;
 			index = index >= 0 ? index : states.Length - 1;
-			index = index < states.Length ? index : 0;
 		}
-		while (states[index] == null);
+		while (states[index] == null && index != currentIndex);
 		return states[index];
 	}
 

@@ -15,7 +15,9 @@ public class SewerBoss : MonoBehaviour
 	public virtual void OnEnable ()
 	{
 		// Every 0.5 s, Verify starts the death if health reached zero by another path. The
-		// schedule restarts on each enable.
+		// schedule restarts on each enable. The animation child is found first, as Verify and Die use it.
+		if (_animation == null)
+			_animation = (Animation) transform.Find(gameObject.name + "_anim").GetComponent(typeof(Animation));
 		InvokeRepeating("Verify", 0, 0.5f);
 	}
 
@@ -25,13 +27,13 @@ public class SewerBoss : MonoBehaviour
 			Debug.Log(gameObject.name + ":" + _animation.clip.name);
 	}
 
-	public virtual IEnumerator LoseHealth (int _health)
+	public virtual IEnumerator LoseHealth (float _health)
 	{
 		// Damage is ignored while disabled, or once health is gone and death1 is not playing.
 		if (! enabled || (health <= 0 && ! _animation.IsPlaying("death1")))
 			yield break;
 			
-		health -= _health;
+		health -= (int)_health;
 		// The animation lives on a child named after this object, so "Boss" looks for "Boss_anim".
 		animator = gameObject.name + "_anim";
 		if (_animation == null)

@@ -23,8 +23,8 @@ public class SewerBossBrain : MonoBehaviour
 	public virtual void Update ()
 	{
 		// Integer maths, so the result is truncated. Example: health 60, healthCurrent 42 gives
-		// 4200/60 = 70, which is not above 70 and picks idle2.
-		float healthCurrentPercentage = ((healthCurrent*100)/health);
+		// 4200/60 = 70, which is not above 70 and picks idle2. No health counts as 0%.
+		float healthCurrentPercentage = health > 0 ? ((healthCurrent*100)/health) : 0;
 		
 		// While hurt or death plays, the idle crossfades are held back.
 		if (animating) return;
@@ -32,10 +32,10 @@ public class SewerBossBrain : MonoBehaviour
 		else if (healthCurrentPercentage > 30) animation.CrossFade("idle2");
 		else animation.CrossFade("idle3");
 	}
-	public virtual void LoseHealth (int damage)
+	public virtual void LoseHealth (float damage)
 	{
 		if (!enabled) return;
-		healthCurrent -= damage;
+		healthCurrent -= (int)damage;
 		// Keeps the value within 0..health. A negative damage heals, but never above health.
 		healthCurrent = Mathf.Clamp(healthCurrent,0,health);
 		

@@ -22,7 +22,7 @@ public class magicmissiles : MonoBehaviour {
 		Destroy (gameObject, destruction);
 	} 
 
-	public virtual void  OnTriggerEntered (Collider other ){
+	public virtual void  OnTriggerEnter (Collider other ){
 		float cd = timer;
 		// timer is a one-shot flag, so only the first non-Player hit explodes and shortens the
 		// lifetime.

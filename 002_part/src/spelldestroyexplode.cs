@@ -23,7 +23,7 @@ public class Spelldestroyexplode : MonoBehaviour {
 		Destroy (gameObject, destruction);
 	} 
 
-	public virtual void  OnTriggerEntered (Collider other ){
+	public virtual void  OnTriggerEnter (Collider other ){
 		float cd = timer;
 		// timer acts as a one-shot flag, so only the first non-Player hit spawns an explosion.
 		if (cd == 0){

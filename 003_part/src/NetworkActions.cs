@@ -59,7 +59,7 @@ public class NetworkActions : Photon.MonoBehaviour
     	//4. Launch sequential suicide/instantiate
     	StartCoroutine(FinalizeTransformInto(currentPlayer, transform));
     	
-    	GameObject.Find("$Player").SendMessage("SetMultiplayerIndex",creatureIndex);
+    	GameObject.Find("$GameSystem").SendMessage("SetMultiplayerIndex",creatureIndex);
 
     }
     
@@ -336,7 +336,7 @@ public class NetworkActions : Photon.MonoBehaviour
     	}
     	else if((string)NetworkManager.Game.GetProperty("GameMode") == "Free-For-All")
     	{
-    		NetworkManager.Player.UpdateProperty("Team", NetworkManager.Player.ID);
+    		NetworkManager.Player.UpdateProperty("Team", (NetworkManager.Player.ID - 1) % 4 + 1);
     	
     	}
     		
@@ -344,7 +344,7 @@ public class NetworkActions : Photon.MonoBehaviour
 
         Application.LoadLevel(scene);
         
-        GameObject _network = GameObject.Find("$GameSystem - $Master");
+        GameObject _network = GameObject.Find("$GameSystem");
         
         _network.SendMessage("SetPVPMode", (bool)NetworkManager.Game.GetProperty("PVPmode"));
         _network.SendMessage("SetGameMode", (string)NetworkManager.Game.GetProperty("GameMode"));
@@ -403,7 +403,7 @@ public class NetworkActions : Photon.MonoBehaviour
     //This Function Gets The GameSystem To UPDATE THE HOST PROPERTY
     public void SetHost()
     {
-    	GameObject _network = GameObject.Find("$GameSystem - $Master");
+    	GameObject _network = GameObject.Find("$GameSystem");
     	_network.SendMessage("SetHost", (bool)(NetworkManager.Host == NetworkManager.Player));
     }
     

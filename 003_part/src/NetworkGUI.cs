@@ -129,7 +129,7 @@ public class NetworkGUI : Photon.MonoBehaviour
             {
                 if (GUILayout.Button("Close Game"))
                 {
-                    NetworkManager.Get().TerminateGame(string.Empty);
+                    NetworkManager.PostRPC("TerminateGame", PhotonTargets.All, string.Empty);
                 }
             }
             else
@@ -179,7 +179,7 @@ public class NetworkGUI : Photon.MonoBehaviour
                 // A late joiner loads the arena scene locally only; otherwise the host sends the
                 // LoadScene RPC to every player, itself included.
                 if (isHostOrLateEntry) {
-                    NetworkActions.Get().LoadScene(scene);
+                    NetworkActions.Get().StartCoroutine(NetworkActions.Get().LoadScene(scene));
                 }
                 else {
                     NetworkManager.PostRPC("LoadScene", PhotonTargets.All, scene);

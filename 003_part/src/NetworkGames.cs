@@ -38,7 +38,7 @@ public class NetworkGames : Photon.MonoBehaviour {
         }
 
         //Deliver netobject array to main scene
-        GameObject.Find("$Content").SendMessage("SetMultiplayerTransformations", transformations);
+        GameObject.Find("$GameSystem").SendMessage("SetMultiplayerTransformations", transformations);
     }
 
     public static void SetupDefaultGameProperties(Room game)
@@ -58,7 +58,7 @@ public class NetworkGames : Photon.MonoBehaviour {
     	defaultTable["PVPmode"] = false;
     	defaultTable["LateEntry"] = true;
     	defaultTable["Duration"] = 1800; // default time for any multiplayer game (30min)
-    	defaultTable["TimeStart"] = 0f;
+    	defaultTable["TimeStart"] = 0.0;
 
     	game.CacheProperties(defaultTable);
     }
@@ -167,7 +167,7 @@ public class NetworkGames : Photon.MonoBehaviour {
             break;
             case "Free-For-All":
                 Debug.LogWarning("[WIP] GameMode:" + gamemode + ", barely implemented yet...");
-                for (int i = 1; i <= PhotonNetwork.playerList.Count; i++) {
+                for (int i = 1; i <= Mathf.Min(PhotonNetwork.playerList.Count, Get().flags.Length); i++) {
                     Get().SpawnFlag(i, false);
                 }
                 Get().SpawnNeutralFlag(5);
@@ -201,7 +201,7 @@ public class NetworkGames : Photon.MonoBehaviour {
             break;
             case "Gaia":
                 Debug.LogWarning("not implemented yet...");
-                for (int i = 1; i <= PhotonNetwork.playerList.Count; i++) {
+                for (int i = 1; i <= Mathf.Min(PhotonNetwork.playerList.Count, Get().flags.Length); i++) {
                    Get().SpawnFlag(i, false);
                 }
             break;
@@ -221,7 +221,7 @@ public class NetworkGames : Photon.MonoBehaviour {
         Vector3 spawnpos = GameObject.Find(flagtest.name).transform.position;
         Quaternion spawnrot = GameObject.Find(flagtest.name).transform.rotation;
         GameObject instance = NetworkActions.Get().InstantiateObject(flagtest, spawnpos, spawnrot, 0);
-        instance.SendMessage("SetCapture", setCapture);
+        instance.SendMessage("SetCapture", setCapture, SendMessageOptions.DontRequireReceiver);
     }
     public void SpawnEnemies(int quantity) {
       for (int i=0; i<quantity; i++) {
@@ -248,7 +248,7 @@ public class NetworkGames : Photon.MonoBehaviour {
             Quaternion spawnrot = waypoint.transform.rotation;
 
             GameObject instance = NetworkActions.Get().InstantiateObject(flagNeutral, spawnpos, spawnrot, 0);
-            instance.SendMessage("SetCapture", true);
+            instance.SendMessage("SetCapture", true, SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -335,7 +335,7 @@ public class NetworkGames : Photon.MonoBehaviour {
 
         if ((currentPoints + points) >= NetworkManager.Game.GetProperty<int>("GamePoints"))
         {
-            NetworkManager.Get().TerminateGame("Team #" + team + " has won the game. Bow down before them or risk annihilation!");
+            NetworkManager.PostRPC("TerminateGame", PhotonTargets.All, "Team #" + team + " has won the game. Bow down before them or risk annihilation!");
         }
     }
 

@@ -196,7 +196,6 @@ public class NetworkManager : Photon.MonoBehaviour {
 
         if (Application.loadedLevelName != "119_MultiplayerLobby") {
             Application.LoadLevel("119_MultiplayerLobby");
-            Destroy(gameObject);
         }
     }
 
@@ -219,11 +218,12 @@ public class NetworkManager : Photon.MonoBehaviour {
     void OnCreatedRoom() {
         Debug.LogWarning("OnCreatedRoom");
 
+        NetworkGames.SetupDefaultGameProperties(Game);
         if (roomPropertiesBuffer != null) {
             Game.CacheProperties(roomPropertiesBuffer);
-            Game.SetProperties(Game.GetProperties());
             roomPropertiesBuffer = null;
         }
+        Game.SetProperties(Game.GetProperties());
     }
 
     void OnFailedToConnectToPhoton(object parameters) {

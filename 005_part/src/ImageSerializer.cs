@@ -29,7 +29,7 @@ public class ImageSerializer : MonoBehaviour {
 	// Primitives
 
 	public string Serialize(Texture2D texture) {
-		throw new System.NotSupportedException("Function commented since it breaks build-creation. Uncomment or use the external application.");
+		return System.Convert.ToBase64String(texture.EncodeToPNG());
 	}
 
 	public string Serialize(string imgPath) {
@@ -43,11 +43,11 @@ public class ImageSerializer : MonoBehaviour {
 		MemoryStream ms = new MemoryStream(byteArrayIn);
 		Image img = Image.FromStream(ms);
 
-		// write temporary file
+		// write the output file
 		img.Save(outputPath);
 
-		// read and delete temporary file
-		return LoadImage(outputPath, true);
+		// read it back into the texture
+		return LoadImage(outputPath);
 	}
 
 	// Utils
@@ -79,6 +79,7 @@ public class ImageSerializer : MonoBehaviour {
 
 	Texture2D LoadImage(string imgPath, bool deleteFile = false) {
 		var www = new WWW("file://" + imgPath);
+		while (!www.isDone) { }
 
 		// LoadImageIntoTexture resizes this texture to the loaded image, so 512 is only a starting
 		// size.

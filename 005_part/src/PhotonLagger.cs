@@ -25,8 +25,8 @@ public class PhotonLagger : MonoBehaviour {
 	// Behaviour
 
 	void Update() {
-		// A fresh set is built every frame from the inspector fields.
-		lagger = new ExitGames.Client.Photon.NetworkSimulationSet();
+		// The peer's set takes the inspector fields every frame.
+		lagger = PhotonNetwork.networkingPeer.NetworkSimulationSettings;
 
 		lagger.IncomingJitter = incomingJitter;
 		lagger.IncomingLag = incomingLag;

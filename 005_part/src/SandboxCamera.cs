@@ -78,7 +78,7 @@ public class SandBoxCamera : MonoBehaviour {
 
 	public void Initialize(GameObject target) {
 		m_pRefLookAt = target.transform.Find ("Suivi");
-		m_pVec2Ang.x = m_pRefLookAt.transform.rotation.x;
+		m_pVec2Ang.x = m_pRefLookAt.transform.eulerAngles.y;
 		m_pVec2Ang.y = 1;
 		m_bLocked = false;
 	}
@@ -91,7 +91,7 @@ public class SandBoxCamera : MonoBehaviour {
 		m_pRefLookAt = PlayerManager.GetObj().transform.Find ("Suivi");
 
 		if(p_bAngles) {
-			m_pVec2Ang.x = m_pRefLookAt.transform.rotation.x;
+			m_pVec2Ang.x = m_pRefLookAt.transform.eulerAngles.y;
 			m_pVec2Ang.y = 1;
 		}
 

@@ -3,8 +3,8 @@ using System.IO;
 using static GameSpecific;
 
 /// <summary>
-/// Appends the game's translatable text to files under Assets/$Traductions; that folder must
-/// already exist or File.AppendText throws.
+/// Writes the game's translatable text to files under Assets/$Traductions, each export anew; that
+/// folder must already exist or the writes throw.
 /// </summary>
 public class TextWriter : MonoBehaviour {
 
@@ -40,6 +40,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Items")]
 	void Test1() {
 		var file = fileItem;
+		Begin(file);
 		var items = this.GetContent().items;
 
 		foreach (Item item in items) {
@@ -55,6 +56,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Dialogs")]
 	void Test2() {
 		var file = fileDialog;
+		Begin(file);
 		var dialogs = this.GetContent().dialogs;
 
 		foreach (DialogText dialog in dialogs) {
@@ -73,6 +75,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Other Dialogs")]
 	void Test3() {
 		var file = fileDialogOther;
+		Begin(file);
 		var dialogs = GetContent().dialogsOther;
 
 		foreach (DialogText dialog in dialogs) {
@@ -94,6 +97,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Achievements")]
 	void Test4() {
 		var file = fileAchievement;
+		Begin(file);
 		var achievements = GetContent().achievements;
 
 		foreach (AchievementInfo achievement in achievements) {
@@ -109,6 +113,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Quests")]
 	void Test5() {
 		var file = fileQuest;
+		Begin(file);
 		var quests = GetQuest().quests;
 
 		foreach (Quest quest in quests) {
@@ -136,6 +141,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save Transformations")]
 	void Test6() {
 		var file = fileTransformation;
+		Begin(file);
 		var transfos = GetPlayer().transformations;
 		var passives = GetPlayer().transformationsPassive;
 
@@ -160,6 +166,7 @@ public class TextWriter : MonoBehaviour {
 	[ContextMenu("Save SkillNodes")]
 	void Test7() {
 		var file = fileSkillNode;
+		Begin(file);
 		// Common nodes from defaultDysan come first, branches 0 to 3, then each transformation's
 		// own tree in the same branch order.
 		var mainStatistics = GetPlayer().defaultDysan;
@@ -239,6 +246,11 @@ public class TextWriter : MonoBehaviour {
 	}
 
 	// Primitves
+
+	void Begin(string path) {
+		// Each export starts its file empty, so exporting again does not repeat the content.
+		File.WriteAllText(basePath + path, string.Empty);
+	}
 
 	void Write(string path, string data) {
 		// Opens and closes the file for every line and creates it when missing.

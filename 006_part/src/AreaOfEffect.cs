@@ -106,7 +106,7 @@ public class AreaOfEffect : Spell
 			}
 			if ( impactEffect ) 
 			{
-				coll.gameObject.SendMessage( "ShowImpact", this.transform.position, SendMessageOptions.DontRequireReceiver );
+				coll.gameObject.SendMessage( "ShowImpactWithPosition", this.transform.position, SendMessageOptions.DontRequireReceiver );
 			}
 			if ( postEffect ) 
 			{

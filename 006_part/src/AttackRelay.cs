@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Forwards hits on this object to target. ShowImpact receives the same damage value as LoseHealth.
+/// Forwards hits on this object to target, which also shows its impact.
 /// </summary>
 [Serializable]
 public class AttackRelay : MonoBehaviour
@@ -18,10 +18,10 @@ public class AttackRelay : MonoBehaviour
 		target.SendMessage("Pushback", magnitude, SendMessageOptions.DontRequireReceiver);
 	}
 
-	public virtual void LoseHealth( int damage )
+	public virtual void LoseHealth( float damage )
 	{
 		target.SendMessage("LoseHealth", damage, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("ShowImpact", damage, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("ShowImpact", SendMessageOptions.DontRequireReceiver);
 	}
 
 	public virtual void LoseHealthOverTime( Vector3 damageOverTime )

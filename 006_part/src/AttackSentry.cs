@@ -17,7 +17,7 @@ public class AttackSentry : MonoBehaviour
 		minimumFightingTime = 3;
 	}
 
-	public virtual void  LoseHealth( int dmg )
+	public virtual void  LoseHealth( float dmg )
 	{
 		if (warnOnAttack)
 			WarnOthers();

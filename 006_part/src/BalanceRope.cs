@@ -73,7 +73,7 @@ public class BalanceRope : UnityEngine.MonoBehaviour
         // The player is placed at the nearer one.
         UnityEngine.Vector3 lePosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.left * distance)) + (UnityEngine.Vector3.up * 0.1f);
         UnityEngine.Vector3 laPosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.right * distance)) + (UnityEngine.Vector3.up * 0.1f);
-        if (!(UnityEngine.Vector3.Distance(playerObject.transform.position, lePosition) < UnityEngine.Vector3.Distance(playerObject.transform.position, laPosition)))
+        if (UnityEngine.Vector3.Distance(playerObject.transform.position, lePosition) < UnityEngine.Vector3.Distance(playerObject.transform.position, laPosition))
         {
             // The player turns to face along the rope away from its starting end. The invert flag
             // swaps both the facing and the end for ropes set up the other way round.

@@ -260,8 +260,14 @@ public class ContentManager : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// location indexes PlayerManager.maps as GetAreaMap's level index does. The area takes its
+	/// name, and its map texture, from the text "area-" + location, and its map then opens.
+	/// </summary>
 	public virtual void RevealMap(int location)
 	{
+		PlayerManager.Get().maps[location].areaName = GetOtherDialogText("area-" + location);
+		GUIManager.Get().MessageRequest(mapReveal[OptionManager.Get().GetLanguageIndex()].Replace("%AREA%", PlayerManager.Get().maps[location].areaName));
 	}
 
 	public virtual Texture2D GetMap()
@@ -465,13 +471,13 @@ public class ContentManager : MonoBehaviour
 			float num = (float)creature.animation["energize"].clip.length;
 			creature.Lockdown(new GameSpecific.CreatureLockdown("Drain", num));
 			creature.Animate("energize");
-			return null;
+			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 		}
 		// The target must be an NPC, the "canDrain" memory must be exactly 1, and the target must
 		// not be a Qwon.
 		if (target == null || target.GetComponent(typeof(NPC)) == null || GetMemory("canDrain") != 1 || ((Creature)(object)target.GetComponent(typeof(Creature))).statistics.identifier == "Qwon")
 		{
-			return null;
+			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 		}
 		Statistics statistics = ((NPC)(object)target.GetComponent(typeof(NPC))).statistics;
 		int num2 = 0;
@@ -485,7 +491,7 @@ public class ContentManager : MonoBehaviour
 			{
 				if (transformations[num2].available)
 				{
-					return null;
+					return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 				}
 				transformations[num2].available = true;
 				GUIManager.Get().MessageRequest(creatureDrained[OptionManager.Get().GetLanguageIndex()].Replace("%CREATURE%", transformations[num2].Identifier()));
@@ -502,7 +508,7 @@ public class ContentManager : MonoBehaviour
 			{
 				if (transformationsPassive[num3].available)
 				{
-					return null;
+					return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 				}
 				transformationsPassive[num3].available = true;
 				GUIManager.Get().MessageRequest(creatureDrained[OptionManager.Get().GetLanguageIndex()].Replace("%CREATURE%", transformationsPassive[num3].Identifier()));

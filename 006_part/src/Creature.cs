@@ -192,12 +192,12 @@ public class Creature : MonoBehaviour
 			break;
 		case StatisticList.Fear:
 			if (statistics.player)
-				return null;
+				return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 			((NPC)GetComponent(typeof(NPC))).StartCoroutine_Auto(((NPC)GetComponent(typeof(NPC))).Flee());
 			break;
 		case StatisticList.Confuse:
 			if (statistics.player)
-				return null;
+				return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 			modifier.bonus = (((NPC)GetComponent(typeof(NPC))).statistics.canFight ? 1 : 0);
 			// Confuse packs the NPC's prior state into bonus: 1 if it could fight, plus 1000 for
 			// Immobile, 2000 for Wander or 4000 for Waypoint. Example: a fighting waypoint NPC
@@ -228,8 +228,7 @@ public class Creature : MonoBehaviour
 		
 		StartCoroutine_Auto(RemoveModifier(mod));
 		// This method runs to completion on the call, and the empty enumerator only satisfies the
-		// IEnumerator signature. Fear and Confuse on a player return null instead and record no
-		// modifier.
+		// IEnumerator signature. Fear and Confuse on a player return at once and record no modifier.
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
 	
@@ -378,9 +377,9 @@ public class Creature : MonoBehaviour
 	}
 	
 	//Remove HP by set amount.  The variable effect sets whether or not the hurt animation will play.  The setFighting bool determines if this instance call is considered as an attack.
-	public virtual IEnumerator LoseHealth(int damage)
+	public virtual IEnumerator LoseHealth(float damage)
 	{
-		StartCoroutine_Auto(LoseHealth(damage, true, true));
+		StartCoroutine_Auto(LoseHealth((int)damage, true, true));
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
 	
@@ -564,6 +563,7 @@ public class Creature : MonoBehaviour
 	Vector3 ladderPosition;
 	float ladderNext;
 	private float ladderGoBuffer = -1;
+	private float ladderDownBuffer = -1;
 	void HandleLadder(GameObject ladderStep)
 	{
 		if (Time.time < ladderNext || !statistics.canClimb || statistics.balancing)
@@ -702,6 +702,7 @@ public class Creature : MonoBehaviour
 		
 		// Reset so that the next ladder looks up its own end height.
 		ladderGoBuffer = -1;
+		ladderDownBuffer = -1;
 		ladder = null;
 		ladderNext = Time.time + 1.5f;
 		statistics.climbing = false;
@@ -715,7 +716,7 @@ public class Creature : MonoBehaviour
 		if (!ladder || !statistics.climbing)
 			return;
 		
-		// The target height is cached once per climb; -1 means not yet looked up.
+		// The target heights are cached once per climb; -1 means not yet looked up.
 		if (ladderGoBuffer == -1)
 			ladderGoBuffer = ladder.transform.Find("LadderTop").position.y;
 
@@ -738,10 +739,10 @@ public class Creature : MonoBehaviour
 		if (!ladder || !statistics.climbing)
 			return;
 
-		if (ladderGoBuffer == -1)
-			ladderGoBuffer = ladder.transform.Find("LadderBottom").position.y;
+		if (ladderDownBuffer == -1)
+			ladderDownBuffer = ladder.transform.Find("LadderBottom").position.y;
 		
-		if (transform.position.y <= ladderGoBuffer)
+		if (transform.position.y <= ladderDownBuffer)
 			StartCoroutine_Auto(LadderExit(false));
 		else
 		{
@@ -858,8 +859,9 @@ public class Creature : MonoBehaviour
 	float nextPushback;
 
 	//Push creature up on contact, so a damaged creature does a little landing recovery.
-	public virtual IEnumerator Pushup(float magnitude)
+	public virtual IEnumerator Pushup(int pushup)
 	{
+		float magnitude = pushup;
 		if ((statistics.player && Time.time < nextPushback) || statistics.blocking || statistics.family == CreatureFamily.Invincible)
 			yield break;
 			
@@ -919,7 +921,7 @@ public class Creature : MonoBehaviour
 	public virtual IEnumerator ApplyGravity()
 	{
 		if (!ctrl.enabled)
-			return null;
+			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 				
 		// The fall step per frame is capped at 0.25 units, so long frames do not tunnel through
 		// floors.
@@ -989,7 +991,7 @@ public class Creature : MonoBehaviour
 	public virtual IEnumerator ParadeAnimations()
 	{
 		if (isDead())
-			return null;
+			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 
 		if (Time.time > nextParadeAnim)
 		{
@@ -1000,7 +1002,7 @@ public class Creature : MonoBehaviour
 		if (statistics.player && (statistics.holding || statistics.balancing))
 		{
 			IdleAnimations();
-			return null;
+			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 		}
 		
 		Animate(_animation2);
@@ -1324,9 +1326,10 @@ public class Creature : MonoBehaviour
 			if (action.identifier == identifier)
 			{
 				StartCoroutine_Auto(ExecuteAction(action));
-				break;
+				return;
 			}
 		}
+		statistics.attacking = false;
 	}
 	
 	//Invoke parameters of an action when it is executed.  Handles a special casing for spells (magnet) ethereal magic and those of a lasting nature.
@@ -1346,10 +1349,14 @@ public class Creature : MonoBehaviour
 				transform.LookAt(new Vector3(targetObject.transform.position.x, transform.position.y, targetObject.transform.position.z));
 		}
 		
-		// No actions while climbing or balancing, or in levels below index 7 unless they are
-		// multiplayer levels.
-		if ((statistics.climbing || statistics.balancing) || (Application.loadedLevel < 7 && !Application.loadedLevelName.Contains("Multiplayer")))
+		// No actions while climbing or balancing, in levels below index 7 unless they are
+		// multiplayer levels, or without the action's animation; the attack flag the player's
+		// combo may have set is cleared then.
+		if ((statistics.climbing || statistics.balancing) || (Application.loadedLevel < 7 && !Application.loadedLevelName.Contains("Multiplayer")) || !animation[action.animation])
+		{
+			statistics.attacking = false;
 			yield break;
+		}
 			
 		//Calculate guaranteed damage in advance for dynamic damage types.
 		float dmgBuffer = action.damage;
@@ -1383,8 +1390,8 @@ public class Creature : MonoBehaviour
 		gameObject.SendMessage("PlayAttackSound", SendMessageOptions.DontRequireReceiver);
 		
 		// The scene's MeleeGizmo list is shared by all creatures and refreshed on every tenth
-		// call.
-		if (meleesTime > Time.time + 10 || meleesCount++ % 10 == 0)
+		// call, or when it is older than 10 seconds.
+		if (Time.time > meleesTime + 10 || meleesCount++ % 10 == 0)
 		{
 			meleesTime = Time.time;
 			melees = FindObjectsOfType(typeof(MeleeGizmo)) as MeleeGizmo[];
@@ -1457,8 +1464,9 @@ public class Creature : MonoBehaviour
 				yield break;
 			}
 			
+			// The spell gets its caster and action below in this same frame, before a physics step
+			// can meet its trigger.
 			spawn = Instantiate(_object, spawnPosition, transform.rotation) as GameObject;
-			yield return spawn;
 		}
 		
 		if (statistics.player)

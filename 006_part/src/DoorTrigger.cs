@@ -14,6 +14,21 @@ public class DoorTrigger : UnityEngine.MonoBehaviour
     
     public string[] questCompleted = new string[0];
     
+    private System.Collections.Generic.List<UnityEngine.Collider> inside = new System.Collections.Generic.List<UnityEngine.Collider>();
+    
+    // A creature destroyed inside the trigger never sends OnTriggerExit, so it leaves the door here.
+    public virtual void Update()
+    {
+        for (int i = inside.Count - 1; i >= 0; i--)
+        {
+            if (!inside[i])
+            {
+                inside.RemoveAt(i);
+                ((Door)door.GetComponent(typeof(Door))).CreatureQuit();
+            }
+        }
+    }
+    
     public virtual new void OnTriggerEnter(UnityEngine.Collider coll)
     {
         QuestManager QM = ((QuestManager)UnityEngine.Object.FindObjectOfType(typeof(QuestManager)));
@@ -46,6 +61,7 @@ public class DoorTrigger : UnityEngine.MonoBehaviour
         {
             return;
         }
+        inside.Add(coll);
         ((Door)door.GetComponent(typeof(Door))).CreatureEnter(doorDirection);
     }
     
@@ -78,6 +94,7 @@ public class DoorTrigger : UnityEngine.MonoBehaviour
         {
             return;
         }
+        inside.Remove(coll);
         ((Door)door.GetComponent(typeof(Door))).CreatureQuit();
     }
     

@@ -225,8 +225,13 @@ public class EventManager : MonoBehaviour
             parameter = action.data.booleans[0];
             break;
         case EventSpecific.EventFunctionParameter.GameObject_:
-            // The object parameter is the raw first entry, before placeholder resolution.
-            parameter = action.data.GameObjects[0];
+            // GameObjects[0] is the target, so the object parameter is the second entry.
+            parameter = DecodeGameObject(action.data.GameObjects[1]);
+            break;
+        case EventSpecific.EventFunctionParameter.Quaternion_:
+            // Stored as raw quaternion components in a Vector4, as for Teleport.
+            Vector4 q = action.data.Vector4s[0];
+            parameter = new Quaternion(q.x, q.y, q.z, q.w);
             break;
         case EventSpecific.EventFunctionParameter.Vector3_:
             parameter = action.data.Vector3s[0];
@@ -317,10 +322,9 @@ public class EventManager : MonoBehaviour
                 LevelManager.Get().spawnPosition = action.data.Vector3s[0];
             if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(rot, Quaternion.identity))
                 LevelManager.Get().spawnRotation = new Quaternion(rot.x, rot.y, rot.z, rot.w);
-            // Saves before loading so the new scene is loaded with the save counter including this
-            // save.
+            // Autosaves before loading, and the new scene is read from the same autosave slot 8.
             LevelManager.Get().SaveGame(true);
-            LevelManager.Get().LoadScene(LevelManager.Get().saveCounter, action.data.Strings[0], true);
+            LevelManager.Get().LoadScene(8, action.data.Strings[0], true);
         }
         else
         {

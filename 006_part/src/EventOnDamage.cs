@@ -12,7 +12,7 @@ public class EventOnDamage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The damage amount is ignored. Any int or float damage message raises the same event.
+	/// The damage amount is ignored. Any int, float or Vector3 damage message raises the same event.
 	/// </summary>
 	public virtual void LoseHealth( int v )
 	{
@@ -30,6 +30,11 @@ public class EventOnDamage : MonoBehaviour
 	}
 
 	public virtual void LoseHealthOverTime( float v )
+	{
+		LoseHealthOverTime();
+	}
+
+	public virtual void LoseHealthOverTime( Vector3 v )
 	{
 		LoseHealthOverTime();
 	}

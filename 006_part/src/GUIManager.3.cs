@@ -124,9 +124,9 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		// Attack slots exist only for active forms, meaning indices below 100. Passive forms have
 		// no slots here.
 		if (previewIndex1 < 100) {
-			// Reads attackSpecial at the stored attack1 index before the Length check on the next
-			// line. An active form with an empty attackSpecial list would index out of range here.
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].available) {
+			// Each slot's tooltip and icon read attackSpecial at the stored index only when the index
+			// lies within the form's list.
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack1 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].available) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].Identifier();
 			}
 			// When the slotted attack is unlocked, the slot shows that attack's icon. A click
@@ -156,11 +156,11 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(40.3f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(37.8f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(40.8f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack1), "MainMenuText");
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) {
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack2 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].Identifier();
 			}
 			// The second slot requires at least two attacks to show its icon. Its fallback branch
-			// only requires one.
+			// only requires one, and shows the empty slot when the stored index is past the list.
 			if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 1 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) {
 				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].thumbnail)), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
 					if (PlayerManager.GetTransformation(previewIndex1).attack2 != previewIndex3) {
@@ -171,7 +171,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						PlayerManager.GetStats().attack2 = previewIndex3;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
+			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length <= PlayerManager.GetTransformation(previewIndex1).attack2 || !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
 				if (PlayerManager.GetTransformation(previewIndex1).attack2 != previewIndex3) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
@@ -183,11 +183,11 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(49.72f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(47.22f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(50.17f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack2), "MainMenuText");
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) {
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack3 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].Identifier();
 			}
 			// The third slot requires at least three attacks to show its icon. Its fallback branch
-			// only requires one.
+			// only requires one, and shows the empty slot when the stored index is past the list.
 			if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 2 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) {
 				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].thumbnail)), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
 					if (PlayerManager.GetTransformation(previewIndex1).attack3 != previewIndex3) {
@@ -198,7 +198,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						PlayerManager.GetStats().attack3 = previewIndex3;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
+			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length <= PlayerManager.GetTransformation(previewIndex1).attack3 || !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
 				if (PlayerManager.GetTransformation(previewIndex1).attack3 != previewIndex3) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}

@@ -181,7 +181,11 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (skillNode.enabled)
 				{
-					UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear");
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					{
+						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
+					}
 				}
 				else
 				{
@@ -486,7 +490,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp((float)Screen.width * 0.2f, 300f, float.PositiveInfinity), UnityEngine.Mathf.Clamp((float)Screen.height * 0.15f, 135f, float.PositiveInfinity));
 		// The identifier comes from a tooltip, so it must match a node in the transformation being
 		// previewed.
-		GameSpecific.SkillNode skill = PlayerManager.Get().GetSkill(PlayerManager.Get().transformations[this.previewIndex1], spellIdentifier);
+		GameSpecific.SkillNode skill = PlayerManager.Get().GetSkill(PlayerManager.GetTransformation(this.previewIndex1), spellIdentifier);
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
@@ -635,7 +639,9 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			}
 			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(85f, 25f, 15f, 10f), ContentManager.Get().GetOtherDialogText("menu-StopTrackQuest"), "Clear"))
 			{
+				// Stopping also clears the selection, so the objectives are not drawn on this pass.
 				QuestManager.Get().StopTracking();
+				return;
 			}
 			int num3 = 0;
 			int num4 = checked(quests[this.previewIndex4].objectives.Length);

@@ -38,6 +38,7 @@ public partial class GUIManager : MonoBehaviour
 				mapIconIndex = i;
 		}
 
+		bool removed = false;
 		for (int i = 0; i < areaMap.markers.Length; i++)
 		{
 			Vector3 marker = areaMap.markers[i];
@@ -45,12 +46,15 @@ public partial class GUIManager : MonoBehaviour
 			// Input.mousePosition. 100 - y turns that into the top-down GUI space. z holds the
 			// icon index the marker was placed with.
 			if (GUI.Button(GUI2.Rect2(marker.x, 100-marker.y, 4, 6), mapIcons[(int)marker.z], "Clear"))
+			{
 				RemoveMapIcon(i);
+				removed = true;
+			}
 		}
 
-		// This runs after the marker buttons, so a release over the map also goes through
-		// AddMapIcon. The duplicate check there skips points within 1 unit of an existing marker.
-		if (Input.GetKeyUp(KeyCode.Mouse0))
+		// A release over the map places a marker, unless it removed one on this pass. The
+		// duplicate check in AddMapIcon skips points within 1 unit of an existing marker.
+		if (Input.GetKeyUp(KeyCode.Mouse0) && !removed)
 			AddMapIcon();
 	}
 

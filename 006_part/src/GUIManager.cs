@@ -91,6 +91,7 @@ using System.Text.RegularExpressions;
     private string playerAccountMail = "tttttt";
     private string playerAccountPass = "tttttt";
     private bool sceneMenuLoad;
+    private int sceneMenuFrame;
     [HideInInspector()] public float _menuNew = 101;
     [HideInInspector()] public float _menuContinue = 101;
     [HideInInspector()] public float _menuMultiplayer = 101;
@@ -166,6 +167,11 @@ using System.Text.RegularExpressions;
         content = ContentManager.Get();
     }
 
+    public void OnLevelWasLoaded(int level)
+    {
+        sceneMenuFrame = Time.frameCount;
+    }
+
     public void Update()
     {
         MouseButtonDown = Input.GetKeyDown(KeyCode.Mouse0) || Input.GetKeyDown(KeyCode.Return);
@@ -187,17 +193,16 @@ using System.Text.RegularExpressions;
         {
             if (Application.loadedLevelName == "2_Menu") 
             {
-                // OnGUI runs several times per frame and this starts a new coroutine on each call,
-                // so the menu is drawn by many overlapping coroutines at once.
-                StartCoroutine(ShowSceneMenu());
+                ShowSceneMenu();
                 DrawCredits();
                 ConfirmDelete();
+                HandleMessage();
             } 
             else
             {
                 HandleMessage();
-                // 0_Black Or 1_Splash Or 2_Menu Or 3_CutScene_1 Or 4_Intro Or 5_Dream.
-                if (Application.loadedLevelName != "0_Black" && Application.loadedLevelName != "1_Splash" && Application.loadedLevelName != "2_Menu" && Application.loadedLevelName != "3_CutScene_1" && Application.loadedLevelName != "4_Intro" && Application.loadedLevelName != "5_Dream" && Application.loadedLevelName != "119_MultiplayerLobby" && Application.loadedLevelName != "25_Loading")
+                // 0_Black Or 1_Splash Or 2_Menu Or 3_CutScene_1 Or 5_Dream; 4_Choice is not one of them, as its initial customization is drawn here.
+                if (Application.loadedLevelName != "0_Black" && Application.loadedLevelName != "1_Splash" && Application.loadedLevelName != "2_Menu" && Application.loadedLevelName != "3_CutScene_1" && Application.loadedLevelName != "5_Dream" && Application.loadedLevelName != "119_MultiplayerLobby" && Application.loadedLevelName != "25_Loading")
                 {
                     if (!GameManager.multiplayer && combo) GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(49, 36, 4.5f, 8), comboImg);
                     ShowCustomization();
@@ -220,21 +225,17 @@ using System.Text.RegularExpressions;
         }
     }
 
-    private IEnumerator ShowSceneMenu()
+    private void ShowSceneMenu()
     {
-        int count = 0;
-        // The coroutine draws a blank label for this many frames before the menu appears, so a
-        // larger value delays the menu longer; zero or a negative value draws the menu on the
-        // first pass.
+        // A blank label is drawn for this many frames after the menu scene loaded before the menu
+        // appears, so a larger value delays the menu longer; zero or a negative value draws the
+        // menu on the first pass.
         int max = (int) content.GetLabelSettingFloat("UI", "screenRes", "x");
-        while(count < max)
+        if (Time.frameCount - sceneMenuFrame < max)
         {
             GUI.skin = guiSkin;
             GUI.Label(WildUtilities.WildUtilities.GUI2.Rect(0, 38, 50, 50, max), " ");
-            count++;
-            // Each pass resumes after the frame ends, outside OnGUI, so the GUI calls that follow
-            // run in a context that differs from the one that started the coroutine.
-            yield return new WaitForEndOfFrame();
+            return;
         }
         GUI.skin = guiSkin;
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(0, 0, 100, 100), mainMenuBackground);
@@ -463,6 +464,7 @@ using System.Text.RegularExpressions;
                 // Set before SaveGame so the saved state already records that the start screen is
                 // done.
                 ContentManager.Get().SetMemory("PDstart", 1);
+                PlayerManager.Get().FinishCustomization();
                 // Clears an attack that may have been flagged while the screen was open, before
                 // the player is unlocked.
                 PlayerManager.GetScript().statistics.attacking = false;

@@ -22,9 +22,9 @@ public class GrabObject : UnityEngine.MonoBehaviour
     
     public virtual new void OnTriggerExit(UnityEngine.Collider coll)
     {
-        // The grab reference is cleared on exit only while the player is holding this exact
+        // The grab reference is cleared on exit only while the player is not holding this exact
         // object.
-        if ((bool)((Player)coll.gameObject.GetComponent(typeof(Player))) && ((Player)coll.gameObject.GetComponent(typeof(Player))).statistics.holding &&
+        if ((bool)((Player)coll.gameObject.GetComponent(typeof(Player))) && !((Player)coll.gameObject.GetComponent(typeof(Player))).statistics.holding &&
              ((Player)coll.gameObject.GetComponent(typeof(Player))).grabObject == gameObject)
         {
             ((Player)coll.gameObject.GetComponent(typeof(Player))).grabObject = null;

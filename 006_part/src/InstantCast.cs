@@ -67,6 +67,7 @@ public class InstantCast : Spell
 			Hashtable remoteAttack = new Hashtable();
 			int id = ((Creature)target.gameObject.GetComponent( typeof(Creature) )).networkID;
 			remoteAttack["targetIndex"] = id;
+			remoteAttack["caster"] = caster ? ((Creature)caster.GetComponent( typeof(Creature) )).networkObjectID : -1;
 			remoteAttack["target"] = ((Creature)target.gameObject.GetComponent( typeof(Creature) )).networkObjectID;
 			remoteAttack["pushback"] = pushback;
 			remoteAttack["pushup"] = action.pushup;

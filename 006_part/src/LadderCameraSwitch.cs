@@ -21,12 +21,12 @@ public class LadderCameraSwitch : UnityEngine.MonoBehaviour
         originalCamera.active = false;
         ladderCamera.active = true;
         // Re-tagging the ladder camera makes Camera.main find it while it is active.
-        ladderCamera.gameObject.tag = "Main Camera";
+        ladderCamera.gameObject.tag = "MainCamera";
     }
     
     public virtual new void OnTriggerExit(UnityEngine.Collider coll)
     {
-        if (!((UnityEngine.Transform)coll.gameObject.transform.Find("LadderCamera")))
+        if (!((UnityEngine.Transform)coll.gameObject.transform.Find("LadderCamera")) || !ladderCamera)
         {
             return;
         }

@@ -132,6 +132,9 @@ public class LevelManager : MonoBehaviour
 
     public virtual IEnumerator StartGame(string _profile) // Called from title screens.
     {
+        // A profile with a save resumes its last one: the slot before the counter LoadProfile moved on.
+        int last = (saveCounter > 1) ? saveCounter - 1 : 7;
+        if (Array.IndexOf(RetrieveSlots(), last) != -1) { LoadGame(last); yield break; }
         GameManager.Get().gameObject.SendMessage("FadeOut");
         yield return new WaitForSeconds(1);
         Application.LoadLevel("25_Loading");
@@ -163,8 +166,8 @@ public class LevelManager : MonoBehaviour
             QueryDatabase("BEGIN");
             // The old rows are deleted first, in a single transaction, so the REPLACE statements
             // below leave exactly one row for this profile, slot and scene. The Profiles row is
-            // keyed by profile only, so its counter becomes the slot just written, including 8 for
-            // autosaves.
+            // keyed by profile only; its counter is the last manual slot (an autosave keeps the one
+            // before saveCounter), so RestoreProfile goes on from there.
             QueryDatabase("DELETE FROM Profiles WHERE profile=@p0", data["profile"]);
             QueryDatabase("DELETE FROM Games WHERE profile=@p0 AND slot=@p1", data["profile"], data["counter"]);
             // Only the current scene's creature row is replaced; rows for other scenes in the same
@@ -174,7 +177,7 @@ public class LevelManager : MonoBehaviour
             System.GC.Collect();
             // The column order in these values must match the CREATE TABLE order in
             // CreateDatabase, because the tables have no named-column inserts.
-            QueryDatabase("REPLACE INTO Profiles VALUES( @p0, @p1, @p2, @p3 )", data["profile"], data["model"], data["options"], data["counter"]);
+            QueryDatabase("REPLACE INTO Profiles VALUES( @p0, @p1, @p2, @p3 )", data["profile"], data["model"], data["options"], autosave ? ((saveCounter > 1) ? saveCounter - 1 : 7) : data["counter"]);
             QueryDatabase("REPLACE INTO Games VALUES( @p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12 )", data["profile"], data["counter"], data["scene"], data["player"], data["transformations"], data["transformationsPassive"], data["quests"], data["inventory"], data["inventoryIDs"], data["memories"], data["events"], data["maps"], date);
             QueryDatabase("REPLACE INTO Scenes VALUES( @p0, @p1, @p2, @p3, @p4 )", data["profile"], data["counter"], data["scene"], data["npcs"], data["sombrero"]);
             System.GC.Collect();
@@ -224,10 +227,9 @@ public class LevelManager : MonoBehaviour
         dbcmd.Parameters.Add(new SqliteParameter("@profile", profile));
         SqliteDataReader reader = dbcmd.ExecuteReader();
         Hashtable data = new Hashtable();
-        // If no row matches, data stays empty and DeserializeGame will fail on the missing
-        // strings.
         while (reader.Read()) { data["profile"] = reader.GetString(0); data["counter"] = reader.GetInt32(1); data["scene"] = reader.GetInt32(2); data["player"] = reader.GetString(3); data["transformations"] = reader.GetString(4); data["transformationsPassive"] = reader.GetString(5); data["quests"] = reader.GetString(6); data["inventory"] = reader.GetString(7); data["inventoryIDs"] = reader.GetString(8); data["memories"] = reader.GetString(9); data["events"] = reader.GetString(10); data["maps"] = reader.GetString(11); }
 
+        if (data["player"] == null) { CloseDatabase(); return; } // No game saved in this slot.
         data = DeserializeGame(data); // We must unwrap the serialized informations with our deserialize method.
         // RestoreGame starts the scene load coroutine, so the rest of the restore continues over
         // later frames while the connection is closed here.
@@ -238,8 +240,8 @@ public class LevelManager : MonoBehaviour
 
     public virtual void LoadScene(int slot, string scene, bool foobar)
     {
-        // An unknown scene name gives -1 from IndexOf, which is then passed on as a level index.
         int index = Array.IndexOf<string>(sceneList, scene);
+        if (index == -1) { Debug.LogError("LevelManager.LoadScene() : " + scene + " is not in sceneList"); return; }
         StartCoroutine(LoadScene(slot, index));
     }
 
@@ -280,9 +282,9 @@ public class LevelManager : MonoBehaviour
         {
             data = DeserializeScene(data);
             RestoreScene(data);
-            // Only when coming from the dream scene is the player taken from the chosen slot;
-            // otherwise the autosave slot holds the latest player state.
-            if (originScene == "5_Dream") RestorePlayer(slot);
+            // A loaded game (from the dream room or the menu) takes the player from the chosen
+            // slot; otherwise the autosave slot holds the latest player state.
+            if (originScene == "5_Dream" || originScene == "2_Menu") RestorePlayer(slot);
             else RestorePlayer(8);
         }
         CloseDatabase();
@@ -498,15 +500,19 @@ public class LevelManager : MonoBehaviour
         PlayerManager.Get().level = (data["player"] as Statistics).level;
         PlayerManager.Get().experience = (data["player"] as Statistics).experience;
 
+        StartCoroutine(RestoreLevel(data));
+    }
+
+    // The events and the loot are restored once LoadScene has switched to the saved level.
+    private IEnumerator RestoreLevel(Hashtable data)
+    {
+        yield return StartCoroutine(LoadScene(Convert.ToInt32("" + data["counter"]), Convert.ToInt32("" + data["scene"])));
+
         // First, we find all events that currently exist in the scene. Then we look for that event in the data stream.
         var events = GameEvent.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
         // Saved events are matched by identifier to the events present now; saved events with no
         // match are dropped, and scene events with no saved data keep their current state.
         foreach (EventData ev in data["events"] as EventData[]) foreach (GameEvent evi in events) if (evi.data.identifier == ev.identifier) evi.data = ev;
-
-        StartCoroutine(LoadScene(Convert.ToInt32("" + data["counter"]), Convert.ToInt32("" + data["scene"])));
-        // This runs right away, before the scene load coroutine has switched levels, so it acts on
-        // the loot in the current scene.
         RestoreItems();
     }
 
@@ -535,10 +541,9 @@ public class LevelManager : MonoBehaviour
         if(GameManager.debug) Debug.Log("[Mechanic] RestorePlayer\n");
 
         // When the isIll memory is not 1, the "_ill" suffix is removed from the model. Otherwise
-        // it is added once to the first transformation's asset, and the Contains check keeps it
-        // from being appended twice.
+        // it is added once to the model, and the Contains check keeps it from being appended twice.
         if (!(ContentManager.Get().GetMemory("isIll")==1)) PlayerManager.Get().model = PlayerManager.Get().model.Replace("_ill", string.Empty);
-        else if (!PlayerManager.Get().transformations[0].assetIdentifier.Contains("_ill")) PlayerManager.Get().transformations[0].assetIdentifier = PlayerManager.Get().transformations[0].assetIdentifier + "_ill";
+        else if (!PlayerManager.Get().model.Contains("_ill")) PlayerManager.Get().model = PlayerManager.Get().model + "_ill";
 
         string path = "Creatures/" + PlayerManager.Get().model;
         GameObject player = Resources.Load(path) as GameObject;
@@ -653,9 +658,9 @@ public class LevelManager : MonoBehaviour
         text.fontSize = 40;
         text.font = dateFont;
 
-        // The capture waits a few frames so the date text is drawn into the frame that ReadPixels
-        // copies.
-        yield return null; yield return null; yield return null; yield return null; // Just be sure the shot is good.
+        // The capture waits for the end of the frame, once the date text is drawn into the frame
+        // that ReadPixels copies.
+        yield return new WaitForEndOfFrame();
 
         screen.ReadPixels(new Rect(Screen.width * 0.5f - screen.width * 0.5f, Screen.height - ratio, ratio, ratio), 0, 0); screen.Apply();
         byte[] bytes = screen.EncodeToPNG();

@@ -13,9 +13,10 @@ public class MeleeGizmo : Spell
 	public bool player;
 	public Collider[] gizmoColliders;
 
-	public virtual void Awake()
+	public virtual void Start()
 	{
-		// Colliders are toggled only when the owning hierarchy contains a Player.
+		// Colliders are toggled only when the owning hierarchy contains a Player (checked at Start, as
+		// the level code adds the Player to a creature prefab after it is instantiated).
 		player = (transform.root.gameObject.GetComponentInChildren<Player>() != null);
 	}
 
@@ -81,6 +82,7 @@ public class MeleeGizmo : Spell
 			Hashtable remoteSpellHit = new Hashtable();
 			int id = ((Creature)coll.gameObject.GetComponent( typeof(Creature) )).networkID;
 			remoteSpellHit["targetIndex"] = id;
+			remoteSpellHit["caster"] = caster ? ((Creature)caster.GetComponent( typeof(Creature) )).networkObjectID : -1;
 			remoteSpellHit["pushback"] = dir;
 			remoteSpellHit["pushup"] = action.pushup;
 			remoteSpellHit["target"] = ((Creature)coll.gameObject.GetComponent( typeof(Creature) )).networkObjectID;

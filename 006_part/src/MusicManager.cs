@@ -140,12 +140,26 @@ public class MusicManager : MonoBehaviour
     
     public virtual IEnumerator FadeOut()
     {
-        StartCoroutine(VolumeFadeOut(explorationSource));
-        StartCoroutine(VolumeFadeOut(combatSource));
-        // Completes only once both sources are silent, so a caller can yield on this before a
-        // scene change.
-        while (explorationSource.volume > 0 || combatSource.volume > 0)
-            yield return null;
+        // The next PlayExploration or PlayCombat fades its track in again.
+        current = null;
+        // One after the other, so the second fade's ticket does not cancel the first; completes
+        // once both have run (or a newer fade took over), so a caller can yield on this.
+        yield return StartCoroutine(VolumeFadeOut(explorationSource));
+        yield return StartCoroutine(VolumeFadeOut(combatSource));
+    }
+
+    // MusicManagerRelay's messages: combat plays the combat track, and a region goes to MusicManager2.
+    public virtual void SetInCombat(bool inCombat)
+    {
+        if (inCombat)
+            PlayCombat();
+        else
+            StopCombat();
+    }
+
+    public virtual void SetMusicRegion(int regionIndex)
+    {
+        MusicManager2.Instance.SetMusicRegion(regionIndex);
     }
     
     public virtual void SetExplorationMusic(AudioClip audio)

@@ -113,8 +113,10 @@ public class Player : Creature
 
             PlayerManager.GetObj();
 
-            // The transformation mana cost runs only offline; it loops for this object's lifetime.
-            StartCoroutine(player.HandleTransformationCost());
+            // The transformation mana cost runs only offline; it loops for this object's lifetime,
+            // started once although GameManager.StartGame sets the player up again.
+            if(!initialized)
+                StartCoroutine(player.HandleTransformationCost());
         }
 
         Camera.main.gameObject.SendMessage("Initialize", SendMessageOptions.DontRequireReceiver);
@@ -241,12 +243,12 @@ public class Player : Creature
             {
                 // Dysan's light and strong attacks are queued only when there is a target that is
                 // not Invincible and no menu is open.
-                if(Input.GetKeyDown(GetInput("AttackLight")) && targetObject && targetObject.GetComponent<Creature>().statistics.family != CreatureFamily.Invincible && !GUIManager.Get().InMenu())
+                if(Input.GetKeyDown(GetInput("AttackLight")) && targetObject && (!targetObject.GetComponent<Creature>() || targetObject.GetComponent<Creature>().statistics.family != CreatureFamily.Invincible) && !GUIManager.Get().InMenu())
                 {
                     nextCombo = "LightAttack";
                     CancelInvoke("CancelNextCombo");
                 }
-                else if(Input.GetKeyDown(GetInput("AttackStrong")) && targetObject && targetObject.GetComponent<Creature>().statistics.family != CreatureFamily.Invincible && !GUIManager.Get().InMenu())
+                else if(Input.GetKeyDown(GetInput("AttackStrong")) && targetObject && (!targetObject.GetComponent<Creature>() || targetObject.GetComponent<Creature>().statistics.family != CreatureFamily.Invincible) && !GUIManager.Get().InMenu())
                 {
                     nextCombo = "StrongAttack";
                     CancelInvoke("CancelNextCombo");
@@ -492,9 +494,8 @@ public class Player : Creature
             if(!statistics.canHold || !grabObject || statistics.blocking || statistics.flying || statistics.jumping || statistics.balancing)
                 yield break;
 
-            // Strength is read through the UnityScript runtime because statistics is accessed
-            // dynamically here.
-            if(Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(statistics, "strength")) < grabObject.GetComponent<GrabObject>().strengthRequired)
+            // The attack statistic is the strength a grab needs, as it is the force of a push.
+            if(statistics.attack < grabObject.GetComponent<GrabObject>().strengthRequired)
                 yield break;
 
             // The rigidbody is removed before carrying so physics does not fight the parenting.
@@ -574,7 +575,7 @@ public class Player : Creature
 
             statistics.health.x = 0;
 
-            SendMessage("DropArtefact");
+            SendMessage("DropArtefact", SendMessageOptions.DontRequireReceiver);
 
             GameObject obj = new GameObject("Text-Dead");
             obj.transform.position = Vector3.zero;
@@ -827,7 +828,8 @@ public class Player : Creature
 
         float size = camera ? 1 : 2;
         RaycastHit[] raycasts = Physics.SphereCastAll(ray, size, statistics.rangeMaximum);
-
+        // The hits come in no set order and the last valid one is kept: farthest first, so the nearest wins.
+        Array.Sort(raycasts, (a, b) => b.distance.CompareTo(a.distance));
 
         for(int i = 0; i < raycasts.Length; i++)
         {
@@ -954,14 +956,10 @@ public class Player : Creature
     private IEnumerator DespawnShield ()
     {
 
-        if(!shield)
-            yield break;
-
-
-        shield.GetComponent<ParticleEmitter>().emit=false;
-
         if(shield)
         {
+            shield.GetComponent<ParticleEmitter>().emit=false;
+
             if(GameManager.multiplayer)
                 _network.SendMessage("DestroyObject", shield);
             else
@@ -970,8 +968,6 @@ public class Player : Creature
 
 
 
-        // blocking is cleared here, so it also stays set if DespawnShield exits early with no
-        // shield.
         statistics.blocking = false;
 
         yield return new WaitForSeconds(0.1f);
@@ -1339,9 +1335,7 @@ public class Player : Creature
         {
             Animate(_animation);
 
-            // Lift-off is applied per frame without Time.deltaTime, so its height depends on frame
-            // rate.
-            ctrl.Move(Vector3.up * (endTime - Time.time) * statistics.jumpHeight * 0.2f);
+            ctrl.Move(Vector3.up * (endTime - Time.time) * Time.deltaTime * statistics.jumpHeight * 0.2f);
 
             yield return null;
         }

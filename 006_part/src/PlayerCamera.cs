@@ -47,9 +47,8 @@ public class PlayerCamera : MonoBehaviour
 		this.playerScript = PlayerManager.GetScript();
 		if ( _angles )
 		{
-			// Uses the quaternion's x component, not an Euler angle, as the yaw; the pitch is
-			// reset to 1 degree.
-			this.angles = new Vector2(player.rotation.x, 1f);
+			// The yaw is the follow point's heading; the pitch is reset to 1 degree.
+			this.angles = new Vector2(player.eulerAngles.y, 1f);
 		}
 		this.locked = false;
 	}
@@ -119,12 +118,15 @@ public class PlayerCamera : MonoBehaviour
 		locked = false;
 	}
 	
+	// The fades are CameraFX's, on the system object.
 	public virtual void FadeIn()
 	{
+		GameManager.Get().SendMessage("FadeIn");
 	}
 	
 	public virtual void FadeOut()
 	{
+		GameManager.Get().SendMessage("FadeOut");
 	}
 	
 	/// <summary>

@@ -540,10 +540,11 @@ public class PlayerManager : MonoBehaviour
     public static Statistics GetStats()
     {
         // In multiplayer the stored statistics are refreshed from the live player each call.
-        if (GameManager.multiplayer)
+        // Until the network has made the player's object, the stored statistics stand in.
+        if (GameManager.multiplayer && GetScript() != null)
             singleton.playerStatistics = GetScript().statistics;
         
-        return GetScript().statistics;
+        return GameManager.multiplayer ? singleton.playerStatistics : GetScript().statistics;
     }
 
     public static PlayerManager Get()

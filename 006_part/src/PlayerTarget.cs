@@ -8,7 +8,7 @@ public class PlayerTarget : MonoBehaviour
 	private Player player;
 	public float height = 3f;
 	public GameObject locked;
-	private Material projectorMaterial;
+	public Material projectorMaterial;
 	public Texture2D textureRegular;
 	public Texture2D textureLocked;
 	
@@ -39,8 +39,6 @@ public class PlayerTarget : MonoBehaviour
 			}
 			if ( (bool)Player.lockedTarget )
 			{
-				// projectorMaterial is private and never assigned here, so it has to be set before
-				// the player is found.
 				projectorMaterial.mainTexture = textureLocked;
 			}
 			else

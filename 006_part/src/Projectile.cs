@@ -156,7 +156,7 @@ public class Projectile : Spell
 				}
 				if ( impactEffect ) 
 				{
-					coll.gameObject.SendMessage( "ShowImpact", this.transform.position, SendMessageOptions.DontRequireReceiver );
+					coll.gameObject.SendMessage( "ShowImpactWithPosition", this.transform.position, SendMessageOptions.DontRequireReceiver );
 				}
 				if ( postEffect ) 
 				{

@@ -153,7 +153,7 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	public virtual void  TryCompletion( string _identifier ) {
-		TryCompletion( _identifier, new QuestCompletion() );
+		TryCompletion( _identifier, (QuestCompletion) null );
 	}
 
 	/// <summary>
@@ -172,7 +172,7 @@ public class QuestManager : MonoBehaviour {
 				CompleteQuest( candidate );
 				// The request goes to the GUI if either the completer or the quest has text; only
 				// when both are empty does it fire eventComplete directly.
-				if( completer.text == string.Empty && candidate.autocompletionText == string.Empty ) {
+				if( (!completer || completer.text == string.Empty) && candidate.autocompletionText == string.Empty ) {
 					EventManager.Get().HandleEvent( candidate.eventComplete );
 					((Player) UnityEngine.Object.FindObjectOfType( typeof(Player) )).RemoveLockdown( "Quest" );
 					break;
@@ -182,7 +182,7 @@ public class QuestManager : MonoBehaviour {
 					properties					= new Hashtable();
 					properties["quest"]				= quest;
 					properties["request"]			= "Complete";
-					properties["text"]				= completer.text;
+					properties["text"]				= completer ? completer.text : string.Empty;
 					properties["event"]				= quest.eventComplete;
 					GUIManager.Get().QuestRequest( properties );
 				}
@@ -361,6 +361,9 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	public static QuestManager Get() {
+		// Falls back to a scene search if the constructed instance is gone.
+		if( singleton == null )
+			singleton				= (QuestManager) FindObjectOfType( typeof(QuestManager) );
 		return singleton;
 	}
 

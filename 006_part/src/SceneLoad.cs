@@ -25,7 +25,8 @@ public class SceneLoad : MonoBehaviour
 			lvlMngr.spawnPosition = position;
 			lvlMngr.spawnRotation = rotation;
 			lvlMngr.SaveGame(true);
-			lvlMngr.StartCoroutine_Auto(lvlMngr.LoadScene(lvlMngr.saveCounter, scene));
+			// The autosave slot 8 holds the scenes' states across doors.
+			lvlMngr.StartCoroutine_Auto(lvlMngr.LoadScene(8, scene));
 		}
 	}
 	

@@ -8,7 +8,7 @@ public class Spell : MonoBehaviour
 	public float lifespan;
 	public GameObject caster;
 	public GameObject target;
-	[HideInInspector] public GameObject network;
+	public GameObject network { get { return GameObject.Find("$NetworkManager"); } }
 	public Action action;
 		
 	public virtual void SetCaster ( GameObject _caster )

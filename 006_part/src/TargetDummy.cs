@@ -13,7 +13,7 @@ public class TargetDummy : MonoBehaviour
 	public string deathEvent = string.Empty;
 	public bool selfDestruct;
 	
-	public virtual void LoseHealth(int damage)
+	public virtual void LoseHealth(float damage)
 	{
 		health.x -= damage;
 		health.x = Mathf.Clamp(health.x, 0, health.y);

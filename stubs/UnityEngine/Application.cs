@@ -44,8 +44,9 @@ namespace UnityEngine
 		}
 		public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + "/" + productName + "_Data"; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
+		// A player unless the host stands in for the editor out of play mode (EngineHost.EditMode).
+		public static bool isEditor { get { return Engine.editMode; } }
+		public static bool isPlaying { get { return !Engine.editMode; } }
 		public static bool isWebPlayer { get { return false; } }
 		public static bool runInBackground;
 		public static int targetFrameRate = -1;

@@ -41,6 +41,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 		internal static AsyncOperation pendingOp;
 		internal static bool quit;
+		internal static bool editMode;
 		internal static int exceptions, errors;
 		static Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
 		static Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
@@ -48,9 +49,11 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
 			scenes.Clear(); resources.Clear(); sceneAwake = null; pendingLevel = null; pendingOp = null;
-			quit = false; exceptions = 0; errors = 0;
+			quit = false; editMode = false; exceptions = 0; errors = 0; Debug.errorCount = 0;
+			Screen.SetResolution(1024, 768, false); Graphics.lastSource = null; Graphics.lastMaterial = null;
 			Time.clock = Time.realClock = Time.levelStart = 0; Time.delta = 0f; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
 			Application.loadedLevel = -1; Application.loadedLevelName = "";
 			Application.systemLanguage = SystemLanguage.English; Application.runInBackground = false; Application.targetFrameRate = -1;
@@ -155,14 +158,19 @@ namespace UnityEngine
 						list.Add(m);
 			return methodCache[key] = list.ToArray();
 		}
+		// A value goes to the overload taking it; no value (null) to the one without a parameter first.
 		static MethodInfo Fitting(MethodInfo[] methods, object value, bool hasValue)
 		{
 			foreach (MethodInfo m in methods) {
 				ParameterInfo[] p = m.GetParameters();
-				if (p.Length == 1 && hasValue && (value == null ? !p[0].ParameterType.IsValueType : p[0].ParameterType.IsInstanceOfType(value))) return m;
+				if (p.Length == 1 && hasValue && value != null && p[0].ParameterType.IsInstanceOfType(value)) return m;
 			}
 			foreach (MethodInfo m in methods)
 				if (m.GetParameters().Length == 0) return m;
+			foreach (MethodInfo m in methods) {
+				ParameterInfo[] p = m.GetParameters();
+				if (p.Length == 1 && hasValue && value == null && !p[0].ParameterType.IsValueType) return m;
+			}
 			return null;
 		}
 		static object Invoke(MonoBehaviour b, MethodInfo m, object value)
@@ -174,12 +182,27 @@ namespace UnityEngine
 				return null;
 			}
 		}
+		// An image effect on an enabled camera processes the camera's frame: OnRenderImage(source, destination).
+		static void RenderImage(MonoBehaviour b)
+		{
+			MethodInfo m = b.GetType().GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Camera camera = m == null ? null : (Camera)b.GetComponent(typeof(Camera));
+			if (camera == null || !camera.enabled) return;
+			try {
+				m.Invoke(b, new object[] { new RenderTexture(Screen.width, Screen.height, 24), camera.targetTexture });
+			} catch (Exception e) {
+				LogException(e);
+			}
+		}
 		// Calls a life-cycle method if the behaviour has one; an IEnumerator result runs as a coroutine.
 		internal static void Call(MonoBehaviour b, string name)
 		{
 			MethodInfo m = Fitting(Methods(b.GetType(), name), null, false);
 			if (m == null) return;
+			Physics.holding++;
 			object r = Invoke(b, m, null);
+			Physics.holding--;
+			Physics.Release();
 			if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r, name);
 		}
 		internal static object CallWith(MonoBehaviour b, string name, object value, bool hasValue)
@@ -217,12 +240,16 @@ namespace UnityEngine
 		}
 		static void Step(Coroutine c)
 		{
+			Physics.holding++;
 			try {
 				if (!c.routine.MoveNext()) { c.done = true; return; }
 			} catch (Exception e) {
 				LogException(e);
 				c.done = true;
 				return;
+			} finally {
+				Physics.holding--;
+				Physics.Release();
 			}
 			object y = c.routine.Current;
 			if (y is IEnumerator) y = StartCoroutine(c.owner, (IEnumerator)y, null);
@@ -277,6 +304,7 @@ namespace UnityEngine
 			GUI.BeginFrame();
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) GUI.Run(b);
 			GUI.EndFrame();
+			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) RenderImage(b);
 			RunCoroutines(true);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 				if (Time.clock + Eps >= d.Value) { destroyQueue.Remove(d); DestroyNow(d.Key); }
@@ -428,7 +456,7 @@ namespace UnityEngine
 			}
 			if (!type.IsSerializable || typeof(Delegate).IsAssignableFrom(type) || type.Namespace != null && type.Namespace.StartsWith("System")) return v;
 			object n = type.IsValueType || type.GetConstructor(Type.EmptyTypes) == null ? FormatterServices.GetUninitializedObject(type) : Activator.CreateInstance(type);
-			foreach (FieldInfo f in Fields(type, false)) f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
+			foreach (FieldInfo f in Fields(type, type.Namespace == "UnityEngine")) f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
 			return n;
 		}
 	}

@@ -22,6 +22,7 @@ namespace UnityEngine
 		// A fresh engine: no objects, scenes, resources, input, time; PlayerPrefs re-read from PrefsFile.
 		public static void Reset() { Engine.Reset(); OpenedUrls.Clear(); }
 		public static void RegisterScene(string sceneName, Action create) { Engine.scenes[sceneName] = create; }
+		public static ICollection<string> Scenes { get { return Engine.scenes.Keys; } }
 		// A GameObject registered here becomes a prefab: outside the scene, no life cycle; Instantiate gives live copies.
 		public static void RegisterResource(string path, Object asset)
 		{
@@ -47,8 +48,10 @@ namespace UnityEngine
 		}
 
 		public static bool Quit { get { return Engine.quit; } set { Engine.quit = value; } }
+		// The editor out of play mode, where editor-only code runs (the context-menu jobs).
+		public static bool EditMode { get { return Engine.editMode; } set { Engine.editMode = value; } }
 		public static int ExceptionCount { get { return Engine.exceptions; } }
-		public static int ErrorCount { get { return Engine.errors; } }
+		public static int ErrorCount { get { return Engine.errors + Debug.errorCount; } }
 		public static List<string> Drawn { get { return GUI.lastDrawn; } }
 		public static bool Clicked { get { return GUI.clicked; } }
 
@@ -75,7 +78,7 @@ namespace UnityEngine
 		}
 
 		const string Help = "commands: frame [N] | wait SECONDS | click [#N] TEXT | type [N] TEXT | slider [N] VALUE | key NAME | hold NAME | release NAME | "
-			+ "mouse N | axis NAME VALUE | send OBJECT Enter|Down|Up|Exit|Over | draw | level | load SCENE | find NAME | quit | help";
+			+ "mouse N | cursor X Y | axis NAME VALUE | send OBJECT Enter|Down|Up|Exit|Over | draw | level | load SCENE | find NAME | quit | help";
 
 		// One typed command a line until Quit or the end of the input.
 		public static void RunConsole(TextReader input, TextWriter output)
@@ -141,6 +144,12 @@ namespace UnityEngine
 				case "hold": HoldKey(Input.ToKeyCode(arg)); return "holding " + Input.ToKeyCode(arg);
 				case "release": ReleaseKey(Input.ToKeyCode(arg)); return "released " + Input.ToKeyCode(arg);
 				case "mouse": PressMouse(int.Parse(arg, CultureInfo.InvariantCulture)); Frame(); return "pressed mouse " + arg + ", " + Status();
+				case "cursor": {
+					string[] xy = arg.Split(' ');
+					SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f));
+					Frame();
+					return "cursor at " + Input.mousePosition + ", " + Status();
+				}
 				case "axis": {
 					int sp = arg.LastIndexOf(' ');
 					SetAxis(arg.Substring(0, sp), float.Parse(arg.Substring(sp + 1), CultureInfo.InvariantCulture));

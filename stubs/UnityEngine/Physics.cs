@@ -9,7 +9,9 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
+		bool on = true;
+		// A collider switched on meets what it already overlaps, as at Unity's next physics step.
+		public bool enabled { get { return on; } set { bool was = on; on = value; if (value && !was && owner != null && !owner.asset) Physics.CheckTriggers(transform); } }
 		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody
@@ -110,7 +112,7 @@ namespace UnityEngine
 		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 		static HashSet<KeyValuePair<Collider, Collider>> ignored = new HashSet<KeyValuePair<Collider, Collider>>();
 
-		internal static void Reset() { touching.Clear(); ignored.Clear(); }
+		internal static void Reset() { touching.Clear(); ignored.Clear(); held.Clear(); holding = 0; }
 		static KeyValuePair<Collider, Collider> Pair(Collider a, Collider b)
 		{
 			return a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
@@ -125,8 +127,17 @@ namespace UnityEngine
 			return list;
 		}
 		static bool IsController(Collider c) { return c.GetType().Name == "CharacterController"; }
+		// Trigger and collision messages raised inside a script's callback wait until it returns, as Unity sends
+		// them at its physics step, never in the middle of another script's Update.
+		internal static int holding;
+		static readonly List<System.Action> held = new List<System.Action>();
+		internal static void Release()
+		{
+			while (holding == 0 && held.Count > 0) { System.Action send = held[0]; held.RemoveAt(0); send(); }
+		}
 		static void Message(Collider to, string method, object arg)
 		{
+			if (holding > 0) { held.Add(delegate { Message(to, method, arg); }); return; }
 			if (!to) return;
 			to.gameObject.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
 			Rigidbody r = to.attachedRigidbody;

@@ -305,10 +305,16 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		// Draws nothing: there is no image to process.
-		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
+		// Draws nothing: the destination (null is the screen) only records what was blitted into it last.
+		public static Texture lastSource;
+		public static Material lastMaterial;
+		public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, null, -1); }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { Blit(source, dest, mat, -1); }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
+		{
+			if (dest != null) { dest.blitSource = source; dest.blitMaterial = mat; }
+			else { lastSource = source; lastMaterial = mat; }
+		}
 		public static void Blit(Texture source, Material mat) { }
 		public static void Blit(Texture source, Material mat, int pass) { }
 	}

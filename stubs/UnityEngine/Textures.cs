@@ -170,6 +170,8 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
+		internal Texture blitSource;
+		internal Material blitMaterial;
 		public int depth;
 		public RenderTextureFormat format;
 		bool created;

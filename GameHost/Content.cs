@@ -1,0 +1,112 @@
+// The content data the in-game screens read, on the system prefab: memories, items, dialogs, quests, hints,
+// the levels' maps, the forms the player can take with their attacks and skill trees, the skill achievements,
+// and the HUD's art arrays (blank placeholders). Texts are their ids, as in texts.txt.
+using UnityEngine;
+using static GameSpecific;
+
+public static partial class GameHost
+{
+	static partial void RegisterContent(GameObject system)
+	{
+		ContentManager content = (ContentManager)system.GetComponent(typeof(ContentManager));
+		content.memories = new GameMemory[] { new GameMemory("PDstart", 0), new GameMemory("CarreRouge", 0), new GameMemory("isIll", 0) };
+		content.items = new Item[] { NewItem("PotionHealth", ItemType.PotionHealth, 50), NewItem("PotionMana", ItemType.PotionMana, 50), NewItem("Key", ItemType.Quest, 0) };
+		content.dialogs = new DialogText[] { new DialogText { identifier = "dialog-Welcome", textEnglish = "dialog-Welcome", textFrench = "dialog-Welcome" } };
+		content.achievements = new AchievementInfo[] { new AchievementInfo { identifier = "skill_One" }, new AchievementInfo { identifier = "skill_Two" }, new AchievementInfo { identifier = "skill_Three" } };
+
+		((QuestManager)system.GetComponent(typeof(QuestManager))).quests = new Quest[] {
+			NewQuest("quest-Gate", QuestDisplay.Primary, Objective(QuestObjectiveType.CollectItem, "Key", 1), Objective(QuestObjectiveType.KillCreature, "Wolf", 3)),
+			NewQuest("quest-Herbs", QuestDisplay.Secondary, Objective(QuestObjectiveType.ExploreArea, "Grove", 1)) };
+
+		GUIManager gui = (GUIManager)system.GetComponent(typeof(GUIManager));
+		gui.hints = new HintData[] { NewHint("hint-Combat", true), NewHint("hint-Map", true), NewHint("hint-Door", false) };
+		gui.portraitHealth = Placeholders("portraitHealth", 11);
+		gui.portraitMana = Placeholders("portraitMana", 11);
+		gui.mapIcons = Placeholders("mapIcon", 3);
+		gui.mapIconsOn = Placeholders("mapIconOn", 3);
+		gui.statsExplications = Placeholders("statsExplications", 12);
+
+		// One map a level index, as GetAreaMap reads them; each is named when a MapReveal reveals it.
+		PlayerManager players = (PlayerManager)system.GetComponent(typeof(PlayerManager));
+		players.maps = new AreaMap[12];
+		for (int i = 0; i < players.maps.Length; i++)
+			players.maps[i] = new AreaMap();
+		// The player's own form, two forms and a passive one that draining unlocks.
+		players.transformations = new TransformationInfo[] {
+			NewForm("Dysan", "[Player]", true, NewAttack("Fireball", true), NewAttack("Shield", false)),
+			NewForm("Wolf", "Wolf", false, NewAttack("Bite", true)),
+			NewForm("Bear", "Bear", false) };
+		players.transformationsPassive = new TransformationInfo[] { NewForm("Rabbit", "Rabbit", false) };
+		// The player starts in the own form: its thumbnail for the HUD, its skill tree (which UpdateStatistics
+		// copies back into the form).
+		foreach (Statistics statistics in new Statistics[] { players.defaultDysan, players.playerStatistics })
+		{
+			statistics.thumbnail = "Dysan";
+			statistics.skillTree = players.transformations[0].skillTree;
+		}
+	}
+
+	static Item NewItem(string identifier, ItemType type, int consumeValue)
+	{
+		Item item = new Item { identifier = identifier, thumbnail = identifier, type = type, consumeValue = consumeValue };
+		item.identifiers[0] = item.identifiers[1] = item.descriptions[0] = item.descriptions[1] = identifier;
+		return item;
+	}
+
+	static Quest NewQuest(string identifier, QuestDisplay display, params QuestObjective[] objectives)
+	{
+		Quest quest = new Quest { identifier = identifier, displayName = identifier, displayCode = display, description = identifier + "-description", objectives = objectives };
+		quest.displayNames[0] = quest.displayNames[1] = identifier;
+		return quest;
+	}
+
+	static QuestObjective Objective(QuestObjectiveType type, string parameter, int required)
+	{
+		QuestObjective objective = new QuestObjective { objectiveType = type, objectiveParameter = parameter, valueRequired = required };
+		objective.objectiveDescriptions[0] = objective.objectiveDescriptions[1] = type + " " + parameter;
+		return objective;
+	}
+
+	static HintData NewHint(string identifier, bool helpful)
+	{
+		return new HintData { identifier = identifier, isHelpfulHint = helpful, hintEnglish = Placeholder(identifier), hintFrench = Placeholder(identifier + "-fr") };
+	}
+
+	static Texture2D[] Placeholders(string name, int count)
+	{
+		Texture2D[] textures = new Texture2D[count];
+		for (int i = 0; i < count; i++)
+			textures[i] = Placeholder(name + i);
+		return textures;
+	}
+
+	static Action NewAttack(string identifier, bool available)
+	{
+		Action attack = new Action(identifier) { available = available, thumbnail = identifier, manaCost = 10, damage = 12 };
+		attack.identifiers[0] = attack.identifiers[1] = identifier;
+		return attack;
+	}
+
+	// A form and its skill tree: the root pair of branch0 (a "%" node, then the first attack's icon), and one
+	// node in each branch, the first two teaching the form's attacks.
+	static TransformationInfo NewForm(string asset, string name, bool available, params Action[] attacks)
+	{
+		TransformationInfo form = new TransformationInfo { identifier = name, assetIdentifier = asset, available = available, attackSpecial = attacks, speedWalk = 1f, speedRun = 2f, jumpHeight = 20f };
+		form.identifiers[0] = form.identifiers[1] = name;
+		string first = attacks.Length > 0 ? attacks[0].identifier : "Focus 1";
+		string second = attacks.Length > 1 ? attacks[1].identifier : "Focus 2";
+		form.skillTree.branch0 = new SkillNode[] { NewSkill(asset + " %", "", available), NewSkill(first, first, available) };
+		form.skillTree.branch1 = new SkillNode[] { NewSkill(second, second, false) };
+		form.skillTree.branch2 = new SkillNode[] { NewSkill("Concentration", "", false) };
+		form.skillTree.branch3 = new SkillNode[] { NewSkill("Focus 3", "", false) };
+		return form;
+	}
+
+	static SkillNode NewSkill(string identifier, string teaches, bool enabled)
+	{
+		SkillNode node = new SkillNode { identifier = identifier, thumbnail = identifier, enabled = enabled, valueText = teaches };
+		node.skillType = teaches == "" ? SkillModifierType.DurationIncrease : SkillModifierType.LearnAbility;
+		node.identifiers[0] = node.identifiers[1] = node.descriptions[0] = node.descriptions[1] = identifier;
+		return node;
+	}
+}

@@ -1,0 +1,127 @@
+// The gameplay levels' script objects (level 11, the cut scene 3_CutScene_1, the character choice 4_Choice) and the
+// player's creature prefabs "Creatures/Dysan" and "Creatures/Dhaila", with the default player statistics the system
+// prefab holds. No geometry: the ground is the engine's plane y = 0.
+using System;
+using UnityEngine;
+
+public static partial class GameHost
+{
+	static readonly string[] PlayerClips = { "idle", "idlefight", "walk1", "run", "jump", "jumpwalk", "jumprun", "falling", "energize", "hurt1", "block", "grab", "death1", "unsheet", "falling2", "Falling_Choose", "dash", "ladderbottom", "laddercycle", "laddertop", "liftoff", "flight1", "flightcycle", "ledge", "grabidle", "idlerope", "walkrope" };
+
+	static partial void RegisterLevels(GameObject system)
+	{
+		PlayerManager players = (PlayerManager)system.GetComponent(typeof(PlayerManager));
+		players.defaultDysan = PlayerStatistics("Dysan");
+		players.playerStatistics = PlayerStatistics("Dysan");
+		CreatePlayerPrefab("Dysan");
+		CreatePlayerPrefab("Dhaila");
+
+		EngineHost.RegisterScene("11", CreateGameplayLevel);
+		EngineHost.RegisterScene("3_CutScene_1", delegate
+		{
+			CreateCamera();
+			Create("Cinematic", typeof(Cut_cinematic));
+		});
+		EngineHost.RegisterScene("4_Choice", delegate
+		{
+			CreateGameplayLevel();
+			CreatePlayer("Dysan");
+			foreach (string model in new string[] { "Dysan", "Dhaila" })
+			{
+				GameObject selector = new GameObject("Select" + model);
+				selector.AddComponent(typeof(BoxCollider));
+				selector.AddComponent(typeof(AudioSource));
+				AddClips(selector);
+				((CharacterSelect)selector.AddComponent(typeof(CharacterSelect))).model = model;
+			}
+		});
+	}
+
+	// What a gameplay level holds for the code: the camera (tagged MainCamera, with an AudioListener) and the target
+	// marker. The camera is SandBoxCamera, the receiver of every message the code sends it (FocusPlayer,
+	// MoveMaxDist, Initialize...), with the BlurEffect its pause turns on and CameraFX for the fades sent to it.
+	internal static void CreateGameplayLevel()
+	{
+		GameObject camera = CreateCamera();
+		Fill(camera.AddComponent(typeof(SandBoxCamera)));
+		((BlurEffect)camera.AddComponent(typeof(BlurEffect))).enabled = false;
+		Fill(camera.AddComponent(typeof(CameraFX)));
+		Create("PlayerTarget", typeof(PlayerTarget));
+	}
+
+	// A player standing in the scene, as 4_Choice holds one.
+	static GameObject CreatePlayer(string model)
+	{
+		GameObject player = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/" + model));
+		player.name = model;
+		player.tag = "Player";
+		UnityEngine.Object.Destroy(player.GetComponent(typeof(NPC)));
+		player.AddComponent(typeof(Player));
+		return player;
+	}
+
+	// A creature prefab: the NPC with its statistics, the controller, the animations the code plays (blank clips)
+	// and the "Suivi" point the camera follows.
+	static void CreatePlayerPrefab(string model)
+	{
+		GameObject prefab = EngineHost.NewPrefab("Creatures/" + model);
+		((CharacterController)prefab.AddComponent(typeof(CharacterController))).center = new Vector3(0f, 1f, 0f);
+		AddClips(prefab);
+		prefab.AddComponent(typeof(AudioSource));
+		NPC npc = (NPC)prefab.AddComponent(typeof(NPC));
+		npc.statistics = PlayerStatistics(model);
+		GameObject follow = new GameObject("Suivi");
+		follow.transform.parent = prefab.transform;
+		follow.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+		// The camera a ladder switches to (LadderCameraSwitch).
+		GameObject ladderCamera = new GameObject("LadderCamera");
+		ladderCamera.transform.parent = prefab.transform;
+		ladderCamera.transform.localPosition = new Vector3(0f, 2f, -4f);
+		ladderCamera.AddComponent(typeof(Camera));
+	}
+
+	static void AddClips(GameObject gameObject)
+	{
+		Animation animation = (Animation)gameObject.AddComponent(typeof(Animation));
+		foreach (string clip in PlayerClips)
+			animation.AddClip(new AnimationClip(clip, 1f), clip);
+		animation.clip = animation.GetClip("idle");
+	}
+
+	static Statistics PlayerStatistics(string model)
+	{
+		Statistics statistics = new Statistics();
+		statistics.identifier = model;
+		statistics.model = model;
+		statistics.attack = statistics.agility = statistics.vitality = statistics.magic = 3;
+		statistics.regeneration = 3f;
+		statistics.health = new Vector2(45f, 45f);
+		statistics.mana = new Vector2(75f, 75f);
+		statistics.manaCostPerSecond = 0f;
+		statistics.speedWalk = 1f;
+		statistics.speedRun = 2f;
+		statistics.jumpHeight = 20;
+		statistics.idleTimer = 10f;
+		statistics.idleAnims = new string[] { "idle" };
+		statistics.canFight = statistics.canRun = statistics.canJump = statistics.canClimb = statistics.canBlock = true;
+		statistics.canBalance = statistics.canPush = statistics.canHold = true;
+		statistics.speedClimb = 2f;
+		statistics.ladderOffset = new Vector2(0.5f, 1f);
+		statistics.objectOffset = new Vector3(0f, 1f, 1f);
+		return statistics;
+	}
+
+	// A new game as the menu starts one (CreateProfile, then StartGame), run until the player stands in level 11.
+	public static GameObject StartNewGame(string profile)
+	{
+		LevelManager levels = LevelManager.Get();
+		if (!levels.CreateProfile(profile))
+			return null;
+		levels.LoadProfile(profile);
+		levels.StartCoroutine(levels.StartGame(profile));
+		for (int i = 0; i < 600 && !(Application.loadedLevel == 11 && PlayerManager.GetObj() != null); i++)
+			EngineHost.Frame();
+		EngineHost.Wait(1.5f);
+		return PlayerManager.GetObj();
+	}
+}

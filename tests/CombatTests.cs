@@ -1,0 +1,315 @@
+using UnityEngine;
+using Xunit;
+using static GameSpecific;
+
+// Combat, creatures and growth in level 11: the player of a new game and the creatures placed around it.
+public class CombatTests
+{
+	static Player Start()
+	{
+		Play.Boot();
+		Assert.NotNull(GameHost.StartNewGame("K"));
+		Creature.meleesCount = 0; // the weapons' list, shared by the scenes, is looked up again
+		return PlayerManager.GetScript();
+	}
+
+	static NPC Spawn(string model, Vector3 position)
+	{
+		GameObject npc = (GameObject)Object.Instantiate(Resources.Load("Creatures/" + model), position, Quaternion.identity);
+		npc.name = model;
+		return (NPC)npc.GetComponent(typeof(NPC));
+	}
+
+	static void Press(KeyCode key, int frames = 1)
+	{
+		EngineHost.PressKey(key);
+		EngineHost.Frames(frames);
+	}
+
+	[Fact]
+	public void TargetingMarksTheNearestCreatureInFrontLocksItAndLetsItExpire()
+	{
+		Player player = Start();
+		GameObject marker = GameObject.Find("PlayerTarget");
+		NPC far = Spawn("Rabbit", player.transform.position + player.transform.forward * 9f);
+		NPC rabbit = Spawn("Rabbit", player.transform.position + player.transform.forward * 5f);
+		EngineHost.Frames(5);
+		Assert.Equal(rabbit.gameObject, player.targetObject);
+		Assert.Equal(rabbit.transform.position + Vector3.up * 3f, marker.transform.position);
+		Press(KeyCode.LeftAlt);
+		Assert.Equal(rabbit.gameObject, Player.lockedTarget);
+		Press(KeyCode.LeftAlt);
+		Assert.Null(Player.lockedTarget);
+		rabbit.transform.position += Vector3.right * 30f;
+		far.transform.position += Vector3.right * 30f;
+		EngineHost.Wait(4f);
+		Assert.Equal(rabbit.gameObject, player.targetObject);
+		EngineHost.Wait(1.5f);
+		Assert.Null(player.targetObject);
+		Assert.Equal(new Vector3(9999f, 9999f, 9999f), marker.transform.position);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DysansLightComboDashesToTheTargetAndHitsIt()
+	{
+		Player player = Start();
+		NPC wolf = Spawn("Wolf", player.transform.position + player.transform.forward * 6f);
+		wolf.statistics.attackOnSight = false;
+		EngineHost.Frames(3);
+		Press(OptionManager.Get().keyAttackLight);
+		EngineHost.Wait(1.5f);
+		Assert.True(Vector3.Distance(wolf.transform.position, player.transform.position) < 3f);
+		Assert.True(wolf.statistics.health.x < 45f);
+		Assert.False(player.statistics.attacking);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AFireballFliesToItsTargetAndACooldownHoldsTheNext()
+	{
+		Player player = Start();
+		NPC bear = Spawn("Bear", player.transform.position + player.transform.forward * 8f);
+		bear.statistics.attackOnSight = false;
+		EngineHost.Frames(3);
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1f);
+		Assert.Equal(33f, bear.statistics.health.x);
+		float mana = player.statistics.mana.x;
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1f);
+		Assert.Equal(33f, bear.statistics.health.x);
+		Assert.True(player.statistics.mana.x >= mana);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AKilledWolfGivesExperienceFiresItsEventAndCountsForTheQuest()
+	{
+		Player player = Start();
+		NPC wolf = Spawn("Wolf", player.transform.position + player.transform.forward * 8f);
+		wolf.statistics.health.x = 5f;
+		wolf.statistics.attackOnSight = false;
+		GameEvent killed = (GameEvent)new GameObject("OnWolf").AddComponent(typeof(GameEvent));
+		killed.data.identifier = "Killed_Wolf";
+		killed.data.executionRemaining = 1;
+		Quest quest = QuestManager.Get().quests[0];
+		quest.questState = QuestStatus.Active;
+		EngineHost.Frames(3);
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(4f);
+		Assert.True(wolf == null);
+		Assert.Equal(50, PlayerManager.Get().experience);
+		Assert.Equal(0, killed.data.executionRemaining);
+		Assert.Equal(1, quest.objectives[1].valueCurrent);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ThePlayerDiesAndWakesInTheDream()
+	{
+		Player player = Start();
+		player.LoseHealth(100f);
+		EngineHost.Wait(3f);
+		Assert.Equal("5_Dream", Application.loadedLevelName);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ExperienceRaisesLevelsWithPointsAndTheTenthUnlocksItsAchievement()
+	{
+		Start();
+		PlayerManager players = PlayerManager.Get();
+		int xp = 0;
+		for (int i = players.level; i < 10; i++)
+			xp += players.experienceTable[i];
+		int points = players.statPoints + 10 - players.level;
+		players.StartCoroutine(players.ReceiveExperience(xp));
+		EngineHost.Wait(3f);
+		Assert.Equal(10, players.level);
+		Assert.Equal(points, players.statPoints);
+		Assert.True(ContentManager.Get().GetAchievement("level_10").unlocked);
+		Assert.Contains(EngineHost.Drawn, t => t.Contains("level_10"));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheShieldTurnsHitsIntoManaAndAPotionFallsBackToTheOtherSize()
+	{
+		Player player = Start();
+		PlayerManager.Get().FinishCustomization();
+		player.statistics.agility = 0;
+		EngineHost.HoldKey(OptionManager.Get().keyBlock);
+		EngineHost.Frames(2);
+		Assert.True(player.statistics.blocking);
+		float mana = player.statistics.mana.x;
+		player.LoseHealth(10f);
+		Assert.Equal(45f, player.statistics.health.x);
+		Assert.True(player.statistics.mana.x <= mana - 10f);
+		EngineHost.ReleaseKey(OptionManager.Get().keyBlock);
+		EngineHost.Wait(1f);
+		Assert.False(player.statistics.blocking);
+
+		player.statistics.health.x = 30f;
+		PlayerManager.Get().inventory = new Item[] { new Item { identifier = "Full health potion", type = ItemType.PotionHealth, consumeValue = 100, quantity = 1 } };
+		Press(OptionManager.Get().keyPotionHealth);
+		EngineHost.Wait(2f);
+		Assert.Equal(45f, player.statistics.health.x);
+		Assert.Empty(PlayerManager.Get().inventory);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DrainingAWolfUnlocksItsFormAndAFullRageMeterStrikesAround()
+	{
+		Player player = Start();
+		PlayerManager.Get().FinishCustomization();
+		NPC wolf = Spawn("Wolf", player.transform.position + player.transform.forward * 3f);
+		wolf.statistics.attackOnSight = false;
+		EngineHost.Frames(3);
+		Press(OptionManager.Get().keyDrain);
+		EngineHost.Wait(2f);
+		Assert.True(PlayerManager.Get().transformations[1].available);
+
+		PlayerManager.Get().combatMeter = 100;
+		Press(OptionManager.Get().keyAction);
+		EngineHost.Wait(1f);
+		Assert.Equal(0, PlayerManager.Get().combatMeter);
+		Assert.Equal(15f, wolf.statistics.health.x);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheWolfFormTakesTheBodyCostsManaEachSecondAndRevertsOnItsTimer()
+	{
+		Player player = Start();
+		PlayerManager.Get().transformations[1].available = true;
+		PlayerManager.Get().transformation1 = 1;
+		Press(OptionManager.Get().keyTransform1);
+		EngineHost.Wait(2f);
+		Player wolf = PlayerManager.GetScript();
+		Assert.Equal("Wolf", wolf.statistics.model);
+		Assert.True(player == null);
+		Assert.Equal(1, PlayerManager.Get().transformationIndex);
+		wolf.statistics.regeneration = 0f;
+		float mana = wolf.statistics.mana.x;
+		EngineHost.Wait(3f);
+		Assert.True(wolf.statistics.mana.x <= mana - 2f);
+		EngineHost.Wait(70f);
+		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
+		Assert.Equal(0, PlayerManager.Get().transformationIndex);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AWolfSeesThePlayerComesAndBites()
+	{
+		Player player = Start();
+		player.statistics.agility = 0;
+		NPC wolf = Spawn("Wolf", player.transform.position + player.transform.forward * 8f);
+		EngineHost.Wait(6f);
+		Assert.True(wolf.statistics.fighting);
+		Assert.True(player.statistics.health.x < 45f);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheCompanionFollowsTeleportsBackAndFightsThePlayersTarget()
+	{
+		Player player = Start();
+		player.transform.position = new Vector3(5f, 0f, 5f); // the origin stands for "no waypoint"
+		Companion qwon = (Companion)((GameObject)Object.Instantiate(Resources.Load("Creatures/Qwon"), player.transform.position + Vector3.back * 20f, Quaternion.identity)).GetComponent(typeof(Companion));
+		EngineHost.Wait(4f);
+		Assert.True(Vector3.Distance(qwon.transform.position, player.transform.position) < 15f);
+		qwon.transform.position = player.transform.position + Vector3.back * 40f;
+		EngineHost.Wait(2f);
+		Assert.True(Vector3.Distance(qwon.transform.position, player.transform.position) < 35f);
+		player.transform.rotation = Quaternion.LookRotation(Vector3.right); // the fireball's line clear of the player
+		NPC bear = Spawn("Bear", player.transform.position + Vector3.right * 8f);
+		bear.statistics.attackOnSight = false;
+		EngineHost.Frames(3);
+		player.StartCoroutine(player.SetFighting(10f));
+		EngineHost.Wait(4f);
+		Assert.True(bear.statistics.health.x < 45f);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void DamageIgnoreAndLockdownModifiersHoldForTheirTimeThenExpire()
+	{
+		Player player = Start();
+		NPC rabbit = Spawn("Rabbit", player.transform.position + Vector3.right * 30f);
+		EngineHost.Frames(2);
+		rabbit.SendMessage("ApplyModifier", new StatisticModifier { statistic = StatisticList.DamageIgnore, modification = 50, completionTime = 2f });
+		rabbit.SendMessage("ApplyModifier", new StatisticModifier { statistic = StatisticList.Lockdown, completionTime = 1f });
+		rabbit.SendMessage("LoseHealth", 20f);
+		Assert.Equal(35f, rabbit.statistics.health.x);
+		Assert.NotEmpty(rabbit.statistics.lockdowns);
+		EngineHost.Wait(3f);
+		Assert.Empty(rabbit.statistics.lockdowns);
+		rabbit.SendMessage("LoseHealth", 10f);
+		Assert.Equal(25f, rabbit.statistics.health.x);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void BuyingSkillsSpendsPointsTeachesAttacksAndAFullTreeUnlocksItsAchievement()
+	{
+		Start();
+		PlayerManager players = PlayerManager.Get();
+		players.skillPoints = 3;
+		Action shield = players.transformations[0].attackSpecial[1];
+		Assert.False(shield.available);
+		players.AcquireSkill("Shield");
+		players.AcquireSkill("Shield");
+		Assert.True(shield.available);
+		Assert.Equal(2, players.skillPoints);
+		players.AcquireSkill("Concentration");
+		Assert.False(ContentManager.Get().GetAchievement("skill_One").unlocked);
+		players.AcquireSkill("Focus 3");
+		Assert.Equal(0, players.skillPoints);
+		Assert.True(ContentManager.Get().GetAchievement("skill_One").unlocked);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheIllnessForcesTheIllBodyAndTheCureTheHealthyOne()
+	{
+		Start();
+		DysanTransformer illness = (DysanTransformer)new GameObject("Illness").AddComponent(typeof(DysanTransformer));
+		illness.forceTransformation = true;
+		illness.MakeIll();
+		EngineHost.Wait(2f);
+		Assert.Equal("Dysan_ill", PlayerManager.GetScript().statistics.model);
+		Assert.Equal(1, ContentManager.Get().GetMemory("isIll"));
+		illness.MakeHealthy();
+		EngineHost.Wait(2f);
+		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ACurseConfusesAndBurnsItsTargetAndFearMakesItFlee()
+	{
+		Player player = Start();
+		NPC wolf = Spawn("Wolf", player.transform.position + player.transform.forward * 6f);
+		wolf.statistics.attackOnSight = false;
+		EngineHost.Frames(3);
+		player.statistics.attack1 = 3;
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1.5f);
+		Assert.False(wolf.statistics.canFight);
+		Assert.Equal(IdleMode.Wander, wolf.statistics.idleMode);
+		Assert.True(wolf.statistics.health.x < 45f);
+		EngineHost.Wait(5f);
+		Assert.True(wolf.statistics.canFight);
+
+		float distance = Vector3.Distance(wolf.transform.position, player.transform.position);
+		wolf.SendMessage("ApplyModifier", new StatisticModifier { statistic = StatisticList.Fear, completionTime = 1f });
+		EngineHost.Wait(0.5f);
+		Assert.True(Vector3.Distance(wolf.transform.position, player.transform.position) > distance + 2f);
+		EngineHost.Wait(1f);
+		Assert.Empty(wolf.statistics.lockdowns);
+		Play.NoErrors();
+	}
+}

@@ -1,0 +1,300 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Multiplayer over the Photon stand-in: the main menu's Multiplayer page, the lobby, rooms, the arena.
+public class NetworkTests
+{
+	static NetworkGUI Gui { get { return NetworkGUI.Get(); } }
+
+	// The lobby as the main menu's Multiplayer page leaves it: connected under the account's name.
+	static void Lobby(string name = "Alice")
+	{
+		Play.Boot();
+		PlayerAccount.Instance.Remember("username", name);
+		Application.LoadLevel("119_MultiplayerLobby");
+		EngineHost.Frames(5);
+	}
+
+	// This client hosts a room that Bob joins.
+	static PhotonPlayer RoomWithBob()
+	{
+		Lobby();
+		Play.Click("Create Game");
+		EngineHost.Frames(3);
+		PhotonPlayer bob = PhotonNetwork.SimulateJoin("Bob", NetworkGames.PlayerDefaultProperties());
+		bob.UpdateProperty("Team", 2);
+		EngineHost.Frames(2);
+		return bob;
+	}
+
+	// A room Bob created from his lobby (his game set its properties).
+	static Room BobsRoom()
+	{
+		Room room = PhotonNetwork.SimulateCreateRoom("Arena of Bob", "Bob");
+		NetworkGames.SetupDefaultGameProperties(room);
+		room.SetProperties(room.GetProperties());
+		EngineHost.Frames(2);
+		return room;
+	}
+
+	// The host enters the arena of the room's mode with Bob.
+	static PhotonPlayer Arena(string mode)
+	{
+		PhotonPlayer bob = RoomWithBob();
+		NetworkGames.SetupGame(NetworkManager.Game, mode);
+		NetworkManager.Game.UpdateProperty("GameMode", mode);
+		Play.Click("Enter World");
+		EngineHost.Frames(5);
+		return bob;
+	}
+
+	[Fact]
+	public void TheMultiplayerPageConnectsWithTheAccountNameAndALostConnectionGoesBackToTheMenu()
+	{
+		Play.Boot();
+		Application.LoadLevel("2_Menu");
+		EngineHost.Wait(2f);
+		EngineHost.SendMouse("MenuMultiplayer", "Up");
+		EngineHost.Wait(2f);
+		EngineHost.Type("Alice");
+		EngineHost.Frame();
+		Play.Click("iconConfirm");
+		EngineHost.Frames(5);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InLobby, NetworkManager.Status);
+		Assert.Contains("\tAlice", Play.Drawn);
+
+		PhotonNetwork.SimulateConnectionLost();
+		EngineHost.Frames(3);
+		Assert.Equal("2_Menu", Application.loadedLevelName);
+		Assert.Equal(PhotonNetwork.NetworkStatus.Offline, NetworkManager.Status);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AFailedConnectionStaysOfflineAndF8ConnectsAgain()
+	{
+		PhotonNetwork.serverAddress = "game.example.net:5055";
+		Lobby();
+		Assert.Equal(PhotonNetwork.NetworkStatus.Offline, NetworkManager.Status);
+		Assert.Equal(ConnectionState.Disconnected, PhotonNetwork.connectionState);
+		PhotonNetwork.serverAddress = "localhost:5055";
+		EngineHost.PressKey(KeyCode.F8);
+		EngineHost.Frames(3);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InLobby, NetworkManager.Status);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheLobbyListsRoomsRefreshesJoinsAndDisconnects()
+	{
+		Lobby();
+		BobsRoom();
+		Play.Click("refresh list [subtile reconnect]");
+		EngineHost.Wait(1.5f);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InLobby, NetworkManager.Status);
+		Play.Click("\tArena of Bob (1/8)");
+		EngineHost.Frames(3);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InRoom, NetworkManager.Status);
+		Assert.Equal("Bob", NetworkManager.Host.name);
+		Assert.True(Play.Drawn.Contains("\t[HOST] Bob"), Play.Drawn);
+		Play.Click("Disconnect");
+		EngineHost.Frames(5);
+		Assert.Equal("2_Menu", Application.loadedLevelName);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheRoomListsPlayersChatsAndTheHostSetsModeAndMapAndKicks()
+	{
+		PhotonPlayer bob = RoomWithBob();
+		string drawn = Play.Drawn;
+		Assert.Contains("Mode : Cooperation", drawn);
+		Assert.Contains("Map : Fortress", drawn);
+		Assert.Contains("Late : True", drawn);
+		Assert.Contains("\t[HOST] Alice", drawn);
+		Assert.Contains("\tBob", drawn);
+		Assert.Equal(1, NetworkManager.Player.GetProperty("Team"));
+
+		EngineHost.Type("hello");
+		EngineHost.Frame();
+		Play.Click("Send");
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "AddMessage", PhotonTargets.All, "hi Alice");
+		EngineHost.Frames(2);
+		Assert.Contains("Alice : hello", Gui.chat);
+		Assert.Contains("Bob : hi Alice", Gui.chat);
+		Assert.Contains("*** Alice has joined Team 1 ***", Gui.chat);
+
+		Play.Click(">");
+		Assert.Equal("Deathmatch", NetworkManager.Game.GetProperty("GameMode"));
+		Assert.Equal(10, NetworkManager.Game.GetProperty("GamePoints"));
+		Assert.Equal(true, NetworkManager.Game.GetProperty("PVPmode"));
+		Play.Click(">", 2);
+		Assert.Equal("Sewer", NetworkManager.Game.GetProperty("GameMap"));
+
+		Play.Click("Kick", 2);
+		EngineHost.Frames(2);
+		Assert.Equal(1, NetworkManager.Game.playerCount);
+		Assert.Contains("*** Bob has left the game. ***", Gui.chat);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void EnteringTheArenaSetsTheGameAndSpawnsThePlayerAtItsTeamsFlag()
+	{
+		Arena("Deathmatch");
+		Assert.Equal("120_MultiplayerArena-Fortress", Application.loadedLevelName);
+		Assert.True(GameManager.pvp);
+		Assert.Equal("Deathmatch", GameManager.gamemode);
+		Assert.True(GameManager.multiplayer);
+		Assert.Equal(true, NetworkManager.Game.GetProperty("IsRunning"));
+		Assert.IsType<double>(NetworkManager.Game.GetProperty("TimeStart"));
+		GameObject player = GameObject.FindWithTag("Player");
+		Assert.Equal(GameObject.Find("Flag-Team1").transform.position, player.transform.position);
+		Assert.NotNull(GameObject.Find("Flag-Team2(Clone)"));
+		Assert.Contains("Team 1 : 0/10", Play.Drawn);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AnAttackByRpcHurtsAndPushesAndADeathCountsForTheKillerThenThePlayerRespawns()
+	{
+		PhotonPlayer bob = Arena("Deathmatch");
+		GameObject mine = GameObject.FindWithTag("Player");
+		Player alice = mine.GetComponent<Player>();
+		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), Vector3.zero, Quaternion.identity);
+		EngineHost.Frames(2);
+		Assert.Equal("Remote", bobs.tag);
+		Vector3 before = mine.transform.position;
+		Hashtable attack = new Hashtable { { "targetIndex", NetworkManager.Player.ID }, { "target", NetworkManager.Get().GameObjectToID(mine) }, { "caster", NetworkManager.Get().GameObjectToID(bobs) },
+			{ "damage", 20f }, { "damageOverTime", new Vector3(5, 0.5f, 0.9f) }, { "pushback", new Vector3(0, 0, 5) }, { "pushup", 0 } };
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "NetworkAttack", PhotonTargets.All, attack);
+		EngineHost.Wait(1.5f);
+		Assert.InRange(alice.statistics.health.x, 15f, 20f);
+		Assert.Equal(bobs, alice.lastAttacker);
+		Assert.NotEqual(before, mine.transform.position);
+
+		attack["damage"] = 100f;
+		attack["damageOverTime"] = Vector3.zero;
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "NetworkAttack", PhotonTargets.All, attack);
+		EngineHost.Wait(1f);
+		Assert.Equal(1, bob.GetProperty("Kills"));
+		Assert.Equal(1, NetworkManager.Player.GetProperty("Deaths"));
+		Assert.Equal(1, NetworkManager.Game.GetProperty("Team2-Points"));
+		Assert.Contains("*** Player Alice has fallen! Brutally murdered by Bob. Team #2 gets a point (+1). ***", Gui.chat);
+		EngineHost.Wait(10f);
+		Assert.False(mine);
+		Assert.Equal(45f, GameObject.FindWithTag("Player").GetComponent<Player>().statistics.health.x);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void CapturedArtefactsScoreUpToTheGamesPointsAndTheEndReturnsEveryoneToTheLobby()
+	{
+		PhotonPlayer bob = Arena("Capture the Artefact");
+		Assert.NotNull(GameObject.Find("Artefact-Team2(Clone)"));
+		Hashtable captured = new Hashtable { { "event", "artefactcaptured" }, { "teamWin", 2 }, { "teamLose", 1 }, { "GameEvent", true } };
+		for (int i = 0; i < 3; i++)
+			PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "HandleEvent", PhotonTargets.MasterClient, captured);
+		EngineHost.Frames(3);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InRoom, NetworkManager.Status);
+		Assert.Equal(false, NetworkManager.Game.GetProperty("IsRunning"));
+		Assert.Single(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "TerminateGame");
+		Assert.Contains("*** Team #2 has won the game. Bow down before them or risk annihilation! ***", Gui.chat);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheHostClosesTheGameForEveryone()
+	{
+		Arena("Free-For-All");
+		Assert.Equal(1, NetworkManager.Player.GetProperty("Team"));
+		Play.Click("Close Game");
+		EngineHost.Frames(3);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Assert.Contains(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "TerminateGame");
+		Play.NoErrors();
+	}
+
+	// Joins Bob's room from the lobby and enters the arena that Bob starts.
+	static PhotonPlayer EnterBobsArena()
+	{
+		Play.Click("\tArena of Bob (1/8)");
+		EngineHost.Frames(3);
+		PhotonPlayer bob = NetworkManager.Host;
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "LoadScene", PhotonTargets.All, "120_MultiplayerArena-Fortress");
+		EngineHost.Frames(5);
+		Assert.Equal("120_MultiplayerArena-Fortress", Application.loadedLevelName);
+		return bob;
+	}
+
+	[Fact]
+	public void APlayerQuitsTheGameAndTheHostLeavingPassesTheMasterRole()
+	{
+		Lobby();
+		BobsRoom();
+		EnterBobsArena();
+		Assert.False(GameManager.host);
+		Play.Click("Quit Game");
+		EngineHost.Frames(3);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InLobby, NetworkManager.Status);
+		Assert.Null(NetworkManager.Game);
+
+		PhotonPlayer bob = EnterBobsArena();
+		PhotonNetwork.SimulateLeave(bob);
+		EngineHost.Frames(2);
+		Assert.True(GameManager.host);
+		Assert.Equal(NetworkManager.Player, NetworkManager.Host);
+		Assert.Contains("Close Game", Play.Drawn);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheNetworkTransformationTakesOnlyAnUnlockedCreature()
+	{
+		Arena("Cooperation");
+		PlayerManager.Get().transformations = new[] { new GameSpecific.TransformationInfo { available = true }, new GameSpecific.TransformationInfo(), new GameSpecific.TransformationInfo { available = true } };
+		GameObject dysan = GameObject.FindWithTag("Player");
+		NetworkActions.Get().TransformInto(1);
+		EngineHost.Wait(1f);
+		Assert.Equal(dysan, GameObject.FindWithTag("Player"));
+		NetworkActions.Get().TransformInto(2);
+		EngineHost.Wait(1f);
+		Assert.False(dysan);
+		Assert.StartsWith("Qwon", GameObject.FindWithTag("Player").name);
+		Assert.Equal(2, PlayerManager.Get().transformationIndex);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheSyncComponentsWriteTheirStateAndMoveTheRemoteCopyBetweenStates()
+	{
+		PhotonPlayer bob = Arena("Cooperation");
+		NetworkPlayerSync mine = GameObject.FindWithTag("Player").GetComponent<NetworkPlayerSync>();
+		PhotonStream written = new PhotonStream(true, null);
+		mine.OnPhotonSerializeView(written, null);
+		Assert.Equal(new object[] { "idle1", mine.transform.position, mine.transform.rotation, new Vector2(45, 45), new Vector2(75, 75), true, -1 }, written.ToArray());
+
+		GameObject copy = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), Vector3.zero, Quaternion.identity);
+		EngineHost.Frames(3);
+		PhotonView view = copy.GetComponent<PhotonView>();
+		for (int i = 0; i <= 10; i++)
+		{
+			PhotonNetwork.SimulateSerialize(view, "run", new Vector3(i, 0, 0), Quaternion.identity, new Vector2(80, 100), new Vector2(50, 100), true, -1);
+			EngineHost.Wait(0.1f);
+		}
+		EngineHost.Wait(1f);
+		Assert.InRange(copy.transform.position.x, 8f, 10.5f);
+		Assert.Equal(80f, copy.GetComponent<CreatureStats>().health.x);
+
+		GameObject creature = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Creature"), Vector3.zero, Quaternion.identity);
+		PhotonNetwork.SimulateSerialize(creature.GetComponent<PhotonView>(), new Vector3(3, 0, 0), Quaternion.identity);
+		EngineHost.Wait(1f);
+		Assert.InRange(creature.transform.position.x, 2.9f, 3f);
+		Play.NoErrors();
+	}
+}
