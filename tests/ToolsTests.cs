@@ -77,7 +77,9 @@ public class ToolsTests : IDisposable
 		string traductions = Application.dataPath + "/$Traductions/";
 		Directory.CreateDirectory(traductions);
 		TextWriter writer = Add<TextWriter>();
-		Menu(writer, "Save Other Dialogs");
+		Menu(writer, "Save All");
+		foreach (string file in new[] { writer.fileItem, writer.fileDialog, writer.fileAchievement, writer.fileQuest, writer.fileTransformation, writer.fileSkillNode })
+			Assert.NotEqual(string.Empty, File.ReadAllText(traductions + file));
 		string first = File.ReadAllText(traductions + "DialogOther.txt");
 		Assert.Contains("splash-Play\nsplash-Play\nsplash-Play\n", first);
 		Menu(writer, "Save Other Dialogs");
