@@ -1,4 +1,4 @@
-// Combat's prefabs and data: the spells the actions spawn ("Spells/…": a projectile, an area, an instant cast),
+// Combat's prefabs and data: the spells the actions spawn ("Spells/…": a projectile, areas (a shockwave, a bite), instant casts),
 // the effects the content manager spawns (shield, impacts, falls), the NPC creatures ("Creatures/…": the forms
 // Wolf, Bear, Rabbit, the companion Qwon, the ill Dysan), the attacks of the forms and the player's combos,
 // the weapon gizmo and dash effect of the player's bodies, the rage attack and the achievements of growth.
@@ -29,7 +29,7 @@ public static partial class GameHost
 		fireball.speed = 20f;
 		fireball.trackTarget = fireball.collisionDestroy = fireball.impactEffect = true;
 		Spell("Spells/Shockwave", typeof(AreaOfEffect), 0.5f, 6f);
-		Spell("Spells/Bite", typeof(AreaOfEffect), 0.3f, 1.5f);
+		Spell("Spells/Bite", typeof(AreaOfEffect), 0.3f, 2f);
 		Spell("Spells/drain", typeof(InstantCast), 1f, 0f);
 		Spell("Spells/Curse", typeof(InstantCast), 1f, 0f);
 
@@ -140,7 +140,7 @@ public static partial class GameHost
 			action.modifierTarget = new StatisticModifier[] { new StatisticModifier { statistic = StatisticList.Confuse, completionTime = 5f } };
 		}
 		else if (action.identifier != "Fireball")
-			return Bite(Melee(action.identifier, ActionType.Special, action));
+			return action.identifier == "Bite" ? Bite(Melee("Bite", ActionType.Special, action)) : Melee(action.identifier, ActionType.Special, action);
 		else
 		{
 			action.instantiateModel = "Fireball";
@@ -175,7 +175,7 @@ public static partial class GameHost
 	{
 		bite.meleeGizmos = new string[0];
 		bite.instantiateModel = "Bite";
-		bite.instantiateOffset = new Vector3(0f, 1f, 1.2f);
+		bite.instantiateOffset = new Vector3(0f, 1f, 1.5f);
 		return bite;
 	}
 

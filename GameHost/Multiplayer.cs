@@ -16,12 +16,25 @@ public static partial class GameHost
 			flags[i] = NetworkPrefab("Multiplayer/Flag-Team" + (i + 1));
 		GameObject[] bombs = { NetworkPrefab("Multiplayer/Bomb-Team1"), NetworkPrefab("Multiplayer/Bomb-Team2") };
 		GameObject[] artefacts = { NetworkPrefab("Multiplayer/Artefact-Team1"), NetworkPrefab("Multiplayer/Artefact-Team2") };
+		for (int i = 0; i < flags.Length; i++)
+			((BoxCollider)flags[i].AddComponent(typeof(BoxCollider))).isTrigger = true;
+		for (int i = 0; i < artefacts.Length; i++)
+		{
+			((BoxCollider)artefacts[i].AddComponent(typeof(BoxCollider))).isTrigger = true;
+			((Rigidbody)artefacts[i].AddComponent(typeof(Rigidbody))).isKinematic = true;
+			((NetworkArtefact)artefacts[i].AddComponent(typeof(NetworkArtefact))).team = i + 1;
+		}
 		GameObject flagNeutral = NetworkPrefab("Multiplayer/Flag-Neutral");
 		GameObject effect = NetworkPrefab("Multiplayer/Transformation");
 		GameObject enemy = NetworkPrefab("Multiplayer/Creature");
 		((Creature)enemy.AddComponent(typeof(Creature))).statistics.health = new Vector2(100, 100);
 		PhotonView enemyView = (PhotonView)enemy.GetComponent(typeof(PhotonView));
 		enemyView.observed = enemy.AddComponent(typeof(NetworkSync));
+
+		// The spells and effects that NetworkActions spawns online (combat's prefabs, registered before these).
+		foreach (string path in new string[] { "Spells/Fireball", "Spells/Shockwave", "Spells/Bite", "Spells/drain", "Spells/Curse", "Effects/Shield", "Effects/Impact" })
+			if (((GameObject)Resources.Load(path)).GetComponent(typeof(PhotonView)) == null)
+				((GameObject)Resources.Load(path)).AddComponent(typeof(PhotonView));
 
 		EngineHost.RegisterScene("119_MultiplayerLobby", delegate
 		{
@@ -75,7 +88,8 @@ public static partial class GameHost
 	}
 
 	// A player's creature as the network makes it: the Player with the player's default statistics, its
-	// controller, animations and camera target ("Suivi"), its state sent by NetworkPlayerSync.
+	// controller, animations, and what combat arms on the player's bodies (clips, weapon, camera target "Suivi"),
+	// its state sent by NetworkPlayerSync.
 	static GameObject NetworkCreature(string name)
 	{
 		GameObject prefab = NetworkPrefab("Multiplayer/" + name);
@@ -84,7 +98,7 @@ public static partial class GameHost
 		prefab.AddComponent(typeof(AudioListener));
 		((Player)Fill(prefab.AddComponent(typeof(Player)))).statistics = PlayerStatistics(name);
 		((PhotonView)prefab.GetComponent(typeof(PhotonView))).observed = Fill(prefab.AddComponent(typeof(NetworkPlayerSync)));
-		new GameObject("Suivi").transform.parent = prefab.transform;
+		ArmBody(prefab, true);
 		return prefab;
 	}
 }

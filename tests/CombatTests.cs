@@ -66,11 +66,11 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void AFireballFliesToItsTargetAndACooldownHoldsTheNext()
+	public void AFireballFliesToItsTargetWhileCooldownManaAndRangeHoldTheNext()
 	{
 		Player player = Start();
 		NPC bear = Spawn("Bear", player.transform.position + player.transform.forward * 8f);
-		bear.statistics.attackOnSight = false;
+		bear.statistics.canFight = false;
 		EngineHost.Frames(3);
 		Press(OptionManager.Get().keyAttack1);
 		EngineHost.Wait(1f);
@@ -80,6 +80,16 @@ public class CombatTests
 		EngineHost.Wait(1f);
 		Assert.Equal(33f, bear.statistics.health.x);
 		Assert.True(player.statistics.mana.x >= mana);
+		player.statistics.mana.x = 5f;
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1f);
+		Assert.Equal(33f, bear.statistics.health.x);
+		player.statistics.mana.x = 75f;
+		bear.transform.position += player.transform.forward * 16f;
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(2f);
+		Assert.Equal(33f, bear.statistics.health.x);
+		Assert.Equal(bear.gameObject, player.targetObject);
 		Play.NoErrors();
 	}
 
@@ -134,7 +144,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void TheShieldTurnsHitsIntoManaAndAPotionFallsBackToTheOtherSize()
+	public void TheShieldTurnsHitsIntoManaAParryVoidsThemAndAPotionFallsBackToTheOtherSize()
 	{
 		Player player = Start();
 		PlayerManager.Get().FinishCustomization();
@@ -149,6 +159,11 @@ public class CombatTests
 		EngineHost.ReleaseKey(OptionManager.Get().keyBlock);
 		EngineHost.Wait(1f);
 		Assert.False(player.statistics.blocking);
+		player.statistics.agility = 120;
+		mana = player.statistics.mana.x;
+		player.LoseHealth(10f);
+		Assert.Equal(45f, player.statistics.health.x);
+		Assert.Equal(mana, player.statistics.mana.x);
 
 		player.statistics.health.x = 30f;
 		PlayerManager.Get().inventory = new Item[] { new Item { identifier = "Full health potion", type = ItemType.PotionHealth, consumeValue = 100, quantity = 1 } };
@@ -180,7 +195,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void TheWolfFormTakesTheBodyCostsManaEachSecondAndRevertsOnItsTimer()
+	public void TheWolfFormTakesTheBodyBitesCostsManaEachSecondAndRevertsOnItsTimer()
 	{
 		Player player = Start();
 		PlayerManager.Get().transformations[1].available = true;
@@ -195,6 +210,12 @@ public class CombatTests
 		float mana = wolf.statistics.mana.x;
 		EngineHost.Wait(3f);
 		Assert.True(wolf.statistics.mana.x <= mana - 2f);
+		NPC bear = Spawn("Bear", wolf.transform.position + wolf.transform.forward * 2.8f);
+		bear.statistics.canFight = false;
+		EngineHost.Frames(3);
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1f);
+		Assert.True(bear.statistics.health.x < 45f);
 		EngineHost.Wait(70f);
 		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
 		Assert.Equal(0, PlayerManager.Get().transformationIndex);
@@ -235,7 +256,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void DamageIgnoreAndLockdownModifiersHoldForTheirTimeThenExpire()
+	public void DamageIgnoreAndLockdownModifiersHoldForTheirTimeThenExpireAndHealingRestores()
 	{
 		Player player = Start();
 		NPC rabbit = Spawn("Rabbit", player.transform.position + Vector3.right * 30f);
@@ -249,6 +270,9 @@ public class CombatTests
 		Assert.Empty(rabbit.statistics.lockdowns);
 		rabbit.SendMessage("LoseHealth", 10f);
 		Assert.Equal(25f, rabbit.statistics.health.x);
+		rabbit.SendMessage("ApplyModifier", new StatisticModifier { statistic = StatisticList.Heal, modification = 100, completionTime = 1f });
+		EngineHost.Wait(3f);
+		Assert.Equal(45f, rabbit.statistics.health.x);
 		Play.NoErrors();
 	}
 
@@ -310,6 +334,71 @@ public class CombatTests
 		Assert.True(Vector3.Distance(wolf.transform.position, player.transform.position) > distance + 2f);
 		EngineHost.Wait(1f);
 		Assert.Empty(wolf.statistics.lockdowns);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AStrongBlowOnATargetDummyRelaysItsDamageAndWarnsTheSentry()
+	{
+		Player player = Start();
+		GameObject dummy = new GameObject("Dummy");
+		dummy.transform.position = player.transform.position + player.transform.forward * 6f + Vector3.up;
+		dummy.AddComponent(typeof(BoxCollider));
+		((Rigidbody)dummy.AddComponent(typeof(Rigidbody))).isKinematic = true;
+		((TargetMarker)dummy.AddComponent(typeof(TargetMarker))).attackable = true;
+		GameObject body = new GameObject("DummyBody");
+		TargetDummy target = (TargetDummy)body.AddComponent(typeof(TargetDummy));
+		target.health = new Vector2(20f, 20f);
+		target.hurtEvent = "DummyHurt";
+		((AttackRelay)dummy.AddComponent(typeof(AttackRelay))).target = body;
+		((EventOnDamage)dummy.AddComponent(typeof(EventOnDamage))).eventIdentifier = "DummyStruck";
+		((AttackSentry)dummy.AddComponent(typeof(AttackSentry))).targets = new string[] { "Wolf" };
+		NPC wolf = Spawn("Wolf", player.transform.position + Vector3.right * 30f);
+		wolf.statistics.attackOnSight = false;
+		GameEvent hurt = (GameEvent)new GameObject("OnHurt").AddComponent(typeof(GameEvent));
+		hurt.data.identifier = "DummyHurt";
+		hurt.data.executionRemaining = 1;
+		GameEvent struck = (GameEvent)new GameObject("OnStruck").AddComponent(typeof(GameEvent));
+		struck.data.identifier = "DummyStruck";
+		struck.data.executionRemaining = 1;
+		EngineHost.Frames(3);
+		Assert.Equal(dummy, player.targetObject);
+		Press(OptionManager.Get().keyAttackStrong);
+		EngineHost.Wait(1.5f);
+		Assert.True(target.health.x < 20f);
+		Assert.Equal(0, hurt.data.executionRemaining);
+		Assert.Equal(0, struck.data.executionRemaining);
+		Assert.True(wolf.statistics.attackOnSight);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AnNpcWalksItsWaypointsAndSleepsFarFromThePlayer()
+	{
+		Player player = Start();
+		NPC near = Spawn("Rabbit", player.transform.position + Vector3.right * 10f);
+		near.statistics.idleMode = IdleMode.Waypoint;
+		near.statistics.waypointMode = WaypointMode.OneWay;
+		near.statistics.waypoints = new Waypoint[] { new Waypoint { waypoint = near.transform.position + Vector3.forward * 6f }, new Waypoint { waypoint = near.transform.position + Vector3.forward * 6f + Vector3.right * 6f } };
+		NPC far = Spawn("Rabbit", player.transform.position + Vector3.right * 200f);
+		far.statistics.idleMode = IdleMode.Wander;
+		Vector3 farStart = far.transform.position;
+		EngineHost.Wait(12f);
+		Assert.True(Vector3.Distance(near.transform.position, near.statistics.waypoints[1].waypoint) < 2f);
+		Assert.Equal(farStart, far.transform.position);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ABearShortOfManaForItsShockwaveChoosesItsBite()
+	{
+		Player player = Start();
+		player.statistics.agility = 0;
+		NPC bear = Spawn("Bear", player.transform.position + player.transform.forward * 6f);
+		bear.statistics.mana.x = 10f;
+		EngineHost.Wait(6f);
+		Assert.True(player.statistics.health.x < 45f);
+		Assert.Equal(10f, bear.statistics.mana.x);
 		Play.NoErrors();
 	}
 }

@@ -208,6 +208,64 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void WhenTheDurationIsOverTheGameEndsOnce()
+	{
+		Arena("Deathmatch");
+		NetworkManager.Game.UpdateProperty("Duration", 1);
+		EngineHost.Wait(2f);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Assert.Equal(false, NetworkManager.Game.GetProperty("IsRunning"));
+		Assert.Single(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "TerminateGame");
+		Assert.Contains("*** game is finished,1 has elapsed. ***", Gui.chat);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ANetworkSpellIsSpawnedForAllAndItsHitIsSentToTheTargetsOwner()
+	{
+		PhotonPlayer bob = Arena("Deathmatch");
+		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
+		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), new Vector3(0, 0, 30), Quaternion.identity);
+		EngineHost.Frames(2);
+		alice.targetObject = bobs;
+		alice.StartCoroutine(alice.ExecuteAction(PlayerManager.Get().defaultDysan.actions.First(a => a.identifier == "Fireball")));
+		EngineHost.Wait(3f);
+		Assert.Contains(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "ParentObject");
+		Hashtable hit = (Hashtable)PhotonNetwork.networkingPeer.sentRpcs.Single(rpc => rpc.method == "NetworkAttack").parameters[0];
+		Assert.Equal(bob.ID, hit["targetIndex"]);
+		Assert.Equal(NetworkManager.Get().GameObjectToID(bobs), hit["target"]);
+		Assert.Equal(NetworkManager.Get().GameObjectToID(alice.gameObject), hit["caster"]);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void APlayerCarriesTheOtherTeamsArtefactToItsFlagAndDropsItWhenKilled()
+	{
+		Arena("Capture the Artefact");
+		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
+		Transform artefact = GameObject.Find("Artefact-Team2(Clone)").transform;
+		Vector3 home = artefact.position;
+		alice.transform.position = GameObject.Find("Artefact-Team1(Clone)").transform.position;
+		Assert.Equal(false, NetworkManager.Player.GetProperty("HoldArtefact"));
+		alice.transform.position = home;
+		Assert.Equal(true, NetworkManager.Player.GetProperty("HoldArtefact"));
+		alice.transform.position = GameObject.Find("Flag-Team1(Clone)").transform.position;
+		EngineHost.Frames(2);
+		Assert.Equal(1, NetworkManager.Game.GetProperty("Team1-Points"));
+		Assert.Equal(1, NetworkManager.Player.GetProperty("ArtifactCaptured"));
+		Assert.Equal(home, artefact.position);
+		Assert.Contains("*** Oh noes! Team #2's artefact has been stolen! Blame Team #1 for that heineous crime... ***", Gui.chat);
+
+		alice.transform.position = home + new Vector3(0, 0, 10);
+		alice.transform.position = home;
+		alice.StartCoroutine(alice.Die());
+		EngineHost.Wait(1f);
+		Assert.Equal(false, NetworkManager.Player.GetProperty("HoldArtefact"));
+		Assert.Null(artefact.parent);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheHostClosesTheGameForEveryone()
 	{
 		Arena("Free-For-All");

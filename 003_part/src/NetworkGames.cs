@@ -300,6 +300,9 @@ public class NetworkGames : Photon.MonoBehaviour {
 
         string killerName = (killer == null) ? "_unknown_" : killer.GetComponent<CreatureStats>().player.name;
         string victimName = victim.GetComponent<CreatureStats>().player.name;
+        if (killer == null) {
+            return; // a fall without an attacker scores no kill
+        }
 
         int currentPlayerKill = (int) killer.GetComponent<CreatureStats>().player.GetProperty("Kills");
         killer.GetComponent<CreatureStats>().player.UpdateProperty("Kills", currentPlayerKill+1);

@@ -530,6 +530,14 @@ public class Player : Creature
 
     }
 
+    // Online, the artefact the player carries stays where the player fell (also in the properties Die sends).
+    public virtual void DropArtefact()
+    {
+        foreach (NetworkArtefact artefact in GetComponentsInChildren<NetworkArtefact>())
+            artefact.Drop();
+        multiplayerProperties["HoldArtefact"] = false;
+    }
+
     public override IEnumerator Die ()
     {
 
@@ -575,7 +583,7 @@ public class Player : Creature
 
             statistics.health.x = 0;
 
-            SendMessage("DropArtefact", SendMessageOptions.DontRequireReceiver);
+            SendMessage("DropArtefact");
 
             GameObject obj = new GameObject("Text-Dead");
             obj.transform.position = Vector3.zero;
