@@ -401,4 +401,39 @@ public class CombatTests
 		Assert.Equal(10f, bear.statistics.mana.x);
 		Play.NoErrors();
 	}
+
+	[Fact]
+	public void WolvesCrowdingThePlayerTakeTurnsParrying()
+	{
+		Player player = Start();
+		player.statistics.agility = 120; // the player parries every bite, so the fight lasts
+		NPC[] wolves = { Spawn("Wolf", player.transform.position + Vector3.right * 2.5f), Spawn("Wolf", player.transform.position + Vector3.left * 2.5f), Spawn("Wolf", player.transform.position + Vector3.forward * 2.5f) };
+		bool[] parried = new bool[3];
+		for (int frame = 0; frame < 300; frame++)
+		{
+			EngineHost.Frame();
+			for (int i = 0; i < 3; i++)
+				parried[i] |= wolves[i].animation.IsPlaying("parade") && System.Array.Exists(wolves[i].statistics.lockdowns, l => l.identifier == "Parade");
+		}
+		Assert.All(parried, Assert.True);
+		Assert.Equal(45f, player.statistics.health.x);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheBaseFormKeyBringsDysanBack()
+	{
+		Start();
+		PlayerManager.Get().transformations[1].available = true;
+		PlayerManager.Get().transformation1 = 1;
+		Press(OptionManager.Get().keyTransform1);
+		EngineHost.Wait(2f);
+		Assert.Equal("Wolf", PlayerManager.GetScript().statistics.model);
+		Press(OptionManager.Get().keyTransform0);
+		EngineHost.Wait(2f);
+		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
+		Assert.Equal(0, PlayerManager.Get().transformationIndex);
+		Assert.NotEmpty(PlayerManager.GetScript().statistics.attackLight);
+		Play.NoErrors();
+	}
 }
