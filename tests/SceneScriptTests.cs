@@ -576,7 +576,9 @@ public class SceneScriptTests
 		under.eventIdentifierExit = "surface";
 		GameEvent dive = Event("dive"), surface = Event("surface");
 		GameObject reactor = Box("Reactor", new Vector3(30f, 50f, 0f), true, false);
-		reactor.AddComponent<canReact>().creature = new GameObject("Rat");
+		GameObject rat = new GameObject("Rat");
+		beta_Ai ai = rat.AddComponent<beta_Ai>();
+		reactor.AddComponent<canReact>().creature = rat;
 		GameObject mover = Box("Player", new Vector3(0f, 60f, 0f), false, true);
 		mover.layer = 4;
 		foreach (float x in new float[] { 0f, 10f, 20f, 30f, 40f })
@@ -585,6 +587,7 @@ public class SceneScriptTests
 			EngineHost.Frame();
 		}
 		EngineHost.Wait(1.5f);
+		Assert.True(ai.canReact);
 		Assert.True(ball.audio.isPlaying);
 		Assert.Equal("zap", blocker.audio.clip.name);
 		Assert.True(blocker.audio.isPlaying);
@@ -656,4 +659,10 @@ public class SceneScriptTests
 		Assert.Equal(1f, AudioListener.volume);
 		Play.NoErrors();
 	}
+}
+
+// The creature's AI script that canReact reaches by name; it is not among these parts.
+public class beta_Ai : MonoBehaviour
+{
+	public bool canReact;
 }

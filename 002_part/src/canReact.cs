@@ -11,9 +11,8 @@ public class canReact : MonoBehaviour {
 	public virtual IEnumerator  OnTriggerEnter (Collider other ){
 		yield return new WaitForSeconds (1);
 		// beta_Ai is reached by name and reflection. canReact is set one second after the call, as
-		// a property or a field; a creature without beta_Ai (not among these scripts) is left as it is.
+		// a property or a field.
 		Component ai = creature.GetComponent("beta_Ai");
-		if (!ai) yield break;
 		System.Reflection.PropertyInfo reactProperty = ai.GetType().GetProperty("canReact");
 		if (reactProperty != null) reactProperty.SetValue(ai, true, null);
 		else ai.GetType().GetField("canReact").SetValue(ai, true);

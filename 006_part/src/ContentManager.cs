@@ -262,7 +262,7 @@ public class ContentManager : MonoBehaviour
 
 	/// <summary>
 	/// location indexes PlayerManager.maps as GetAreaMap's level index does. The area takes its
-	/// name, and its map texture, from the text "area-" + location, and its map then opens.
+	/// name, and so its map texture, from the text "area-" + location; the map key can then open it.
 	/// </summary>
 	public virtual void RevealMap(int location)
 	{

@@ -716,7 +716,7 @@ public class Creature : MonoBehaviour
 		if (!ladder || !statistics.climbing)
 			return;
 		
-		// The target heights are cached once per climb; -1 means not yet looked up.
+		// The target height is cached once per climb; -1 means not yet looked up.
 		if (ladderGoBuffer == -1)
 			ladderGoBuffer = ladder.transform.Find("LadderTop").position.y;
 

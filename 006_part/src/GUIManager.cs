@@ -201,8 +201,8 @@ using System.Text.RegularExpressions;
             else
             {
                 HandleMessage();
-                // 0_Black Or 1_Splash Or 2_Menu Or 3_CutScene_1 Or 5_Dream; 4_Choice is not one of them, as its initial customization is drawn here.
-                if (Application.loadedLevelName != "0_Black" && Application.loadedLevelName != "1_Splash" && Application.loadedLevelName != "2_Menu" && Application.loadedLevelName != "3_CutScene_1" && Application.loadedLevelName != "5_Dream" && Application.loadedLevelName != "119_MultiplayerLobby" && Application.loadedLevelName != "25_Loading")
+                // 0_Black Or 1_Splash Or 2_Menu Or 3_CutScene_1 Or 4_Intro Or 5_Dream.
+                if (Application.loadedLevelName != "0_Black" && Application.loadedLevelName != "1_Splash" && Application.loadedLevelName != "2_Menu" && Application.loadedLevelName != "3_CutScene_1" && Application.loadedLevelName != "4_Intro" && Application.loadedLevelName != "5_Dream" && Application.loadedLevelName != "119_MultiplayerLobby" && Application.loadedLevelName != "25_Loading")
                 {
                     if (!GameManager.multiplayer && combo) GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(49, 36, 4.5f, 8), comboImg);
                     ShowCustomization();

@@ -836,6 +836,7 @@ public class Player : Creature
 
         float size = camera ? 1 : 2;
         RaycastHit[] raycasts = Physics.SphereCastAll(ray, size, statistics.rangeMaximum);
+
         // The hits come in no set order and the last valid one is kept: farthest first, so the nearest wins.
         Array.Sort(raycasts, (a, b) => b.distance.CompareTo(a.distance));
 
