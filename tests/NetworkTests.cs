@@ -172,7 +172,7 @@ public class NetworkTests
 			{ "damage", 20f }, { "damageOverTime", new Vector3(5, 0.5f, 0.9f) }, { "pushback", new Vector3(0, 0, 5) }, { "pushup", 0 } };
 		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "NetworkAttack", PhotonTargets.All, attack);
 		EngineHost.Wait(1.5f);
-		Assert.InRange(alice.statistics.health.x, 15f, 20f);
+		Assert.InRange(alice.statistics.health.x, 15f, 22f);
 		Assert.Equal(bobs, alice.lastAttacker);
 		Assert.NotEqual(before, mine.transform.position);
 

@@ -17,6 +17,8 @@ static class Play
 		EngineHost.PrefsFile = Path.Combine(Data, "playerprefs.txt");
 		PhotonNetwork.Reset();
 		GameManager.paused = GameManager.map = false;
+		// Chances (parries, damage rolls) repeat from run to run.
+		UnityEngine.Random.seed = 1;
 		GameHost.Setup();
 		EngineHost.LoadLevel(scene);
 		EngineHost.Frames(2);
