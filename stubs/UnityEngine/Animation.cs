@@ -144,7 +144,6 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
 		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
 		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
-		public int GetClipCount() { return states.Count; }
 
 		public AnimationClip GetClip(string name)
 		{

@@ -104,8 +104,6 @@ namespace UnityEngine
 			File.WriteAllLines(EngineHost.PrefsFile, lines.ToArray());
 		}
 		public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs().Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs().Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
@@ -140,6 +138,5 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public static Object[] LoadAll(string path, Type systemTypeInstance) { return Array.FindAll(LoadAll(path), o => systemTypeInstance.IsInstanceOfType(o)); }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 	}
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 		// Asleep when put to sleep, or when nothing moves it (nothing is simulated).
 		public bool IsSleeping() { return asleep || (velocity.sqrMagnitude < sleepSpeed * sleepSpeed && angularVelocity.sqrMagnitude < sleepSpeed * sleepSpeed); }
 		public void Sleep() { asleep = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { asleep = false; }
 
 		Vector3 Change(Vector3 force, ForceMode mode)
 		{
@@ -56,7 +55,6 @@ namespace UnityEngine
 		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) { angularVelocity += Change(torque, mode); asleep = false; } }
-		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque)); }
 
 		// A push away from the centre, weaker with distance, none beyond the radius.
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
@@ -71,8 +69,6 @@ namespace UnityEngine
 			AddForce((dist > 0f ? d / dist : Vector3.up) * explosionForce * scale, mode);
 		}
 
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 	}
 
 	public struct RaycastHit

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { name = other.name; font = other.font; fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; }
 		public static implicit operator GUIStyle(string styleName) { return GUI.skin.GetStyle(styleName); }
-		public Vector2 CalcSize(GUIContent content) { return new Vector2(8f * (content.text ?? "").Length, 20f); }
 	}
 
 	public class GUISkin : Object
@@ -261,12 +260,6 @@ namespace UnityEngine
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption { width = width }; }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption { height = height }; }
-		public static GUILayoutOption MinWidth(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption MaxWidth(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption MinHeight(float height) { return new GUILayoutOption(); }
-		public static GUILayoutOption MaxHeight(float height) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
 
 		public static void Label(string text, params GUILayoutOption[] options) { Label(GUI.Content(text), GUI.skin.label, options); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { Label(GUI.Content(image), GUI.skin.label, options); }

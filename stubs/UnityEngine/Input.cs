@@ -126,8 +126,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return GetKeyDown(ToKeyCode(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(ToKeyCode(name)); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
@@ -141,7 +139,6 @@ namespace UnityEngine
 			return 0f;
 		}
 		static float Pair(KeyCode a, KeyCode b) { return held.Contains(a) || held.Contains(b) ? 1f : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static void ResetInputAxes() { axes.Clear(); held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); }
 	}
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) deaths.Add(Time.time + Random.Range(minEnergy, maxEnergy));
 		}
 
-		public void ClearParticles() { deaths.Clear(); }
 	}
 
 	public class ParticleRenderer : Renderer

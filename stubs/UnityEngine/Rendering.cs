@@ -111,8 +111,6 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-		// Renders nothing; the image effects of its object are not run.
-		public void Render() { }
 	}
 
 	public class Light : Behaviour
@@ -246,18 +244,11 @@ namespace UnityEngine
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public int passCount { get { return 1; } }
 
-		public bool HasProperty(string propertyName)
-		{
-			return propertyName == "_Color" || propertyName == "_MainTex" || floats.ContainsKey(propertyName)
-				|| vectors.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
-		}
 
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float f; return floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetVector(string propertyName, Vector4 vector) { vectors[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { Vector4 v; return vectors.TryGetValue(propertyName, out v) ? v : Vector4.zero; }
 		public void SetColor(string propertyName, Color color) { vectors[propertyName] = color; }
 
 		public Color GetColor(string propertyName)
@@ -298,7 +289,6 @@ namespace UnityEngine
 			set { level = (QualityLevel)Mathf.Clamp((int)value, 0, names.Length - 1); }
 		}
 
-		public static int GetQualityLevel() { return (int)level; }
 		public static void SetQualityLevel(int index) { currentLevel = (QualityLevel)index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { currentLevel = (QualityLevel)index; }
 	}

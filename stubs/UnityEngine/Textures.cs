@@ -192,11 +192,9 @@ namespace UnityEngine
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
 
 		public bool Create() { created = true; return true; }
 		public void Release() { created = false; }
-		public bool IsCreated() { return created; }
 	}
 
 	// A movie plays on the virtual clock (Time.time) until its duration has passed, unless it loops.
@@ -261,7 +259,6 @@ namespace UnityEngine
 
 	public class GUIElement : Behaviour
 	{
-		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(screenPosition); }
 		public virtual Rect GetScreenRect() { return new Rect(0f, 0f, 0f, 0f); }
 	}
 
