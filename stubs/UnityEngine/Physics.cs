@@ -45,36 +45,6 @@ namespace UnityEngine
 		internal override Vector3 LocalSize { get { return size; } }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalSize { get { return Vector3.one * (2f * radius); } }
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalSize
-		{
-			get {
-				Vector3 s = Vector3.one * (2f * radius);
-				s[direction] = Math.Max(height, 2f * radius);
-				return s;
-			}
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public bool convex;
-		public bool smoothSphereCollisions;
-	}
-
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
