@@ -10,7 +10,7 @@ public static partial class GameHost
 	{
 		ContentManager content = (ContentManager)system.GetComponent(typeof(ContentManager));
 		content.memories = new GameMemory[] { new GameMemory("PDstart", 0), new GameMemory("CarreRouge", 0), new GameMemory("isIll", 0) };
-		content.items = new Item[] { NewItem("PotionHealth", ItemType.PotionHealth, 50), NewItem("PotionMana", ItemType.PotionMana, 50), NewItem("Key", ItemType.Quest, 0) };
+		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0) };
 		content.dialogs = new DialogText[] { new DialogText { identifier = "dialog-Welcome", textEnglish = "dialog-Welcome", textFrench = "dialog-Welcome" } };
 		content.achievements = new AchievementInfo[] { new AchievementInfo { identifier = "skill_One" }, new AchievementInfo { identifier = "skill_Two" }, new AchievementInfo { identifier = "skill_Three" } };
 

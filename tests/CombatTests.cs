@@ -144,7 +144,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void TheShieldTurnsHitsIntoManaAParryVoidsThemAndAPotionFallsBackToTheOtherSize()
+	public void TheShieldTurnsHitsIntoManaAParryVoidsThemAndEachPotionIsDrunkByItsKey()
 	{
 		Player player = Start();
 		PlayerManager.Get().FinishCustomization();
@@ -165,11 +165,25 @@ public class CombatTests
 		Assert.Equal(45f, player.statistics.health.x);
 		Assert.Equal(mana, player.statistics.mana.x);
 
+		// GameHost's potions, each by its key: a half one above a fifth of the stat, else a full one, else the other size.
+		foreach (string potion in new string[] { "Half health potion", "Full health potion", "Half mana potion", "Full mana potion" })
+			ContentManager.Get().LootItem(potion);
+		System.Action<KeyCode, string> drink = delegate (KeyCode key, string potion)
+		{
+			Press(key);
+			EngineHost.Wait(2f);
+			Assert.Null(ContentManager.Get().GetItem(potion));
+		};
 		player.statistics.health.x = 30f;
-		PlayerManager.Get().inventory = new Item[] { new Item { identifier = "Full health potion", type = ItemType.PotionHealth, consumeValue = 100, quantity = 1 } };
-		Press(OptionManager.Get().keyPotionHealth);
-		EngineHost.Wait(2f);
+		drink(OptionManager.Get().keyPotionHealth, "Half health potion");
+		player.statistics.health.x = 5f;
+		drink(OptionManager.Get().keyPotionHealth, "Full health potion");
 		Assert.Equal(45f, player.statistics.health.x);
+		player.statistics.mana.x = 5f;
+		drink(OptionManager.Get().keyPotionMana, "Full mana potion");
+		player.statistics.mana.x = 5f;
+		drink(OptionManager.Get().keyPotionMana, "Half mana potion");
+		Assert.True(player.statistics.mana.x > 40f);
 		Assert.Empty(PlayerManager.Get().inventory);
 		Play.NoErrors();
 	}

@@ -551,16 +551,11 @@ public class EventTests
 	{
 		Player player = Game();
 		Mark("looted");
-		Item potion = new Item();
-		potion.identifier = "Potion";
-		potion.type = GameSpecific.ItemType.PotionHealth;
-		potion.consumeValue = 50;
-		ContentManager.Get().items = new[] { potion };
 		System.Action place = delegate
 		{
 			ItemLoot loot = Place<ItemLoot>("Chest", new Vector3(20, 0, 0));
 			loot.uniqueID = "chest-1";
-			loot.items = new[] { "Potion" };
+			loot.items = new[] { "Half health potion" };
 			loot.eventIdentifier = "looted";
 			loot.destroyAfterLoot = loot.rememberIfLooted = true;
 		};
@@ -569,7 +564,8 @@ public class EventTests
 		Move(player, new Vector3(20, 0, 0));
 		EngineHost.Frames(2);
 		Assert.True(Ran("looted"));
-		Assert.Same(potion, ContentManager.Get().GetItem("Potion"));
+		Item potion = ContentManager.Get().GetItem("Half health potion");
+		Assert.Equal(1, potion.quantity);
 		Assert.False(GameObject.Find("Chest"));
 		Assert.Contains("chest-1", PlayerManager.Get().inventoryIDs);
 
@@ -577,8 +573,8 @@ public class EventTests
 		ContentManager.Get().ConsumeItem(potion);
 		EngineHost.Frames(101);
 		Assert.InRange(player.statistics.health.x, 10 + player.statistics.health.y / 2 - 1, player.statistics.health.y);
-		ContentManager.Get().DropItem("Potion");
-		Assert.Null(ContentManager.Get().GetItem("Potion"));
+		ContentManager.Get().DropItem("Half health potion");
+		Assert.Null(ContentManager.Get().GetItem("Half health potion"));
 
 		place();
 		LevelManager.Get().RestoreItems();

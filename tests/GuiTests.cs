@@ -84,7 +84,7 @@ public class GuiTests
 		players.transformations[1].available = true;
 		players.statPoints = 1;
 		players.skillPoints = 1;
-		ContentManager.Get().LootItem("PotionHealth");
+		ContentManager.Get().LootItem("Half health potion");
 		ContentManager.Get().LootItem("Key");
 		Pause();
 
@@ -114,16 +114,16 @@ public class GuiTests
 		Play.Click("Thumbnails/Items/Key");
 		EngineHost.Frame();
 		Assert.DoesNotContain("menu-Use", Play.Drawn);
-		Play.Click("Thumbnails/Items/PotionHealth");
+		Play.Click("Thumbnails/Items/Half health potion");
 		player.statistics.health.x = 10f;
 		Play.Click("menu-Use");
 		Play.Click("iconClose");
 		EngineHost.Wait(2f);
 		Assert.True(player.statistics.health.x > 30f);
 		Assert.Single(players.inventory);
-		ContentManager.Get().LootItem("PotionHealth");
+		ContentManager.Get().LootItem("Half health potion");
 		Pause();
-		Play.Click("Thumbnails/Items/PotionHealth");
+		Play.Click("Thumbnails/Items/Half health potion");
 		Play.Click("menu-Drop");
 		Assert.Equal("Key", Assert.Single(players.inventory).identifier);
 		Play.NoErrors();
