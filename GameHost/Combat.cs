@@ -78,9 +78,9 @@ public static partial class GameHost
 		memories.Add(new GameMemory("canDrain", 0));
 		content.memories = memories.ToArray();
 
-		// The achievements of growth: levels, drained forms, kills, quests and artefacts; the skills' come with the content.
+		// The achievements of growth: skill trees, levels, drained forms, kills, quests and artefacts.
 		List<AchievementInfo> achievements = new List<AchievementInfo>(content.achievements);
-		foreach (string identifier in new string[] { "level_10", "level_20", "level_30", "drain_Half", "drain_All", "kill_Wolf", "kill_Bear", "quest_Primary", "quest_Secondary", "items_Artefacts" })
+		foreach (string identifier in new string[] { "skill_One", "skill_Two", "skill_Three", "level_10", "level_20", "level_30", "drain_Half", "drain_All", "kill_Wolf", "kill_Bear", "quest_Primary", "quest_Secondary", "items_Artefacts" })
 		{
 			AchievementInfo achievement = new AchievementInfo { identifier = identifier };
 			achievement.displayName[0] = achievement.displayName[1] = achievement.description[0] = achievement.description[1] = identifier;

@@ -1,5 +1,5 @@
 // The content data the in-game screens read, on the system prefab: memories, items, dialogs, quests, hints,
-// the levels' maps, the forms the player can take with their attacks and skill trees, the skill achievements,
+// the levels' maps, the forms the player can take with their attacks and skill trees,
 // and the HUD's art arrays (blank placeholders). Texts are their ids, as in texts.txt.
 using UnityEngine;
 using static GameSpecific;
@@ -12,7 +12,6 @@ public static partial class GameHost
 		content.memories = new GameMemory[] { new GameMemory("PDstart", 0), new GameMemory("CarreRouge", 0), new GameMemory("isIll", 0) };
 		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0) };
 		content.dialogs = new DialogText[] { new DialogText { identifier = "dialog-Welcome", textEnglish = "dialog-Welcome", textFrench = "dialog-Welcome" } };
-		content.achievements = new AchievementInfo[] { new AchievementInfo { identifier = "skill_One" }, new AchievementInfo { identifier = "skill_Two" }, new AchievementInfo { identifier = "skill_Three" } };
 
 		((QuestManager)system.GetComponent(typeof(QuestManager))).quests = new Quest[] {
 			NewQuest("quest-Gate", QuestDisplay.Primary, Objective(QuestObjectiveType.CollectItem, "Key", 1), Objective(QuestObjectiveType.KillCreature, "Wolf", 3)),

@@ -291,7 +291,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void BuyingSkillsSpendsPointsTeachesAttacksAndAFullTreeUnlocksItsAchievement()
+	public void BuyingSkillsSpendsPointsTeachesAttacksAndAFullTreeShowsItsAchievement()
 	{
 		Start();
 		PlayerManager players = PlayerManager.Get();
@@ -307,6 +307,8 @@ public class CombatTests
 		players.AcquireSkill("Focus 3");
 		Assert.Equal(0, players.skillPoints);
 		Assert.True(ContentManager.Get().GetAchievement("skill_One").unlocked);
+		EngineHost.Wait(3f);
+		Assert.Contains("'system-Achievementskill_One'", Play.Drawn);
 		Play.NoErrors();
 	}
 
