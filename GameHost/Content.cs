@@ -27,7 +27,7 @@ public static partial class GameHost
 
 		// One map a level index, as GetAreaMap reads them; each is named when a MapReveal reveals it.
 		PlayerManager players = (PlayerManager)system.GetComponent(typeof(PlayerManager));
-		players.maps = new AreaMap[12];
+		players.maps = new AreaMap[13];
 		for (int i = 0; i < players.maps.Length; i++)
 			players.maps[i] = new AreaMap();
 		// The player's own form, two forms and a passive one that draining unlocks.

@@ -109,13 +109,14 @@ public static partial class GameHost
 		audio.AddComponent(typeof(AudioSource));
 		audio.AddComponent(typeof(AudioPlayer));
 
+		// The texts: one a line, its id, and after a space what the text holds beyond its id (the "%" the code fills).
 		ContentManager content = (ContentManager)system.GetComponent(typeof(ContentManager));
 		string[] ids = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "texts.txt"));
 		content.dialogsOther = new GameSpecific.DialogText[ids.Length];
 		for (int i = 0; i < ids.Length; i++)
 		{
 			content.dialogsOther[i] = new GameSpecific.DialogText();
-			content.dialogsOther[i].identifier = ids[i];
+			content.dialogsOther[i].identifier = ids[i].Split(' ')[0];
 			content.dialogsOther[i].textEnglish = ids[i];
 			content.dialogsOther[i].textFrench = ids[i];
 		}

@@ -58,7 +58,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void ControlsRebindAKeyButRefuseEscapeAndAKeyInUse()
+	public void ControlsRebindAKeyAndATransformationSlotButRefuseEscapeAndAKeyInUse()
 	{
 		Play.Boot();
 		OptionManager options = OptionManager.Get();
@@ -74,6 +74,10 @@ public class BootTests
 		EngineHost.PressKey(KeyCode.G);
 		EngineHost.Frame();
 		Assert.Equal(KeyCode.G, options.keyJump);
+		Play.Click("key-Transformation 2");
+		EngineHost.PressKey(KeyCode.H);
+		EngineHost.Frame();
+		Assert.Equal(KeyCode.H, options.keyTransform2);
 		Play.Click("Default");
 		Assert.Equal(KeyCode.Space, options.keyJump);
 		Play.NoErrors();

@@ -267,22 +267,31 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void MapRevealedOpensPlacesAndRemovesMarkersAndCloses()
+	public void MapOfLevel12RevealedOpensPlacesAndRemovesMarkersAndCloses()
 	{
-		Game();
+		Player player = Game();
+		// A scene door of level 11 leads to level 12.
+		GameObject door = new GameObject("Door");
+		door.transform.position = new Vector3(30f, 0f, 0f);
+		((BoxCollider)door.AddComponent(typeof(BoxCollider))).isTrigger = true;
+		((SceneLoad)door.AddComponent(typeof(SceneLoad))).scene = 12;
+		EngineHost.Wait(2.1f);
+		player.transform.position = door.transform.position;
+		EngineHost.Wait(4f);
+		Assert.Equal(12, Application.loadedLevel);
 		EngineHost.PressKey(KeyCode.M);
 		EngineHost.Frames(2);
 		Assert.False(GameManager.map);
 		MapReveal reveal = (MapReveal)new GameObject("Reveal").AddComponent(typeof(MapReveal));
-		reveal.location = 11;
+		reveal.location = 12;
 		reveal.Reveal();
 		EngineHost.Frame();
-		Assert.Contains("'Discovered: area-11'", Play.Drawn);
+		Assert.Contains("'Discovered: area-12'", Play.Drawn);
 
 		EngineHost.PressKey(KeyCode.M);
 		EngineHost.Frames(2);
 		Assert.True(GameManager.map);
-		Assert.Contains("[Thumbnails/Maps/area-11]", Play.Drawn);
+		Assert.Contains("[Thumbnails/Maps/area-12]", Play.Drawn);
 		EngineHost.SetMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
 		EngineHost.PressMouse(0);
 		EngineHost.Frames(2);
