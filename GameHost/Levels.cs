@@ -17,6 +17,7 @@ public static partial class GameHost
 		CreatePlayerPrefab("Dhaila");
 
 		EngineHost.RegisterScene("11", CreateGameplayLevel);
+		EngineHost.RegisterScene("7_Dungeon_Sewer", CreateGameplayLevel);
 		EngineHost.RegisterScene("3_CutScene_1", delegate
 		{
 			CreateCamera();

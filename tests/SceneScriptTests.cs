@@ -363,6 +363,19 @@ public class SceneScriptTests
 		Play.NoErrors();
 	}
 
+	[Fact]
+	public void TheFirstMovieLoadsTheSewerLevel()
+	{
+		Scene();
+		GameObject screen = new GameObject("Movie");
+		screen.AddComponent(typeof(MeshRenderer));
+		((Play_Movie1)screen.AddComponent(typeof(Play_Movie1))).movTexture = new MovieTexture();
+		EngineHost.Frames(3);
+		Assert.Equal("7_Dungeon_Sewer", Application.loadedLevelName);
+		EngineHost.Wait(2f);
+		Play.NoErrors();
+	}
+
 	static DayNightTransition Sky()
 	{
 		GameObject sky = new GameObject("Sky");
