@@ -21,7 +21,7 @@ public static partial class GameHost
 			for (int i = 1; i <= 8; i++)
 			{
 				GameObject plane = new GameObject("PlaneBG" + i);
-				plane.transform.position = new Vector3(Mathf.Sin(i * Mathf.PI / 4f) * 15f, 5.75f, Mathf.Cos(i * Mathf.PI / 4f) * 15f);
+				plane.transform.position = new Vector3(Mathf.Sin(i * Mathf.PI / 4f) * 15f, 2f, Mathf.Cos(i * Mathf.PI / 4f) * 15f);
 				plane.transform.localScale = new Vector3(4f, 4f, 1f);
 				plane.AddComponent(typeof(MeshRenderer));
 				((BoxCollider)plane.AddComponent(typeof(BoxCollider))).isTrigger = true;

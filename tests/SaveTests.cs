@@ -147,8 +147,10 @@ public class SaveTests
 		GameObject dreamer = PlayerManager.GetObj();
 		Assert.Equal(180f, dreamer.transform.eulerAngles.y, 3);
 
-		dreamer.transform.position = GameObject.Find("PlaneBG2").transform.position;
+		// Walking to the right reaches PlaneBG2's panel.
+		EngineHost.SetAxis("Horizontal", 1f);
 		Until(() => Application.loadedLevel == 11);
+		EngineHost.SetAxis("Horizontal", 0f);
 		EngineHost.Wait(2f);
 		Assert.Equal(4, PlayerManager.Get().level);
 		Assert.Equal(1, ContentManager.Get().GetMemory("dreamt"));
