@@ -1,6 +1,6 @@
 // Combat's prefabs and data: the spells the actions spawn ("Spells/…": a projectile, areas (a shockwave, a bite), instant casts),
 // the effects the content manager spawns (shield, impacts, falls), the NPC creatures ("Creatures/…": the forms
-// Wolf, Bear, Rabbit, the companion Qwon, the ill Dysan), the attacks of the forms and the player's combos,
+// Wolf, Bear, Rabbit, the companion Qwon), the attacks of the forms and the player's combos,
 // the weapon gizmo and dash effect of the player's bodies, the rage attack and the achievements of growth.
 // Runs after the levels and the content, whose player prefabs and forms it arms. Art stays blank.
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ public static partial class GameHost
 		Spell("Spells/Curse", typeof(InstantCast), 1f, 0f);
 
 		// The player's bodies get what combat plays and arms on them.
-		foreach (string model in new string[] { "Dysan", "Dhaila" })
+		foreach (string model in new string[] { "Dysan", "Dhaila", "Dysan_ill" })
 			ArmBody((GameObject)Resources.Load("Creatures/" + model), true);
 		// The forms' idle clips and attacks, and Dysan's combos and specials, which the default statistics share.
 		foreach (TransformationInfo form in players.transformations)
@@ -70,7 +70,6 @@ public static partial class GameHost
 		NPCPrefab("Wolf", CreatureFamily.Wildlife, typeof(NPC), Bite(Melee("Bite", ActionType.Special)));
 		NPCPrefab("Bear", CreatureFamily.Monster, typeof(NPC), Bite(Melee("Bite", ActionType.Special)), Arm(new Action("Shockwave") { available = true }));
 		NPCPrefab("Rabbit", CreatureFamily.Critter, typeof(NPC));
-		NPCPrefab("Dysan_ill", CreatureFamily.Human, typeof(NPC));
 		NPCPrefab("Qwon", CreatureFamily.Qwon, typeof(Companion), Arm(new Action("Fireball") { available = true }));
 
 		// Blocking and draining come with the end of the first customization (FinishCustomization sets it to 1).

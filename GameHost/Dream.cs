@@ -1,6 +1,6 @@
 // The dream room 5_Dream, where a dead player chooses a saved game: the LoadLevelManager, the slot panels
 // PlaneBG1..PlaneBG8 (a trigger the player walks into) around the spawn point, and the player camera. Also
-// the ill player's prefab, and the level 12 that a scene door of level 11 leads to (its camera and target marker only).
+// the level 12 that a scene door of level 11 leads to (its camera and target marker only).
 using System;
 using UnityEngine;
 
@@ -13,8 +13,6 @@ public static partial class GameHost
 		content.save = EngineHost.NewPrefab("Effects/Save");
 		if (content.transformation == null)
 			content.transformation = EngineHost.NewPrefab("Effects/Transformation");
-		// The ill player's model, which RestorePlayer loads while the "isIll" memory is 1.
-		CreatePlayerPrefab("Dysan_ill");
 		EngineHost.RegisterScene("5_Dream", delegate
 		{
 			CreateGameplayLevel();

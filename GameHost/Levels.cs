@@ -1,6 +1,6 @@
-// The gameplay levels' script objects (level 11, the cut scene 3_CutScene_1, the character choice 4_Choice) and the
-// player's creature prefabs "Creatures/Dysan" and "Creatures/Dhaila", with the default player statistics the system
-// prefab holds. No geometry: the ground is the engine's plane y = 0.
+// The gameplay levels' script objects (level 11, the sewer 7_Dungeon_Sewer that Play_Movie1 loads, the cut scene
+// 3_CutScene_1, the character choice 4_Choice) and the player's creature prefabs "Creatures/Dysan", "Creatures/Dhaila"
+// and the ill "Creatures/Dysan_ill", with the default player statistics the system prefab holds. No geometry: the ground is the engine's plane y = 0.
 using System;
 using UnityEngine;
 
@@ -15,6 +15,8 @@ public static partial class GameHost
 		players.playerStatistics = PlayerStatistics("Dysan");
 		CreatePlayerPrefab("Dysan");
 		CreatePlayerPrefab("Dhaila");
+		// The ill player's model, which RestorePlayer loads while the "isIll" memory is 1.
+		CreatePlayerPrefab("Dysan_ill");
 
 		EngineHost.RegisterScene("11", CreateGameplayLevel);
 		EngineHost.RegisterScene("7_Dungeon_Sewer", CreateGameplayLevel);
