@@ -213,7 +213,12 @@ public static partial class GameHost
 	// An NPC of that family with its actions, default statistics and fighting on sight.
 	static void NPCPrefab(string model, CreatureFamily family, System.Type type, params Action[] actions)
 	{
-		GameObject prefab = EngineHost.NewPrefab("Creatures/" + model);
+		NPCBody(EngineHost.NewPrefab("Creatures/" + model), model, family, type, actions);
+	}
+
+	// Such an NPC on a prefab of any path (the multiplayer creature's too): controller, sound, clips, statistics.
+	static void NPCBody(GameObject prefab, string model, CreatureFamily family, System.Type type, params Action[] actions)
+	{
 		prefab.AddComponent(typeof(CharacterController));
 		prefab.AddComponent(typeof(AudioSource));
 		ArmBody(prefab, false);

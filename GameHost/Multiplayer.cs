@@ -26,10 +26,11 @@ public static partial class GameHost
 		}
 		GameObject flagNeutral = NetworkPrefab("Multiplayer/Flag-Neutral");
 		GameObject effect = NetworkPrefab("Multiplayer/Transformation");
+		// The creature Cooperation and Domination spawn: a wolf, built as the creatures of "Creatures/…" are, its
+		// state sent by NetworkPlayerSync, which gives it the network IDs that the attacks on it and its death name.
 		GameObject enemy = NetworkPrefab("Multiplayer/Creature");
-		((Creature)enemy.AddComponent(typeof(Creature))).statistics.health = new Vector2(100, 100);
-		PhotonView enemyView = (PhotonView)enemy.GetComponent(typeof(PhotonView));
-		enemyView.observed = enemy.AddComponent(typeof(NetworkSync));
+		NPCBody(enemy, "Wolf", GameSpecific.CreatureFamily.Wildlife, typeof(NPC), Bite(Melee("Bite", GameSpecific.ActionType.Special)));
+		((PhotonView)enemy.GetComponent(typeof(PhotonView))).observed = enemy.AddComponent(typeof(NetworkPlayerSync));
 
 		// The spells and effects that NetworkActions spawns online (combat's prefabs, registered before these).
 		foreach (string path in new string[] { "Spells/Fireball", "Spells/Shockwave", "Spells/Bite", "Spells/drain", "Spells/Curse", "Effects/Shield", "Effects/Impact" })
@@ -87,16 +88,24 @@ public static partial class GameHost
 		return prefab;
 	}
 
-	// A player's creature as the network makes it: the Player with the player's default statistics, its
+	// A player's creature as the network makes it, under the bare name that the transformation loads: the Player
+	// with the player's default statistics armed as combat arms the single-player ones (attacks, range), its
 	// controller, animations, and what combat arms on the player's bodies (clips, weapon, camera target "Suivi"),
 	// its state sent by NetworkPlayerSync.
 	static GameObject NetworkCreature(string name)
 	{
-		GameObject prefab = NetworkPrefab("Multiplayer/" + name);
+		GameObject prefab = NetworkPrefab(name);
 		prefab.AddComponent(typeof(CharacterController));
 		AddClips(prefab);
 		prefab.AddComponent(typeof(AudioListener));
-		((Player)Fill(prefab.AddComponent(typeof(Player)))).statistics = PlayerStatistics(name);
+		Statistics statistics = PlayerStatistics(name);
+		Statistics armed = ((PlayerManager)((GameObject)Resources.Load("$GameSystem")).GetComponent(typeof(PlayerManager))).defaultDysan;
+		statistics.attackLight = armed.attackLight;
+		statistics.attackStrong = armed.attackStrong;
+		statistics.actions = armed.actions;
+		statistics.rangeMinimum = armed.rangeMinimum;
+		statistics.rangeMaximum = armed.rangeMaximum;
+		((Player)Fill(prefab.AddComponent(typeof(Player)))).statistics = statistics;
 		((PhotonView)prefab.GetComponent(typeof(PhotonView))).observed = Fill(prefab.AddComponent(typeof(NetworkPlayerSync)));
 		ArmBody(prefab, true);
 		return prefab;

@@ -164,7 +164,7 @@ public class NetworkTests
 		PhotonPlayer bob = Arena("Deathmatch");
 		GameObject mine = GameObject.FindWithTag("Player");
 		Player alice = mine.GetComponent<Player>();
-		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), Vector3.zero, Quaternion.identity);
+		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Dysan"), Vector3.zero, Quaternion.identity);
 		EngineHost.Frames(2);
 		Assert.Equal("Remote", bobs.tag);
 		Vector3 before = mine.transform.position;
@@ -221,20 +221,45 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void ANetworkSpellIsSpawnedForAllAndItsHitIsSentToTheTargetsOwner()
+	public void KeysOneToThreeTargetTheOtherPlayerAndSendEachHitToItsOwner()
 	{
 		PhotonPlayer bob = Arena("Deathmatch");
+		Creature.meleesCount = 0; // the weapons' list, shared by the scenes, is looked up again
 		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
-		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), new Vector3(0, 0, 30), Quaternion.identity);
-		EngineHost.Frames(2);
-		alice.targetObject = bobs;
-		alice.StartCoroutine(alice.ExecuteAction(PlayerManager.Get().defaultDysan.actions.First(a => a.identifier == "Fireball")));
-		EngineHost.Wait(3f);
+		GameObject bobs = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Dysan"), Vector3.zero, Quaternion.identity);
+		PhotonNetwork.SimulateSerialize(bobs.GetComponent<PhotonView>(), "idle1", alice.transform.position + Vector3.forward * 6, Quaternion.identity, new Vector2(45, 45), new Vector2(75, 75), true, -1);
+		EngineHost.Wait(1f);
+		Assert.Equal(bobs, alice.targetObject);
+		foreach (KeyCode key in new[] { OptionManager.Get().keyAttackLight, OptionManager.Get().keyAttackStrong, OptionManager.Get().keyAttack1 })
+		{
+			EngineHost.PressKey(key);
+			EngineHost.Wait(2f);
+		}
 		Assert.Contains(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "ParentObject");
-		Hashtable hit = (Hashtable)PhotonNetwork.networkingPeer.sentRpcs.Single(rpc => rpc.method == "NetworkAttack").parameters[0];
-		Assert.Equal(bob.ID, hit["targetIndex"]);
-		Assert.Equal(NetworkManager.Get().GameObjectToID(bobs), hit["target"]);
-		Assert.Equal(NetworkManager.Get().GameObjectToID(alice.gameObject), hit["caster"]);
+		Hashtable[] hits = PhotonNetwork.networkingPeer.sentRpcs.Where(rpc => rpc.method == "NetworkAttack").Select(rpc => (Hashtable)rpc.parameters[0]).ToArray();
+		Assert.Equal(3, hits.Length);
+		Assert.All(hits, hit => Assert.Equal(new object[] { bob.ID, NetworkManager.Get().GameObjectToID(bobs), NetworkManager.Get().GameObjectToID(alice.gameObject) }, new[] { hit["targetIndex"], hit["target"], hit["caster"] }));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheCooperationCreatureKilledByKeyScoresForTheKillersTeam()
+	{
+		Arena("Cooperation");
+		for (int i = 0; i < 1000 && !Object.FindObjectOfType<NPC>(); i++)
+			EngineHost.Frame(); // the creature comes within 20 s
+		EngineHost.Frames(2);
+		NPC wolf = Object.FindObjectOfType<NPC>();
+		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
+		alice.transform.position = wolf.transform.position - Vector3.forward * 6f;
+		wolf.statistics.health.x = 5f;
+		EngineHost.Frames(5);
+		EngineHost.PressKey(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(4f);
+		Assert.True(wolf.statistics.dead);
+		Assert.Equal(1, NetworkManager.Game.GetProperty("Team1-Points"));
+		Assert.Equal(1, NetworkManager.Player.GetProperty("KillsNPC"));
+		Assert.Contains("*** Creature: Wolf is kahpüt! Alice saved the day! HELL! Let's give them a point for the effort. ***", Gui.chat);
 		Play.NoErrors();
 	}
 
@@ -312,19 +337,23 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void TheNetworkTransformationTakesOnlyAnUnlockedCreature()
+	public void TheTransformationKeysTakeOnlyAnUnlockedCreatureOnlineAndGoBack()
 	{
 		Arena("Cooperation");
-		PlayerManager.Get().transformations = new[] { new GameSpecific.TransformationInfo { available = true }, new GameSpecific.TransformationInfo(), new GameSpecific.TransformationInfo { available = true } };
 		GameObject dysan = GameObject.FindWithTag("Player");
-		NetworkActions.Get().TransformInto(1);
+		EngineHost.PressKey(OptionManager.Get().keyTransform3);
 		EngineHost.Wait(1f);
 		Assert.Equal(dysan, GameObject.FindWithTag("Player"));
-		NetworkActions.Get().TransformInto(2);
+		PlayerManager.Get().transformations[2].available = true; // the player's progress: the third form unlocked
+		EngineHost.PressKey(OptionManager.Get().keyTransform3);
 		EngineHost.Wait(1f);
 		Assert.False(dysan);
 		Assert.StartsWith("Qwon", GameObject.FindWithTag("Player").name);
 		Assert.Equal(2, PlayerManager.Get().transformationIndex);
+		EngineHost.PressKey(OptionManager.Get().keyTransform0);
+		EngineHost.Wait(1f);
+		Assert.StartsWith("Dysan", GameObject.FindWithTag("Player").name);
+		Assert.Equal(0, PlayerManager.Get().transformationIndex);
 		Play.NoErrors();
 	}
 
@@ -337,7 +366,7 @@ public class NetworkTests
 		mine.OnPhotonSerializeView(written, null);
 		Assert.Equal(new object[] { "idle1", mine.transform.position, mine.transform.rotation, new Vector2(45, 45), new Vector2(75, 75), true, -1 }, written.ToArray());
 
-		GameObject copy = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Dysan"), Vector3.zero, Quaternion.identity);
+		GameObject copy = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Dysan"), Vector3.zero, Quaternion.identity);
 		EngineHost.Frames(3);
 		PhotonView view = copy.GetComponent<PhotonView>();
 		for (int i = 0; i <= 10; i++)
@@ -348,11 +377,6 @@ public class NetworkTests
 		EngineHost.Wait(1f);
 		Assert.InRange(copy.transform.position.x, 8f, 10.5f);
 		Assert.Equal(80f, copy.GetComponent<CreatureStats>().health.x);
-
-		GameObject creature = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Multiplayer/Creature"), Vector3.zero, Quaternion.identity);
-		PhotonNetwork.SimulateSerialize(creature.GetComponent<PhotonView>(), new Vector3(3, 0, 0), Quaternion.identity);
-		EngineHost.Wait(1f);
-		Assert.InRange(creature.transform.position.x, 2.9f, 3f);
 		Play.NoErrors();
 	}
 }
