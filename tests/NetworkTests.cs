@@ -142,6 +142,21 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void EachDebugSendOfTheRoomReachesItsReceiversChat()
+	{
+		PhotonPlayer bob = RoomWithBob();
+		foreach (string send in new[] { "SendToHost", "SendToOthers", "SendToBuffer" })
+			Play.Click(send);
+		// Alice hosts: her sends to the host and to the buffer reach her, Bob's to the others as well.
+		PhotonRpc toOthers = PhotonNetwork.networkingPeer.sentRpcs.Single(rpc => rpc.target == PhotonTargets.Others && rpc.method == "HandleEvent");
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "HandleEvent", PhotonTargets.Others, toOthers.parameters);
+		EngineHost.Frames(2);
+		foreach (string target in new[] { "host", "buffer", "others" })
+			Assert.Contains(Gui.chat, message => message.StartsWith("*** receiving event:SendTo") && message.EndsWith("which is targeted at :" + target + " ***"));
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void EnteringTheArenaSetsTheGameAndSpawnsThePlayerAtItsTeamsFlag()
 	{
 		Arena("Deathmatch");
@@ -191,7 +206,7 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void CapturedArtefactsScoreUpToTheGamesPointsAndTheEndReturnsEveryoneToTheLobby()
+	public void CapturedArtefactsScoreUpToTheGamesPointsTheEndReturnsEveryoneToTheLobbyAndTheNextGameStartsFromZero()
 	{
 		PhotonPlayer bob = Arena("Capture the Artefact");
 		Assert.NotNull(GameObject.Find("Artefact-Team2(Clone)"));
@@ -204,6 +219,28 @@ public class NetworkTests
 		Assert.Equal(false, NetworkManager.Game.GetProperty("IsRunning"));
 		Assert.Single(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "TerminateGame");
 		Assert.Contains("*** Team #2 has won the game. Bow down before them or risk annihilation! ***", Gui.chat);
+
+		// The next game in the room starts from 0 points and goes on after its first.
+		Play.Click("Enter World");
+		EngineHost.Frames(5);
+		Assert.Contains("Team 2 : 0/3", Play.Drawn);
+		PhotonNetwork.SimulateRPC(bob, NetworkManager.Get().photonView, "HandleEvent", PhotonTargets.MasterClient, captured);
+		EngineHost.Frames(3);
+		Assert.Equal("120_MultiplayerArena-Sewer", Application.loadedLevelName);
+		Assert.Equal(1, NetworkManager.Game.GetProperty("Team2-Points"));
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheRemainingTimeCountsDownInWholeSeconds()
+	{
+		Arena("Deathmatch");
+		double start = (double)NetworkManager.Game.GetProperty("TimeStart");
+		foreach (var at in new[] { new { elapsed = 0.3, shown = "0:29:59" }, new { elapsed = 1.3, shown = "0:29:58" }, new { elapsed = 2.8, shown = "0:29:57" } })
+		{
+			EngineHost.Wait((float)(start + at.elapsed - PhotonNetwork.time));
+			Assert.Contains("Remaining : " + at.shown, Play.Drawn);
+		}
 		Play.NoErrors();
 	}
 

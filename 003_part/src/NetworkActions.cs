@@ -414,7 +414,7 @@ public class NetworkActions : Photon.MonoBehaviour
         {
             NetworkGames.HandleGameEvent(parameters);
         }
-        else if ((int)parameters["RPC-ActorID"] == NetworkManager.Player.ID)
+        else if (!parameters.ContainsKey("RPC-ActorID") || (int)parameters["RPC-ActorID"] == NetworkManager.Player.ID)
         {
             string debug = "receiving event:" + (string)parameters["RPC-Name"] + " which is targeted at :" + (string)parameters["RPC-Target"];
             

@@ -429,7 +429,7 @@ public class NetworkGUI : Photon.MonoBehaviour
         string minute = Mathf.Floor((float)time % 3600 / 60).ToString();
         // With decimals 0 the seconds string has no point, so padding works: 5.0 becomes "05".
         // With decimals above 0 a value like "5.3" is already 3 long and stays unpadded.
-        string second = ((float)time % 60f).ToString("f" + decimals);
+        string second = (Mathf.Floor((float)time % 60f * Mathf.Pow(10, decimals)) / Mathf.Pow(10, decimals)).ToString("f" + decimals);
         minute = minute.Length < 2 ? "0" + minute : minute;
         second = second.Length < 2 ? "0" + second : second;
         return hour + ":" + minute + ":" + second;

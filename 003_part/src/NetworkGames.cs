@@ -152,6 +152,8 @@ public class NetworkGames : Photon.MonoBehaviour {
         Hashtable properties      = room.GetProperties();
         properties["TimeStart"]   = PhotonNetwork.time;
         properties["IsRunning"]   = true;
+        for (int team = 1; team <= 4; team++)
+            properties["Team" + team + "-Points"] = 0;
 
         string gamemode = (string) properties["GameMode"];
         switch (gamemode)
