@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -253,7 +254,7 @@ namespace UnityEngine
 			}
 			object y = c.routine.Current;
 			if (y is IEnumerator) y = StartCoroutine(c.owner, (IEnumerator)y, null);
-			if (y is WaitForSeconds) c.resumeAt = (float)(Time.clock + ((WaitForSeconds)y).seconds);
+			c.resumeAt = (float)(Time.clock + (y is WaitForSeconds ? ((WaitForSeconds)y).seconds : 0f));
 			c.waitFor = y;
 			c.frame = Time.frameCount;
 		}
@@ -267,9 +268,10 @@ namespace UnityEngine
 			if (y is AsyncOperation) return ((AsyncOperation)y).isDone;
 			return true;
 		}
+		// Waits resume by the time they are due (a yield other than WaitForSeconds is due when it was made).
 		static void RunCoroutines(bool endOfFrame)
 		{
-			foreach (Coroutine c in coroutines.ToArray()) {
+			foreach (Coroutine c in coroutines.OrderBy(x => x.resumeAt).ToArray()) {
 				if (c.done) continue;
 				if (c.owner.destroyed || !c.owner.owner.activeInHierarchy) { c.done = true; continue; }
 				if (Ready(c, endOfFrame)) Step(c);
