@@ -493,19 +493,42 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void SkyAndDecorationsCycleRotateBobAnimateAndFollow()
+	public void DaySkyCycleLightsItsSunFromItsStart()
 	{
-		Scene();
-		GameObject sky = new GameObject("Sky");
-		DaySkyCycle cycle = sky.AddComponent<DaySkyCycle>();
+		Play.Boot();
+		DaySkyCycle cycle = new GameObject("Sky").AddComponent<DaySkyCycle>();
 		cycle.SkyBoxMaterial1 = new Material(Shader.Find("Skybox"));
 		cycle.secondpercycle = 10;
-		cycle.sun = sky;
-		Light sun = sky.AddComponent<Light>();
-		EngineHost.Wait(7.5f);
+		cycle.sun = new GameObject("Sun");
+		Light sun = cycle.sun.AddComponent<Light>();
+		EngineHost.Frame();
+		Assert.Equal(0.7f, sun.intensity, 3);
+		EngineHost.Wait(2.5f);
 		Assert.Equal(0.5f, cycle.SkyBoxMaterial1.GetFloat("_Blend"), 1);
 		Assert.Equal(0.45f, sun.intensity, 1);
-		Object.Destroy(sky);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void ParticleLayerKeepsItsOffsetAsTheCameraMoves()
+	{
+		Play.Boot();
+		GameObject camera = new GameObject("camera1"), layer = new GameObject("Layer");
+		layer.transform.parent = new GameObject("Clouds").transform;
+		layer.transform.localPosition = new Vector3(0f, 50f, 0f);
+		layer.AddComponent<particle_layer>().layerheight = 10f;
+		EngineHost.Frame();
+		Assert.Equal(new Vector3(0f, 40f, 0f), layer.transform.position);
+		camera.transform.position = new Vector3(100f, 40f, 0f);
+		EngineHost.Frame();
+		Assert.Equal(new Vector3(10f, 50f, 0f), layer.transform.position);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void SkyFadeAndDecorationsRotateBobAndAnimate()
+	{
+		Scene();
 		SkyFade fade = new GameObject("Fade").AddComponent<SkyFade>();
 		fade.SkyBoxMaterial1 = new Material(Shader.Find("Skybox"));
 		fade.FadeSky = 0.3f;
@@ -524,10 +547,6 @@ public class SceneScriptTests
 		GameObject rabbit = Animated("Rabbit", "walk", "run", "lookOut");
 		rabbit.AddComponent<ChangeAnim_rabbit>();
 		new GameObject("Fps").AddComponent<FPS>();
-		GameObject cloud = new GameObject("Cloud");
-		cloud.transform.parent = new GameObject("Clouds").transform;
-		cloud.AddComponent<particle_layer>().layerheight = 5f;
-		new GameObject("camera1").transform.position = new Vector3(0f, 0f, 20f);
 		EngineHost.Frame();
 		EngineHost.PressKey(KeyCode.UpArrow);
 		EngineHost.Wait(2f);
@@ -536,7 +555,6 @@ public class SceneScriptTests
 		Assert.Equal((int)(Time.time * 10f) % 24 / 24f, water.renderer.material.GetTextureOffset("_MainTex").x, 3);
 		Assert.Equal(1.2f, rabbit.animation["walk"].speed, 3);
 		Assert.Contains("Label '50.98'", Play.Drawn);
-		Assert.Equal(new Vector3(0f, 0f, 5f), cloud.transform.position);
 		Play.NoErrors();
 	}
 

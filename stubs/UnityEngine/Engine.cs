@@ -296,8 +296,9 @@ namespace UnityEngine
 			Time.delta = Time.fixedDeltaTime * Time.timeScale;
 			Time.clock += Time.delta;
 			Input.BeginFrame();
+			// A UnityScript behaviour's code outside functions (its Main) runs once, before its Start.
 			foreach (MonoBehaviour b in Behaviours())
-				if (!b.started && b.awoken && Runs(b)) { b.started = true; Call(b, "Start"); }
+				if (!b.started && b.awoken && Runs(b)) { b.started = true; Call(b, "Main"); Call(b, "Start"); }
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) Call(b, "FixedUpdate");
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) Call(b, "Update");
 			RunInvokes();
