@@ -328,6 +328,33 @@ public class EventTests
 	}
 
 	[Fact]
+	public void AVolleyOfSpellsFromInstantiateActionsFliesItsFullLife()
+	{
+		Game();
+		EventTrigger trigger = Place<EventTrigger>("VolleyTrigger", Vector3.zero);
+		trigger.transform.localScale = Vector3.one * 10f;
+		trigger.colliderTags = new[] { "Player" };
+		trigger.eventIdentifier = "volley";
+		EventSpecific.EventAction[] volley = new EventSpecific.EventAction[3];
+		for (int i = 0; i < 3; i++)
+		{
+			Vector3 at = new Vector3(3 * i - 3, 1, 10);
+			volley[i] = Act(T.Instantiate, d => { d.GameObjects = new[] { (GameObject)Resources.Load("Spells/Fireball") }; d.Vector3s[0] = at; });
+		}
+		Event("volley", 1, volley);
+		// The player walks into the trigger; the spells are made at EventManager's place, where the trigger stands.
+		EngineHost.SetAxis("Vertical", 1f);
+		EngineHost.Wait(0.5f);
+		EngineHost.SetAxis("Vertical", 0f);
+		EngineHost.Wait(5.5f);
+		UnityEngine.Object[] spells = UnityEngine.Object.FindObjectsOfType(typeof(Projectile));
+		Assert.Equal(3, spells.Length);
+		foreach (Projectile spell in spells)
+			Assert.True(spell.transform.position.z > 60f);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void StartersLaunchersAndTheTargetDummyFireTheirEvents()
 	{
 		Game();

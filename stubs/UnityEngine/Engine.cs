@@ -36,6 +36,7 @@ namespace UnityEngine
 		internal static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Invocation> invokes = new List<Invocation>();
+		internal static List<Transform> placed = new List<Transform>();	// copies whose overlaps wait for the physics step
 		internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static List<MonoBehaviour> sceneAwake;	// not null while a scene is being created
@@ -51,7 +52,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
+			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); placed.Clear();
 			scenes.Clear(); resources.Clear(); sceneAwake = null; pendingLevel = null; pendingOp = null;
 			quit = false; editMode = false; exceptions = 0; errors = 0; Debug.errorCount = 0;
 			Screen.SetResolution(1024, 768, false); Graphics.lastSource = null; Graphics.lastMaterial = null;
@@ -300,6 +301,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours())
 				if (!b.started && b.awoken && Runs(b)) { b.started = true; Call(b, "Main"); Call(b, "Start"); }
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) Call(b, "FixedUpdate");
+			// The physics step: new copies meet what they overlap where they then stand.
+			Transform[] step = placed.ToArray();
+			placed.Clear();
+			foreach (Transform t in step) Physics.CheckTriggers(t);
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && Runs(b)) Call(b, "Update");
 			RunInvokes();
 			RunCoroutines(false);
@@ -407,7 +412,7 @@ namespace UnityEngine
 			foreach (Transform x in order)
 				foreach (Component c in x.owner.components.ToArray())
 					if (!c.destroyed) Added(c);
-			if (!copy.destroyed) t.localPosition = t.localPosition;	// trigger check at the new place
+			if (!copy.destroyed) placed.Add(t);
 			return original is GameObject ? copy : (Object)map[original];
 		}
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map, List<Transform> order)
