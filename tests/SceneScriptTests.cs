@@ -193,43 +193,65 @@ public class SceneScriptTests
 		Play.NoErrors();
 	}
 
-	// The race against an opponent standing at p2 of StartGame, on a player path of one waypoint.
-	static void Race(Minigame2 game, Vector3 opponentEnd)
+	// A new game begun from the menu (past 2 s, so the player keeps GameHost's statistics and their race path), with
+	// the race as a level holds it: its gate and its rival walking once to the end of a path beside the player's.
+	static Minigame2 RaceScene()
 	{
-		GameObject player = PlayerManager.GetObj();
-		((Creature)(Player)player.GetComponent(typeof(Player))).statistics.waypoints = new W[] { new W() };
-		((Creature)(Player)player.GetComponent(typeof(Player))).statistics.waypoints[0].waypoint = new Vector3(1545f, 0f, 1470f);
-		((Creature)(NPC)game.opponent.GetComponent(typeof(NPC))).statistics.waypoints = new W[] { new W() };
-		((Creature)(NPC)game.opponent.GetComponent(typeof(NPC))).statistics.waypoints[0].waypoint = opponentEnd;
+		Play.Boot();
+		EngineHost.Wait(2f);
+		GameHost.StartNewGame("race");
+		Minigame2 game = (Minigame2)new GameObject("Minigame2").AddComponent(typeof(Minigame2));
+		game.chickengate = new GameObject("ChickenGate");
+		game.opponent = (GameObject)Resources.Load("Creatures/Dhaila");
+		Statistics rival = ((Creature)(NPC)game.opponent.GetComponent(typeof(NPC))).statistics;
+		rival.idleMode = GameSpecific.IdleMode.Waypoint;
+		rival.waypointMode = GameSpecific.WaypointMode.OneWay;
+		rival.waypoints = new W[] { new W(), new W() };
+		rival.waypoints[0].waypoint = new Vector3(1556f, 223.5f, 1459f);
+		rival.waypoints[1].waypoint = new Vector3(1564f, 223.5f, 1453f);
 		game.StartCoroutine(game.StartGame());
+		return game;
+	}
+
+	[Fact]
+	public void RaceCountsDownFromFiveToGo()
+	{
+		RaceScene();
+		EngineHost.Wait(0.5f);
+		foreach (string text in new string[] { "5", "4", "3", "2", "1", "GO!" })
+		{
+			Assert.Contains("Label '" + text + "'", Play.Drawn);
+			EngineHost.Wait(1f);
+		}
+		Assert.Contains("Label ''", Play.Drawn);
+	}
+
+	// The race after its countdown, the player pressing its two keys in turn every gap seconds until the gate opens.
+	static void Race(Minigame2 game, float gap)
+	{
 		EngineHost.Wait(6.5f);
 		for (int i = 0; i < 600 && !game.chickengate.active; i++)
 		{
 			EngineHost.PressKey((i & 1) == 0 ? game.key1 : game.key2);
-			EngineHost.Wait(0.1f);
+			EngineHost.Wait(gap);
 		}
 	}
 
 	[Fact]
 	public void RaceEndsAtTheLastWaypointWonOrLost()
 	{
-		Play.Boot();
-		GameHost.StartNewGame("race");
-		Camera.main.gameObject.AddComponent(typeof(SandBoxCamera));
+		Minigame2 game = RaceScene();
 		GameEvent win = Event("winMinigame2"), lose = Event("loseMinigame2");
-		Minigame2 game = (Minigame2)new GameObject("Minigame2").AddComponent(typeof(Minigame2));
-		game.chickengate = new GameObject("ChickenGate");
-		game.opponent = (GameObject)Resources.Load("Creatures/Dhaila");
-		Race(game, new Vector3(1600f, 0f, 1600f));
+		// A slow player finds the rival already at its end, stopped where its walk counts it reached.
+		Race(game, 0.5f);
 		Assert.True(game.chickengate.active);
-		Assert.Equal(4, win.data.executionRemaining);
+		Assert.Equal(4, lose.data.executionRemaining);
 		Assert.Null(GameObject.Find("Dhaila(Clone)"));
 
-		// An opponent already at its end beats the player.
-		Vector3 p2 = new Vector3(1545f, 223.5f, 1465f) + PlayerManager.GetObj().transform.TransformDirection(Vector3.right * 3f);
-		Race(game, p2);
-		Assert.Equal(4, lose.data.executionRemaining);
+		game.StartCoroutine(game.StartGame());
+		Race(game, 0.02f);
 		Assert.Equal(4, win.data.executionRemaining);
+		Assert.Equal(4, lose.data.executionRemaining);
 		Play.NoErrors();
 	}
 

@@ -112,11 +112,11 @@ public class Minigame2 : MonoBehaviour
 			else
 			{
 				// At the last waypoint the race ends: won unless the opponent already stands at its
-				// own last waypoint.
+				// own last waypoint, within the distance at which its walk counts a waypoint reached.
 				Waypoint[] path = ((Creature)(NPC)ctrlO.GetComponent(typeof(NPC))).statistics.waypoints;
 				Vector3 end = path[checked(path.Length - 1)].waypoint;
 				end.y = ctrlO.transform.position.y;
-				string result = ((Vector3.Distance(end, ctrlO.transform.position) < 1f) ? "loseMinigame2" : "winMinigame2");
+				string result = ((Vector3.Distance(end, ctrlO.transform.position) < ((Creature)(NPC)ctrlO.GetComponent(typeof(NPC))).statistics.rangeMinimum) ? "loseMinigame2" : "winMinigame2");
 				StopGame();
 				EventManager.Get().HandleEvent(result);
 				return;
