@@ -174,13 +174,14 @@ public class MovementTests
 	}
 
 	[Fact]
-	public void AMovingPlatformCarriesThePlayer()
+	public void AMovingPlatformCarriesThePlayerStandingOnItFromTheStart()
 	{
 		Player player = Start();
-		GameObject platform = Box("Platform", new Vector3(0f, 0f, 0.5f), new Vector3(3f, 1f, 3f), true);
+		GameObject platform = Box("Platform", new Vector3(5f, 0f, 5f), new Vector3(3f, 1f, 3f), true);
 		platform.AddComponent(typeof(Platform));
-		EngineHost.Frames(2);
+		player.transform.position = new Vector3(5f, 0f, 5f);
 		Vector3 from = player.transform.position;
+		EngineHost.Frame();
 		for (int i = 0; i < 10; i++)
 		{
 			platform.transform.position += new Vector3(0.1f, 0f, 0f);

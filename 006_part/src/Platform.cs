@@ -14,10 +14,14 @@ public class Platform : MonoBehaviour
 		lastPosition = Vector3.zero;
 	}
 
+	public virtual void Start()
+	{
+		lastPosition = transform.position;
+	}
+
 	public virtual void Update()
 	{
-		// Delta since last frame; the first frame moves riders by the platform's full offset from
-		// the origin.
+		// Delta since last frame.
 		Vector3 movement = transform.position - lastPosition;
 		lastPosition = transform.position;
 		
