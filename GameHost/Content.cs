@@ -10,12 +10,16 @@ public static partial class GameHost
 	{
 		ContentManager content = (ContentManager)system.GetComponent(typeof(ContentManager));
 		content.memories = new GameMemory[] { new GameMemory("PDstart", 0), new GameMemory("CarreRouge", 0), new GameMemory("isIll", 0) };
-		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0) };
+		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0), NewItem("Amber", ItemType.Quest, 0) };
 		content.dialogs = new DialogText[] { new DialogText { identifier = "dialog-Welcome", textEnglish = "dialog-Welcome", textFrench = "dialog-Welcome" } };
 
+		// The amber quest ends as the second amber is looted, takes the amber and gives a half mana potion.
+		Quest amber = NewQuest("quest-Amber", QuestDisplay.Secondary, Objective(QuestObjectiveType.CollectItem, "Amber", 2));
+		amber.autocomplete = amber.autocompleteItems = true;
+		amber.rewardItems = new string[] { "Half mana potion" };
 		((QuestManager)system.GetComponent(typeof(QuestManager))).quests = new Quest[] {
 			NewQuest("quest-Gate", QuestDisplay.Primary, Objective(QuestObjectiveType.CollectItem, "Key", 1), Objective(QuestObjectiveType.KillCreature, "Wolf", 3)),
-			NewQuest("quest-Herbs", QuestDisplay.Secondary, Objective(QuestObjectiveType.ExploreArea, "Grove", 1)) };
+			NewQuest("quest-Herbs", QuestDisplay.Secondary, Objective(QuestObjectiveType.ExploreArea, "Grove", 1)), amber };
 
 		GUIManager gui = (GUIManager)system.GetComponent(typeof(GUIManager));
 		gui.hints = new HintData[] { NewHint("hint-Combat", true), NewHint("hint-Map", true), NewHint("hint-Door", false) };

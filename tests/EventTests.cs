@@ -574,6 +574,21 @@ public class EventTests
 	}
 
 	[Fact]
+	public void ACollectQuestCompletedByLootingTakesItsItemsAndGivesItsRewardItems()
+	{
+		Player player = Game();
+		QuestManager.Get().TryLaunch("quest-Amber");
+		Place<ItemLoot>("Chest", new Vector3(20, 0, 0)).items = new[] { "Amber", "Amber" };
+		EngineHost.Frame();
+		Move(player, new Vector3(20, 0, 0));
+		EngineHost.Frames(2);
+		Assert.Equal(GameSpecific.QuestStatus.Finished, QuestManager.Get().GetQuest("quest-Amber").questState);
+		Assert.Null(ContentManager.Get().GetItem("Amber"));
+		Assert.Equal(1, ContentManager.Get().GetItem("Half mana potion").quantity);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void LootAddsTheItemFiresItsEventAndIsNotRestoredOnceTaken()
 	{
 		Player player = Game();
@@ -582,7 +597,7 @@ public class EventTests
 		{
 			ItemLoot loot = Place<ItemLoot>("Chest", new Vector3(20, 0, 0));
 			loot.uniqueID = "chest-1";
-			loot.items = new[] { "Half health potion" };
+			loot.items = new[] { "Half health potion", "Half health potion" };
 			loot.eventIdentifier = "looted";
 			loot.destroyAfterLoot = loot.rememberIfLooted = true;
 		};
@@ -592,7 +607,7 @@ public class EventTests
 		EngineHost.Frames(2);
 		Assert.True(Ran("looted"));
 		Item potion = ContentManager.Get().GetItem("Half health potion");
-		Assert.Equal(1, potion.quantity);
+		Assert.Equal(2, potion.quantity);
 		Assert.False(GameObject.Find("Chest"));
 		Assert.Contains("chest-1", PlayerManager.Get().inventoryIDs);
 
@@ -602,6 +617,8 @@ public class EventTests
 		Assert.InRange(player.statistics.health.x, 10 + player.statistics.health.y / 2 - 1, player.statistics.health.y);
 		ContentManager.Get().DropItem("Half health potion");
 		Assert.Null(ContentManager.Get().GetItem("Half health potion"));
+		ContentManager.Get().LootItem("Half health potion");
+		Assert.Equal(1, potion.quantity);
 
 		place();
 		LevelManager.Get().RestoreItems();

@@ -153,8 +153,7 @@ public class ContentManager : MonoBehaviour
 			// entry is appended and its quantity raised.
 			if (array[num].identifier == identifier)
 			{
-				// The quest event fires only for identifiers in the catalog.
-				QuestManager.Get().LootEvent(identifier);
+				// The quest event fires only for identifiers in the catalog, once the item is added.
 				int num2 = 0;
 				Item[] inventory = PlayerManager.Get().inventory;
 				int length2 = ((System.Array)inventory).Length;
@@ -163,6 +162,7 @@ public class ContentManager : MonoBehaviour
 					if (inventory[num2].identifier == identifier)
 					{
 						inventory[num2].quantity = checked(inventory[num2].quantity + 1);
+						QuestManager.Get().LootEvent(identifier);
 						return;
 					}
 					num2 = checked(num2 + 1);
@@ -170,6 +170,7 @@ public class ContentManager : MonoBehaviour
 				WildUtilities.WildUtilities.ArrayModifier<Item> arrayModifier = new WildUtilities.WildUtilities.ArrayModifier<Item>();
 				PlayerManager.Get().inventory = arrayModifier.AddTo(PlayerManager.Get().inventory, array[num]);
 				array[num].quantity = checked(array[num].quantity + 1);
+				QuestManager.Get().LootEvent(identifier);
 				break;
 			}
 			num = checked(num + 1);
@@ -218,6 +219,7 @@ public class ContentManager : MonoBehaviour
 		{
 			if (PlayerManager.Get().inventory[i].identifier == identifier)
 			{
+				PlayerManager.Get().inventory[i].quantity = 0;
 				PlayerManager.Get().inventory = arrayModifier.RemoveFrom(PlayerManager.Get().inventory, i);
 			}
 		}

@@ -32,7 +32,7 @@ public class ItemLoot : UnityEngine.MonoBehaviour
             for (int stri = 0, strLength = str.Length; stri < strLength; stri++)
             {
                 manager.LootItem(str[stri]);
-                Item itemData = ContentManager.Get().GetItem(str[stri]);
+                Item itemData = Array.Find(manager.items, item => item.identifier == str[stri]);
                 // Each item adds one line to the message, using the "game-Loot" text with %XYZ%
                 // replaced by the item identifier.
                 lootMessage += (ContentManager.Get().GetOtherDialogText("game-Loot").Replace("%XYZ%", (string)itemData.Identifier()) + "\n");

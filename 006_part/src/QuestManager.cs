@@ -229,6 +229,8 @@ public class QuestManager : MonoBehaviour {
 		quest.questState			= GameSpecific.QuestStatus.Finished;
 		AudioPlayer.Get().PlayAudio( ContentManager.Get().questComplete, 0.45f );
 		PlayerManager.Get().StartCoroutine_Auto( PlayerManager.Get().ReceiveExperience( quest.rewardXP ) );
+		for( int index = 0; index < quest.rewardItems.Length; index++ )
+			ContentManager.Get().LootItem( quest.rewardItems[index] );
 		// Completing the tracked quest clears the tracker so it does not keep pointing at a
 		// finished quest.
 		if( questTracker == GetQuestIndex( quest.identifier ) )
