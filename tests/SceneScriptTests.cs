@@ -713,9 +713,3 @@ public class SceneScriptTests
 		Play.NoErrors();
 	}
 }
-
-// The creature's AI script that canReact reaches by name; it is not among these parts.
-public class beta_Ai : MonoBehaviour
-{
-	public bool canReact;
-}
