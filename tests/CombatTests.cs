@@ -353,15 +353,22 @@ public class CombatTests
 		Play.NoErrors();
 	}
 
+	// A thing a level places that blows and spells can hit: its box, a kinematic body and its marker.
+	static GameObject Target(string name, Vector3 position)
+	{
+		GameObject target = new GameObject(name);
+		target.transform.position = position;
+		((BoxCollider)target.AddComponent(typeof(BoxCollider))).center = Vector3.up;
+		((Rigidbody)target.AddComponent(typeof(Rigidbody))).isKinematic = true;
+		((TargetMarker)target.AddComponent(typeof(TargetMarker))).attackable = true;
+		return target;
+	}
+
 	[Fact]
 	public void AStrongBlowOnATargetDummyRelaysItsDamageAndWarnsTheSentry()
 	{
 		Player player = Start();
-		GameObject dummy = new GameObject("Dummy");
-		dummy.transform.position = player.transform.position + player.transform.forward * 6f + Vector3.up;
-		dummy.AddComponent(typeof(BoxCollider));
-		((Rigidbody)dummy.AddComponent(typeof(Rigidbody))).isKinematic = true;
-		((TargetMarker)dummy.AddComponent(typeof(TargetMarker))).attackable = true;
+		GameObject dummy = Target("Dummy", player.transform.position + player.transform.forward * 6f);
 		GameObject body = new GameObject("DummyBody");
 		TargetDummy target = (TargetDummy)body.AddComponent(typeof(TargetDummy));
 		target.health = new Vector2(20f, 20f);
@@ -385,6 +392,37 @@ public class CombatTests
 		Assert.Equal(0, hurt.data.executionRemaining);
 		Assert.Equal(0, struck.data.executionRemaining);
 		Assert.True(wolf.statistics.attackOnSight);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void FireballsOnADummyARelayStoneAndABarrelReachTheirReceivers()
+	{
+		Player player = Start();
+		Vector3 front = player.transform.position + player.transform.forward * 8f;
+		TargetDummy dummy = (TargetDummy)Target("Dummy", front).AddComponent(typeof(TargetDummy));
+		dummy.health = new Vector2(20f, 20f);
+		NPC wolf = Spawn("Wolf", player.transform.position + Vector3.right * 30f);
+		wolf.statistics.attackOnSight = false;
+		GameObject stone = Target("Stone", front + Vector3.right * 60f);
+		((AttackRelay)stone.AddComponent(typeof(AttackRelay))).target = wolf.gameObject;
+		GameObject barrel = Target("Barrel", front + Vector3.right * 90f);
+		((EventOnDamage)barrel.AddComponent(typeof(EventOnDamage))).eventIdentifier = "BarrelStruck";
+		GameEvent struck = (GameEvent)new GameObject("OnStruck").AddComponent(typeof(GameEvent));
+		struck.data.identifier = "BarrelStruck";
+		struck.data.executionRemaining = 5;
+		foreach (GameObject target in new GameObject[] { dummy.gameObject, stone, barrel })
+		{
+			target.transform.position = front;
+			EngineHost.Frames(3);
+			Assert.Equal(target, player.targetObject);
+			Press(OptionManager.Get().keyAttack1);
+			EngineHost.Wait(2f);
+			target.transform.position += Vector3.left * 200f;
+		}
+		Assert.True(dummy.health.x < 20f);
+		Assert.Equal(player.gameObject, wolf.lastAttacker);
+		Assert.True(struck.data.executionRemaining < 5);
 		Play.NoErrors();
 	}
 

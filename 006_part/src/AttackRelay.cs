@@ -29,6 +29,16 @@ public class AttackRelay : MonoBehaviour
 		target.SendMessage("LoseHealthOverTime", damageOverTime, SendMessageOptions.DontRequireReceiver);
 	}
 
+	public virtual void SetLastAttacker( GameObject attacker )
+	{
+		target.SendMessage("SetLastAttacker", attacker, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public virtual void ApplyModifier( GameSpecific.StatisticModifier modifier )
+	{
+		target.SendMessage("ApplyModifier", modifier, SendMessageOptions.DontRequireReceiver);
+	}
+
 	public virtual void Main()
 	{
 	}

@@ -12,7 +12,7 @@ public class EventOnDamage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The damage amount is ignored. Any int, float or Vector3 damage message raises the same event.
+	/// The damage amount is ignored. Any int or float damage message raises the same event.
 	/// </summary>
 	public virtual void LoseHealth( int v )
 	{
@@ -34,9 +34,12 @@ public class EventOnDamage : MonoBehaviour
 		LoseHealthOverTime();
 	}
 
-	public virtual void LoseHealthOverTime( Vector3 v )
+	public virtual void SetLastAttacker( GameObject attacker )
 	{
-		LoseHealthOverTime();
+	}
+
+	public virtual void ApplyModifier( GameSpecific.StatisticModifier modifier )
+	{
 	}
 
 	public virtual void LoseHealth()

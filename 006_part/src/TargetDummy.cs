@@ -46,6 +46,14 @@ public class TargetDummy : MonoBehaviour
 		}
 	}
 	
+	public virtual void SetLastAttacker(GameObject attacker)
+	{
+	}
+	
+	public virtual void ApplyModifier(GameSpecific.StatisticModifier modifier)
+	{
+	}
+	
 	public virtual void Hurt()
 	{
 		EventManager events = FindObjectOfType(typeof(EventManager)) as EventManager;
