@@ -1,6 +1,6 @@
 // Combat's prefabs and data: the spells the actions spawn ("Spells/…": a projectile, areas (a shockwave, a bite), instant casts),
 // the effects the content manager spawns (shield, impacts, falls), the NPC creatures ("Creatures/…": the forms
-// Wolf, Bear, Rabbit, the companion Qwon), the attacks of the forms and the player's combos,
+// Wolf, Bear, Drakeling, Rabbit, the companion Qwon), the attacks of the forms and the player's combos,
 // the weapon gizmo and dash effect of the player's bodies, the rage attack and the achievements of growth.
 // Runs after the levels and the content, whose player prefabs and forms it arms. Art stays blank.
 using System.Collections.Generic;
@@ -36,26 +36,18 @@ public static partial class GameHost
 		// The player's bodies get what combat plays and arms on them.
 		foreach (string model in new string[] { "Dysan", "Dhaila", "Dysan_ill" })
 			ArmBody((GameObject)Resources.Load("Creatures/" + model), true);
-		// The forms' idle clips and attacks, and Dysan's combos and specials, which the default statistics share.
+		// The forms' idle clips (those their bodies hold) and attacks, and Dysan's combos, which the default statistics share.
 		foreach (TransformationInfo form in players.transformations)
 		{
-			form.idleAnimations = new string[] { "idle" };
+			form.idleAnimations = new string[] { "idle", "idle1" };
 			foreach (Action attack in form.attackSpecial)
 				Arm(attack);
 		}
 		foreach (TransformationInfo form in players.transformationsPassive)
-			form.idleAnimations = new string[] { "idle" };
+			form.idleAnimations = new string[] { "idle", "idle1" };
 		TransformationInfo dysan = players.transformations[0];
 		dysan.attackLight = new Action[] { Melee("LightAttack1", ActionType.Light), Melee("LightAttack2", ActionType.Light), Melee("LightAttack3", ActionType.Light) };
 		dysan.attackStrong = new Action[] { Melee("StrongAttack1", ActionType.Strong), Melee("StrongAttack2", ActionType.Strong), Melee("StrongAttack3", ActionType.Strong) };
-		if (dysan.attackSpecial.Length < 3)
-		{
-			List<Action> specials = new List<Action>(dysan.attackSpecial);
-			foreach (string identifier in new string[] { "Fireball", "Shockwave", "Curse" })
-				if (specials.Find(a => a.identifier == identifier) == null)
-					specials.Add(Arm(new Action(identifier) { available = true }));
-			dysan.attackSpecial = specials.ToArray();
-		}
 		foreach (Statistics statistics in new Statistics[] { players.defaultDysan, players.playerStatistics })
 		{
 			statistics.attackLight = dysan.attackLight;
@@ -70,6 +62,7 @@ public static partial class GameHost
 		NPCPrefab("Wolf", CreatureFamily.Wildlife, typeof(NPC), Bite(Melee("Bite", ActionType.Special)));
 		NPCPrefab("Bear", CreatureFamily.Monster, typeof(NPC), Bite(Melee("Bite", ActionType.Special)), Arm(new Action("Shockwave") { available = true }));
 		NPCPrefab("Rabbit", CreatureFamily.Critter, typeof(NPC));
+		NPCPrefab("Drakeling", CreatureFamily.Drakeling, typeof(NPC));
 		NPCPrefab("Qwon", CreatureFamily.Qwon, typeof(Companion), Arm(new Action("Fireball") { available = true }));
 
 		// Blocking and draining come with the end of the first customization (FinishCustomization sets it to 1).
@@ -135,6 +128,7 @@ public static partial class GameHost
 			action.instantiateType = ActionSpawnType.TargetRelative;
 			action.instantiateOffset = Vector3.zero;
 			action.manaCost = 10;
+			action.damage = 0f;
 			action.damageOverTime = new Vector3(2f, 0.5f, 2f);
 			action.modifierTarget = new StatisticModifier[] { new StatisticModifier { statistic = StatisticList.Confuse, completionTime = 5f } };
 		}
@@ -178,14 +172,15 @@ public static partial class GameHost
 		return bite;
 	}
 
-	// The clips combat plays, the player's weapon gizmo in front of the body (off until a blow arms it),
-	// the dash effect and the follow point.
+	// The clips combat and the player's moves play (any body may be the player's form), the player's weapon gizmo in
+	// front of the body (off until a blow arms it), the dash effect, the follow point and the ladder camera.
 	static void ArmBody(GameObject body, bool player)
 	{
 		Animation animation = (Animation)body.GetComponent(typeof(Animation)) ?? (Animation)body.AddComponent(typeof(Animation));
-		foreach (string clip in CombatClips)
-			if (animation.GetClip(clip) == null)
-				animation.AddClip(new AnimationClip(clip, 1f), clip);
+		foreach (string[] clips in new string[][] { CombatClips, PlayerClips })
+			foreach (string clip in clips)
+				if (animation.GetClip(clip) == null)
+					animation.AddClip(new AnimationClip(clip, 1f), clip);
 		if (animation.clip == null)
 			animation.clip = animation.GetClip("idle");
 		if (player)
@@ -208,6 +203,8 @@ public static partial class GameHost
 			follow.transform.parent = body.transform;
 			follow.transform.localPosition = new Vector3(0f, 1.5f, 0f);
 		}
+		if (body.transform.Find("LadderCamera") == null)
+			AddLadderCamera(body);
 	}
 
 	// An NPC of that family with its actions, default statistics and fighting on sight.

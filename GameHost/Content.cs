@@ -34,11 +34,14 @@ public static partial class GameHost
 		players.maps = new AreaMap[13];
 		for (int i = 0; i < players.maps.Length; i++)
 			players.maps[i] = new AreaMap();
-		// The player's own form, two forms and a passive one that draining unlocks.
+		// The player's own form (which costs no mana), three forms (the drakeling flies) and a passive one that draining unlocks.
 		players.transformations = new TransformationInfo[] {
-			NewForm("Dysan", "[Player]", true, NewAttack("Fireball", true), NewAttack("Shield", false)),
+			NewForm("Dysan", "[Player]", true, NewAttack("Fireball", true), NewAttack("Shield", false), NewAttack("Shockwave", true), NewAttack("Curse", true)),
 			NewForm("Wolf", "Wolf", false, NewAttack("Bite", true)),
-			NewForm("Bear", "Bear", false) };
+			NewForm("Bear", "Bear", false),
+			NewForm("Drakeling", "Drakeling", false) };
+		players.transformations[0].manaCostPerSecond = 0f;
+		players.transformations[3].canFly = true;
 		players.transformationsPassive = new TransformationInfo[] { NewForm("Rabbit", "Rabbit", false) };
 		// The player starts in the own form: its thumbnail for the HUD, its skill tree (which UpdateStatistics
 		// copies back into the form).
@@ -90,25 +93,36 @@ public static partial class GameHost
 		return attack;
 	}
 
-	// A form and its skill tree: the root pair of branch0 (a "%" node, then the first attack's icon), and one
-	// node in each branch, the first two teaching the form's attacks.
+	// A form and its skill tree: the root pair of branch0 (a "%" node, then the first attack's icon); each other
+	// attack starts a branch, and the branches end with a node of each modifier kind (percentages): damage, mana
+	// cost, and the form's duration, which ContentManager lengthens by the "Focus" rank owned.
 	static TransformationInfo NewForm(string asset, string name, bool available, params Action[] attacks)
 	{
-		TransformationInfo form = new TransformationInfo { identifier = name, assetIdentifier = asset, available = available, attackSpecial = attacks, speedWalk = 1f, speedRun = 2f, jumpHeight = 20f };
+		TransformationInfo form = new TransformationInfo { identifier = name, assetIdentifier = asset, available = available, attackSpecial = attacks, speedWalk = 1f, speedRun = 2f, jumpHeight = 20f, canUseDoor = true };
 		form.identifiers[0] = form.identifiers[1] = name;
-		string first = attacks.Length > 0 ? attacks[0].identifier : "Focus 1";
-		string second = attacks.Length > 1 ? attacks[1].identifier : "Focus 2";
-		form.skillTree.branch0 = new SkillNode[] { NewSkill(asset + " %", "", available), NewSkill(first, first, available) };
-		form.skillTree.branch1 = new SkillNode[] { NewSkill(second, second, false) };
-		form.skillTree.branch2 = new SkillNode[] { NewSkill("Concentration", "", false) };
-		form.skillTree.branch3 = new SkillNode[] { NewSkill("Focus 3", "", false) };
+		form.skillTree.branch0 = new SkillNode[] { NewSkill(asset + " %", SkillModifierType.LearnAbility, 0f, available), attacks.Length > 0 ? Teach(attacks[0], available) : NewSkill("Focus 1", SkillModifierType.DurationIncrease, 25f, false) };
+		form.skillTree.branch1 = Branch(attacks, 1, available, NewSkill("Might", SkillModifierType.DamageIncrease, 25f, false));
+		form.skillTree.branch2 = Branch(attacks, 2, available, NewSkill("Concentration", SkillModifierType.ManaCostReduction, 50f, false));
+		form.skillTree.branch3 = Branch(attacks, 3, available, NewSkill("Focus 3", SkillModifierType.DurationIncrease, 75f, false));
 		return form;
 	}
 
-	static SkillNode NewSkill(string identifier, string teaches, bool enabled)
+	static SkillNode[] Branch(Action[] attacks, int index, bool available, SkillNode modifier)
 	{
-		SkillNode node = new SkillNode { identifier = identifier, thumbnail = identifier, enabled = enabled, valueText = teaches };
-		node.skillType = teaches == "" ? SkillModifierType.DurationIncrease : SkillModifierType.LearnAbility;
+		return attacks.Length > index ? new SkillNode[] { Teach(attacks[index], available), modifier } : new SkillNode[] { modifier };
+	}
+
+	// The node that teaches an attack, owned in a form the player has when the attack is known.
+	static SkillNode Teach(Action attack, bool available)
+	{
+		SkillNode node = NewSkill(attack.identifier, SkillModifierType.LearnAbility, 0f, available && attack.available);
+		node.valueText = attack.identifier;
+		return node;
+	}
+
+	static SkillNode NewSkill(string identifier, SkillModifierType type, float value, bool enabled)
+	{
+		SkillNode node = new SkillNode { identifier = identifier, thumbnail = identifier, enabled = enabled, skillType = type, valueNumeric = value };
 		node.identifiers[0] = node.identifiers[1] = node.descriptions[0] = node.descriptions[1] = identifier;
 		return node;
 	}

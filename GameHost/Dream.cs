@@ -1,6 +1,6 @@
 // The dream room 5_Dream, where a dead player chooses a saved game: the LoadLevelManager, the slot panels
 // PlaneBG1..PlaneBG8 (a trigger the player walks into) around the spawn point, and the player camera. Also
-// the level 12 that a scene door of level 11 leads to (its camera and target marker only).
+// the level 12 that a scene door of level 11 leads to (its camera, target marker and player only).
 using System;
 using UnityEngine;
 
@@ -27,6 +27,6 @@ public static partial class GameHost
 			}
 			Create("LoadLevelManager", typeof(LoadLevelManager));
 		});
-		EngineHost.RegisterScene("12", CreateGameplayLevel);
+		EngineHost.RegisterScene("12", CreatePlayerLevel);
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class GameHost
 {
-	static readonly string[] PlayerClips = { "idle", "idlefight", "walk1", "run", "jump", "jumpwalk", "jumprun", "falling", "energize", "hurt1", "block", "grab", "death1", "unsheet", "falling2", "Falling_Choose", "dash", "ladderbottom", "laddercycle", "laddertop", "liftoff", "flight1", "flightcycle", "ledge", "grabidle", "idlerope", "walkrope" };
+	static readonly string[] PlayerClips = { "idle", "idle1", "idlefight", "walk1", "run", "jump", "jumpwalk", "jumprun", "falling", "energize", "hurt1", "block", "grab", "death1", "unsheet", "falling2", "Falling_Choose", "dash", "ladderbottom", "laddercycle", "laddertop", "liftoff", "flight1", "flightcycle", "ledge", "grabidle", "idlerope", "walkrope" };
 
 	static partial void RegisterLevels(GameObject system)
 	{
@@ -18,8 +18,8 @@ public static partial class GameHost
 		// The ill player's model, which RestorePlayer loads while the "isIll" memory is 1.
 		CreatePlayerPrefab("Dysan_ill");
 
-		EngineHost.RegisterScene("11", CreateGameplayLevel);
-		EngineHost.RegisterScene("7_Dungeon_Sewer", CreateGameplayLevel);
+		EngineHost.RegisterScene("11", CreatePlayerLevel);
+		EngineHost.RegisterScene("7_Dungeon_Sewer", CreatePlayerLevel);
 		EngineHost.RegisterScene("3_CutScene_1", delegate
 		{
 			CreateCamera();
@@ -27,8 +27,7 @@ public static partial class GameHost
 		});
 		EngineHost.RegisterScene("4_Choice", delegate
 		{
-			CreateGameplayLevel();
-			CreatePlayer("Dysan");
+			CreatePlayerLevel();
 			foreach (string model in new string[] { "Dysan", "Dhaila" })
 			{
 				GameObject selector = new GameObject("Select" + model);
@@ -42,25 +41,30 @@ public static partial class GameHost
 
 	// What a gameplay level holds for the code: the camera (tagged MainCamera, with an AudioListener) and the target
 	// marker. The camera is SandBoxCamera, the receiver of every message the code sends it (FocusPlayer,
-	// MoveMaxDist, Initialize...), with the BlurEffect its pause turns on and CameraFX for the fades sent to it.
+	// MoveMaxDist, Initialize...), with the BlurEffect its pause turns on, CameraFX for the fades sent to it and
+	// the clips the full rage meter plays on it (PlayerManager.HandleMeter).
 	internal static void CreateGameplayLevel()
 	{
 		GameObject camera = CreateCamera();
 		Fill(camera.AddComponent(typeof(SandBoxCamera)));
 		((BlurEffect)camera.AddComponent(typeof(BlurEffect))).enabled = false;
 		Fill(camera.AddComponent(typeof(CameraFX)));
+		Animation rage = (Animation)camera.AddComponent(typeof(Animation));
+		foreach (string clip in new string[] { "CamRageOn", "CamRageOff" })
+			rage.AddClip(new AnimationClip(clip, 1f), clip);
 		Create("PlayerTarget", typeof(PlayerTarget));
 	}
 
-	// A player standing in the scene, as 4_Choice holds one.
-	static GameObject CreatePlayer(string model)
+	// A gameplay level with the player standing in it, as 4_Choice and the levels hold one: the player that the
+	// code finds from the level's first frame (the rage meter), and whose place a restored player takes.
+	internal static void CreatePlayerLevel()
 	{
-		GameObject player = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/" + model));
-		player.name = model;
+		CreateGameplayLevel();
+		GameObject player = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/Dysan"));
+		player.name = "Dysan";
 		player.tag = "Player";
 		UnityEngine.Object.Destroy(player.GetComponent(typeof(NPC)));
 		player.AddComponent(typeof(Player));
-		return player;
 	}
 
 	// A creature prefab: the NPC with its statistics, the controller, the animations the code plays (blank clips)
@@ -76,9 +80,25 @@ public static partial class GameHost
 		GameObject follow = new GameObject("Suivi");
 		follow.transform.parent = prefab.transform;
 		follow.transform.localPosition = new Vector3(0f, 1.5f, 0f);
-		// The camera a ladder switches to (LadderCameraSwitch).
+		AddLadderCamera(prefab);
+		// Dysan's left bracer (the ill one's too), which glows while the rage meter is full (PlayerManager.SetMeterEffect).
+		if (!model.StartsWith("Dysan"))
+			return;
+		Transform bone = prefab.transform;
+		foreach (string name in "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L".Split('/'))
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = bone;
+			bone = child.transform;
+		}
+		((ParticleEmitter)bone.gameObject.AddComponent(typeof(ParticleEmitter))).emit = false;
+	}
+
+	// The camera a ladder switches to (LadderCameraSwitch).
+	static void AddLadderCamera(GameObject body)
+	{
 		GameObject ladderCamera = new GameObject("LadderCamera");
-		ladderCamera.transform.parent = prefab.transform;
+		ladderCamera.transform.parent = body.transform;
 		ladderCamera.transform.localPosition = new Vector3(0f, 2f, -4f);
 		ladderCamera.AddComponent(typeof(Camera));
 	}
@@ -105,9 +125,9 @@ public static partial class GameHost
 		statistics.speedRun = 2f;
 		statistics.jumpHeight = 20;
 		statistics.idleTimer = 10f;
-		statistics.idleAnims = new string[] { "idle" };
+		statistics.idleAnims = new string[] { "idle", "idle1" };
 		statistics.canFight = statistics.canRun = statistics.canJump = statistics.canClimb = statistics.canBlock = true;
-		statistics.canBalance = statistics.canPush = statistics.canHold = true;
+		statistics.canBalance = statistics.canPush = statistics.canHold = statistics.canUseDoor = true;
 		statistics.speedClimb = 2f;
 		statistics.ladderOffset = new Vector2(0.5f, 1f);
 		statistics.objectOffset = new Vector3(0f, 1f, 1f);
