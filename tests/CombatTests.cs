@@ -209,6 +209,30 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void LightBlowsFillTheRageMeterThatLightsTheCameraAndTheBracerThenDecays()
+	{
+		Player player = Start();
+		NPC bear = Spawn("Bear", player.transform.position + player.transform.forward * 2f);
+		bear.statistics.canFight = false;
+		bear.statistics.health = new Vector2(500f, 500f);
+		EngineHost.Frames(3);
+		for (int i = 0; i < 60 && PlayerManager.Get().combatMeter < 100; i++)
+			Press(OptionManager.Get().keyAttackLight, 20);
+		Assert.Equal(100, PlayerManager.Get().combatMeter);
+		EngineHost.Frame();
+		ParticleEmitter bracer = System.Array.Find(player.GetComponentsInChildren<ParticleEmitter>(), p => p.name == "Bracer_L");
+		Assert.True(Camera.main.animation.IsPlaying("CamRageOn"));
+		Assert.True(bracer.emit);
+		EngineHost.Wait(9.5f);
+		Assert.Equal(100, PlayerManager.Get().combatMeter);
+		EngineHost.Wait(1f);
+		Assert.InRange(PlayerManager.Get().combatMeter, 90f, 99.9f);
+		Assert.True(Camera.main.animation.IsPlaying("CamRageOff"));
+		Assert.False(bracer.emit);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheWolfFormTakesTheBodyBitesCostsManaEachSecondAndRevertsOnItsTimer()
 	{
 		Player player = Start();
@@ -233,6 +257,31 @@ public class CombatTests
 		EngineHost.Wait(70f);
 		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
 		Assert.Equal(0, PlayerManager.Get().transformationIndex);
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheWolfsMightConcentrationAndFocusRaiseItsBiteHalveItsCostAndLengthenTheForm()
+	{
+		Start();
+		PlayerManager players = PlayerManager.Get();
+		players.transformations[1].available = true;
+		players.skillPoints = 3;
+		foreach (string skill in new[] { "Might", "Concentration", "Focus 3" })
+			players.AcquireSkill(1, skill);
+		Press(OptionManager.Get().keyTransform2);
+		EngineHost.Wait(2f);
+		Player wolf = PlayerManager.GetScript();
+		NPC bear = Spawn("Bear", wolf.transform.position + wolf.transform.forward * 2.8f);
+		bear.statistics.canFight = false;
+		EngineHost.Frames(3);
+		float mana = wolf.statistics.mana.x;
+		Press(OptionManager.Get().keyAttack1, 3);
+		Assert.InRange(wolf.statistics.mana.x, mana - 6f, mana - 4f);
+		EngineHost.Wait(1f);
+		Assert.Equal(45f - 15f, bear.statistics.health.x);
+		EngineHost.Wait(63f);
+		Assert.Equal("Wolf", PlayerManager.GetScript().statistics.model);
 		Play.NoErrors();
 	}
 
@@ -295,13 +344,14 @@ public class CombatTests
 	{
 		Start();
 		PlayerManager players = PlayerManager.Get();
-		players.skillPoints = 3;
+		players.skillPoints = 4;
 		Action shield = players.transformations[0].attackSpecial[1];
 		Assert.False(shield.available);
 		players.AcquireSkill("Shield");
 		players.AcquireSkill("Shield");
 		Assert.True(shield.available);
-		Assert.Equal(2, players.skillPoints);
+		Assert.Equal(3, players.skillPoints);
+		players.AcquireSkill("Might");
 		players.AcquireSkill("Concentration");
 		Assert.False(ContentManager.Get().GetAchievement("skill_One").unlocked);
 		players.AcquireSkill("Focus 3");
@@ -475,19 +525,25 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void TheBaseFormKeyBringsDysanBack()
+	public void TheWolfCostsManaOnceASecondAndTheBaseFormKeyBringsBackDysanWhoCostsNone()
 	{
 		Start();
 		PlayerManager.Get().transformations[1].available = true;
-		PlayerManager.Get().transformation1 = 1;
-		Press(OptionManager.Get().keyTransform1);
+		Press(OptionManager.Get().keyTransform2);
 		EngineHost.Wait(2f);
-		Assert.Equal("Wolf", PlayerManager.GetScript().statistics.model);
+		Statistics statistics = PlayerManager.GetScript().statistics;
+		Assert.Equal("Wolf", statistics.model);
+		statistics.mana.x = 75f;
+		EngineHost.Wait(3f);
+		Assert.InRange(statistics.mana.x, 71f, 73f);
 		Press(OptionManager.Get().keyTransform0);
 		EngineHost.Wait(2f);
 		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
 		Assert.Equal(0, PlayerManager.Get().transformationIndex);
 		Assert.NotEmpty(PlayerManager.GetScript().statistics.attackLight);
+		float mana = statistics.mana.x;
+		EngineHost.Wait(3f);
+		Assert.True(statistics.mana.x > mana, "mana " + mana + " then " + statistics.mana.x);
 		Play.NoErrors();
 	}
 }

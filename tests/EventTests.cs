@@ -553,8 +553,6 @@ public class EventTests
 		trigger.door = door;
 		trigger.questCompleted = new[] { "Key" };
 		GameObject npc = Creature("Dhaila", new Vector3(-20, 0, 0));
-		((NPC)npc.GetComponent(typeof(NPC))).statistics.canUseDoor = true;
-		PlayerManager.GetStats().canUseDoor = true;
 		EngineHost.Frame();
 
 		Move(player, new Vector3(20, 0, 0));

@@ -92,7 +92,7 @@ public class GuiTests
 		Play.Click("Thumbnails/Creatures/_Highlight/Wolf");
 		Play.Click("character", 3);
 		Assert.Equal(1, players.transformation3);
-		Play.Click("Thumbnails/Spells/_Quick/Focus 2");
+		Play.Click("Thumbnails/Spells/_Quick/Might");
 		Assert.False(players.transformations[1].skillTree.branch1[0].enabled);
 		Assert.Equal(1, players.skillPoints);
 
@@ -146,14 +146,30 @@ public class GuiTests
 		Hover(36.25f, 36.9f, 3.5f, 6f);
 		EngineHost.Frame();
 		Assert.Contains("'Focus 3' style=RegularText", Play.Drawn);
-		// An owned icon of the third branch picks its attack for a slot, like the other branches.
-		GameSpecific.TransformationInfo dysan = players.transformations[0];
-		dysan.attackSpecial[1].available = dysan.skillTree.branch3[0].enabled = true;
-		dysan.skillTree.branch3[0].valueText = "Shield";
-		Play.Click("Thumbnails/Creatures/_Highlight/Dysan");
-		Play.Click("Thumbnails/Spells/_Active/Focus 3");
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void CurseAndShockwaveGoFromTheTreeIntoAttackSlotsAndStrike()
+	{
+		Player player = Game();
+		NPC wolf = (NPC)((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/Wolf"), player.transform.position + player.transform.forward * 3f, Quaternion.identity)).GetComponent(typeof(NPC));
+		wolf.statistics.attackOnSight = false;
+		Pause();
+		// Curse (the third branch) into the first slot, Shockwave (the second) into the empty second one.
+		Play.Click("Thumbnails/Spells/_Active/Curse");
 		Play.Click("Thumbnails/Spells/_Active/Fireball");
-		Assert.Equal(1, dysan.attack1);
+		Play.Click("Thumbnails/Spells/_Active/Shockwave", 2);
+		Play.Click("character", 4);
+		Play.Click("iconClose");
+		Assert.Equal(new[] { 3, 2 }, new[] { player.statistics.attack1, player.statistics.attack2 });
+		EngineHost.Frames(3);
+		EngineHost.PressKey(OptionManager.Get().keyAttack2);
+		EngineHost.Wait(2f);
+		Assert.Equal(30f, wolf.statistics.health.x);
+		EngineHost.PressKey(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(1.5f);
+		Assert.False(wolf.statistics.canFight);
 		Play.NoErrors();
 	}
 

@@ -13,6 +13,17 @@ public class MovementTests
 		return (Player)GameHost.StartNewGame("Mover").GetComponent(typeof(Player));
 	}
 
+	// Takes GameHost's form of that index (as draining makes it available) by the key of a transformation slot.
+	static Player Become(int form)
+	{
+		PlayerManager.Get().transformations[form].available = true;
+		PlayerManager.Get().transformation1 = form;
+		EngineHost.PressKey(OptionManager.Get().keyTransform1);
+		EngineHost.Wait(2f);
+		Assert.Equal(PlayerManager.Get().transformations[form].assetIdentifier, PlayerManager.GetScript().statistics.model);
+		return PlayerManager.GetScript();
+	}
+
 	static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
 	{
 		GameObject box = new GameObject(name);
@@ -93,14 +104,33 @@ public class MovementTests
 	}
 
 	[Fact]
-	public void AFormThatFliesTakesOffFliesAlongTheCameraAndLands()
+	public void TheWolfAndThenTheBearJumpAndLand()
 	{
-		Player player = Start();
-		player.statistics.canFly = true;
+		Start();
+		foreach (int form in new[] { 1, 2 })
+		{
+			Player player = Become(form);
+			float ground = player.transform.position.y;
+			EngineHost.PressKey(KeyCode.Space);
+			EngineHost.Wait(0.4f);
+			Assert.True(player.transform.position.y > ground + 0.5f, player.statistics.model + " at " + player.transform.position);
+			EngineHost.Wait(2f);
+			Assert.False(player.statistics.jumping);
+			Assert.Equal(ground, player.transform.position.y, 2);
+		}
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void TheFlyingFormTakesOffFliesAlongTheCameraAndLands()
+	{
+		Start();
+		Player player = Become(3);
+		float ground = player.transform.position.y;
 		EngineHost.PressKey(KeyCode.Space);
 		EngineHost.Wait(1f);
 		Assert.True(player.statistics.flying);
-		Assert.True(player.transform.position.y > 1f, "took off to " + player.transform.position);
+		Assert.True(player.transform.position.y > ground + 1f, "took off to " + player.transform.position);
 		Axes(0f, 1f);
 		EngineHost.Wait(0.5f);
 		Assert.True(player.transform.position.z > 2f, "flew to " + player.transform.position);
@@ -108,7 +138,7 @@ public class MovementTests
 		EngineHost.SetAxis("Mouse Y", -1f);
 		EngineHost.Wait(2f);
 		Assert.False(player.statistics.flying, "at " + player.transform.position + " cam " + Camera.main.transform.eulerAngles + " " + Camera.main.transform.forward);
-		Assert.Equal(0f, player.transform.position.y, 2);
+		Assert.Equal(ground, player.transform.position.y, 2);
 		Play.NoErrors();
 	}
 
@@ -371,13 +401,18 @@ public class MovementTests
 	}
 
 	[Fact]
-	public void StandingStillPlaysTheIdleAnimationsAndInputEndsThem()
+	public void StandingStillPlaysTheIdleAnimationsInTurnAndInputEndsThem()
 	{
 		Player player = Start();
-		player.statistics.idleAnims = new string[] { "idlefight" };
 		EngineHost.Wait(11f);
 		Assert.True(player.idleTime > 10f);
-		Assert.True(player.animation.IsPlaying("idlefight"));
+		System.Collections.Generic.HashSet<string> played = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; i < 300; i++)
+		{
+			EngineHost.Frame();
+			played.UnionWith(System.Array.FindAll(player.statistics.idleAnims, player.animation.IsPlaying));
+		}
+		Assert.True(played.SetEquals(new[] { "idle", "idle1" }), string.Join(",", played));
 		Axes(0f, 1f);
 		EngineHost.Wait(0.2f);
 		Assert.Equal(0f, player.idleTime);

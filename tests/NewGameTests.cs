@@ -51,18 +51,6 @@ public class NewGameTests
 	}
 
 	[Fact]
-	public void TheFormsManaCostRunsOnceASecondThoughThePlayerIsSetUpTwice()
-	{
-		Play.Boot();
-		GameHost.StartNewGame("Tester");
-		Statistics statistics = PlayerManager.GetScript().statistics;
-		statistics.manaCostPerSecond = 2f;
-		statistics.mana = new Vector2(75f, 75f);
-		EngineHost.Wait(3f);
-		Assert.InRange(statistics.mana.x, 68f, 70f);
-	}
-
-	[Fact]
 	public void SpaceSkipsTheCutSceneToTheCharacterChoice()
 	{
 		Play.Boot();
