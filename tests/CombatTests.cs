@@ -472,7 +472,7 @@ public class CombatTests
 		}
 		Assert.True(dummy.health.x < 20f);
 		Assert.Equal(player.gameObject, wolf.lastAttacker);
-		Assert.True(struck.data.executionRemaining < 5);
+		Assert.Equal(4, struck.data.executionRemaining);
 		Play.NoErrors();
 	}
 

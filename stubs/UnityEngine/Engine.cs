@@ -160,7 +160,8 @@ namespace UnityEngine
 						list.Add(m);
 			return methodCache[key] = list.ToArray();
 		}
-		// A value goes to the overload taking it; no value (null) to the one without a parameter first.
+		// A value goes to the overload taking it; no value (null) to the one without a parameter first. A method
+		// without a parameter ignores a value only where no overload of its name takes one of another type.
 		static MethodInfo Fitting(MethodInfo[] methods, object value, bool hasValue)
 		{
 			foreach (MethodInfo m in methods) {
@@ -168,7 +169,7 @@ namespace UnityEngine
 				if (p.Length == 1 && hasValue && value != null && p[0].ParameterType.IsInstanceOfType(value)) return m;
 			}
 			foreach (MethodInfo m in methods)
-				if (m.GetParameters().Length == 0) return m;
+				if (m.GetParameters().Length == 0 && (value == null || Array.TrueForAll(methods, x => x.GetParameters().Length == 0))) return m;
 			foreach (MethodInfo m in methods) {
 				ParameterInfo[] p = m.GetParameters();
 				if (p.Length == 1 && hasValue && value == null && !p[0].ParameterType.IsValueType) return m;
@@ -223,7 +224,7 @@ namespace UnityEngine
 			bool any = false;
 			foreach (Component c in g.components.ToArray()) {
 				MonoBehaviour b = c as MonoBehaviour;
-				if (b == null || b.destroyed || Methods(b.GetType(), name).Length == 0) continue;
+				if (b == null || b.destroyed || Fitting(Methods(b.GetType(), name), value, true) == null) continue;
 				any = true;
 				object r = CallWith(b, name, value, true);
 				if (r is IEnumerator) StartCoroutine(b, (IEnumerator)r, name);
