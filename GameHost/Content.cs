@@ -41,6 +41,12 @@ public static partial class GameHost
 			NewForm("Bear", "Bear", false),
 			NewForm("Drakeling", "Drakeling", false) };
 		players.transformations[0].manaCostPerSecond = 0f;
+		// The own form gives the player back its own moves and offsets, which a transformation copies from the form.
+		TransformationInfo own = players.transformations[0];
+		own.canClimb = own.canBalance = own.canPush = own.canHold = true;
+		own.speedClimb = players.defaultDysan.speedClimb;
+		own.offsetLadder = players.defaultDysan.ladderOffset;
+		own.offsetObject = players.defaultDysan.objectOffset;
 		players.transformations[3].canFly = true;
 		players.transformationsPassive = new TransformationInfo[] { NewForm("Rabbit", "Rabbit", false) };
 		// The player starts in the own form: its thumbnail for the HUD, its skill tree (which UpdateStatistics

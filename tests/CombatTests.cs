@@ -541,6 +541,7 @@ public class CombatTests
 		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
 		Assert.Equal(0, PlayerManager.Get().transformationIndex);
 		Assert.NotEmpty(PlayerManager.GetScript().statistics.attackLight);
+		Assert.True(PlayerManager.GetScript().statistics.canClimb && PlayerManager.GetScript().statistics.speedClimb > 0f);
 		float mana = statistics.mana.x;
 		EngineHost.Wait(3f);
 		Assert.True(statistics.mana.x > mana, "mana " + mana + " then " + statistics.mana.x);
