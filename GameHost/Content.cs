@@ -10,16 +10,25 @@ public static partial class GameHost
 	{
 		ContentManager content = (ContentManager)system.GetComponent(typeof(ContentManager));
 		content.memories = new GameMemory[] { new GameMemory("PDstart", 0), new GameMemory("CarreRouge", 0), new GameMemory("isIll", 0) };
-		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0), NewItem("Amber", ItemType.Quest, 0) };
+		content.items = new Item[] { NewItem("Half health potion", ItemType.PotionHealth, 50), NewItem("Full health potion", ItemType.PotionHealth, 100), NewItem("Half mana potion", ItemType.PotionMana, 50), NewItem("Full mana potion", ItemType.PotionMana, 100), NewItem("Key", ItemType.Quest, 0), NewItem("Amber", ItemType.Quest, 0), NewItem("Pelt", ItemType.Quest, 0) };
 		content.dialogs = new DialogText[] { new DialogText { identifier = "dialog-Welcome", textEnglish = "dialog-Welcome", textFrench = "dialog-Welcome" } };
 
-		// The amber quest ends as the second amber is looted, takes the amber and gives a half mana potion.
+		// The hunt, locked until a QuestUnlock opens it, ends by itself once its wolf, its pelt and two finds of its
+		// den count: it gives experience, unlocks the amber quest and launches the herbs quest, whose end asks the
+		// player first. The amber quest ends as the second amber is looted, takes the amber and gives a half mana potion.
+		Quest herbs = NewQuest("quest-Herbs", QuestDisplay.Secondary, Objective(QuestObjectiveType.ExploreArea, "Grove", 1));
+		herbs.autocompletionText = "quest-Herbs-done";
+		Quest hunt = NewQuest("quest-Hunt", QuestDisplay.Secondary, Objective(QuestObjectiveType.KillCreature, "Wolf", 1), Objective(QuestObjectiveType.CollectItem, "Pelt", 1), Objective(QuestObjectiveType.ExploreArea, "Den", 2));
+		hunt.autocomplete = true;
+		hunt.rewardXP = 150;
+		hunt.unlockIdentifiers = new string[] { "quest-Amber" };
+		hunt.launchIdentifier = "quest-Herbs";
 		Quest amber = NewQuest("quest-Amber", QuestDisplay.Secondary, Objective(QuestObjectiveType.CollectItem, "Amber", 2));
 		amber.autocomplete = amber.autocompleteItems = true;
 		amber.rewardItems = new string[] { "Half mana potion" };
+		hunt.questState = amber.questState = QuestStatus.Locked;
 		((QuestManager)system.GetComponent(typeof(QuestManager))).quests = new Quest[] {
-			NewQuest("quest-Gate", QuestDisplay.Primary, Objective(QuestObjectiveType.CollectItem, "Key", 1), Objective(QuestObjectiveType.KillCreature, "Wolf", 3)),
-			NewQuest("quest-Herbs", QuestDisplay.Secondary, Objective(QuestObjectiveType.ExploreArea, "Grove", 1)), amber };
+			NewQuest("quest-Gate", QuestDisplay.Primary, Objective(QuestObjectiveType.CollectItem, "Key", 1), Objective(QuestObjectiveType.KillCreature, "Wolf", 3)), herbs, hunt, amber };
 
 		GUIManager gui = (GUIManager)system.GetComponent(typeof(GUIManager));
 		gui.hints = new HintData[] { NewHint("hint-Combat", true), NewHint("hint-Map", true), NewHint("hint-Door", false) };
@@ -65,9 +74,10 @@ public static partial class GameHost
 		return item;
 	}
 
+	// A quest whose acceptance and end run the events "<identifier>-accepted" and "<identifier>-completed".
 	static Quest NewQuest(string identifier, QuestDisplay display, params QuestObjective[] objectives)
 	{
-		Quest quest = new Quest { identifier = identifier, displayName = identifier, displayCode = display, description = identifier + "-description", objectives = objectives };
+		Quest quest = new Quest { identifier = identifier, displayName = identifier, displayCode = display, description = identifier + "-description", objectives = objectives, eventAccept = identifier + "-accepted", eventComplete = identifier + "-completed" };
 		quest.displayNames[0] = quest.displayNames[1] = identifier;
 		return quest;
 	}

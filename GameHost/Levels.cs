@@ -41,13 +41,15 @@ public static partial class GameHost
 
 	// What a gameplay level holds for the code: the camera (tagged MainCamera, with an AudioListener) and the target
 	// marker. The camera is SandBoxCamera, the receiver of every message the code sends it (FocusPlayer,
-	// MoveMaxDist, Initialize...), with the BlurEffect its pause turns on, CameraFX for the fades sent to it and
-	// the clips the full rage meter plays on it (PlayerManager.HandleMeter).
+	// MoveMaxDist, Initialize...), with the BlurEffect its pause turns on, the bloom and antialiasing that the
+	// options switch, CameraFX for the fades sent to it and the clips the full rage meter plays on it (PlayerManager.HandleMeter).
 	internal static void CreateGameplayLevel()
 	{
 		GameObject camera = CreateCamera();
 		Fill(camera.AddComponent(typeof(SandBoxCamera)));
 		((BlurEffect)camera.AddComponent(typeof(BlurEffect))).enabled = false;
+		camera.AddComponent(typeof(BloomAndFlares));
+		camera.AddComponent(typeof(AntialiasingAsPostEffect));
 		Fill(camera.AddComponent(typeof(CameraFX)));
 		Animation rage = (Animation)camera.AddComponent(typeof(Animation));
 		foreach (string clip in new string[] { "CamRageOn", "CamRageOff" })
@@ -57,7 +59,7 @@ public static partial class GameHost
 
 	// A gameplay level with the player standing in it, as 4_Choice and the levels hold one: the player that the
 	// code finds from the level's first frame (the rage meter), and whose place a restored player takes.
-	internal static void CreatePlayerLevel()
+	public static void CreatePlayerLevel()
 	{
 		CreateGameplayLevel();
 		GameObject player = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/Dysan"));

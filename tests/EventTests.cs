@@ -113,22 +113,22 @@ public class EventTests
 	public void ConditionThreadComponentsAnimationTeleportAndLookAtActOnTheirObjects()
 	{
 		Player player = Game();
-		ContentManager.Get().RegisterMemory("choice", 1);
+		ContentManager.Get().SetMemory("CarreRouge", 1);
 		GameObject statue = new GameObject("Statue"), playerMark = new GameObject("%Player");
 		Animation animation = (Animation)statue.AddComponent(typeof(Animation));
 		animation.AddClip(new AnimationClip("wave", 1f), "wave");
 		RandomRotation rotation = (RandomRotation)statue.AddComponent(typeof(RandomRotation));
-		Event("pick", 1, Act(T.ConditionThread, d => { d.Strings[0] = "choice"; d.Strings[1] = "zero"; d.Strings[2] = "one"; }));
+		Event("pick", 1, Act(T.ConditionThread, d => { d.Strings[0] = "CarreRouge"; d.Strings[1] = "zero"; d.Strings[2] = "one"; }));
 		Event("one", 1,
 			Act(T.DisableComponent, d => { d.GameObjects[0] = statue; d.Strings[0] = "RandomRotation"; }),
 			Act(T.Animate, d => { d.GameObjects[0] = statue; d.Strings[0] = "wave"; }),
 			Act(T.Teleport, d => { d.GameObjects[0] = playerMark; d.Vector3s[0] = new Vector3(5, 0, 0); d.booleans[0] = true; d.Vector4s[0] = new Vector4(0, 1, 0, 0); }),
 			Act(T.LookAt, d => { d.GameObjects[0] = statue; d.GameObjects[1] = playerMark; d.booleans[0] = true; }));
-		Event("zero", 1, Act(T.SetMemory, d => { d.Strings[0] = "choice"; d.ints[0] = 7; }));
+		Event("zero", 1, Act(T.SetMemory, d => { d.Strings[0] = "CarreRouge"; d.ints[0] = 7; }));
 
 		EventManager.Get().HandleEvent("pick");
 		EngineHost.Frame();
-		Assert.Equal(1, ContentManager.Get().GetMemory("choice"));
+		Assert.Equal(1, ContentManager.Get().GetMemory("CarreRouge"));
 		Assert.False(rotation.enabled);
 		Assert.True(animation.IsPlaying("wave"));
 		Assert.Equal(new Vector3(5, 0, 0), player.transform.position);
@@ -146,26 +146,17 @@ public class EventTests
 	public void DialogHintAndShowGuiActionsReachTheScreen()
 	{
 		Game();
-		GameSpecific.DialogText text = new GameSpecific.DialogText();
-		text.identifier = "greeting";
-		text.textEnglish = "Welcome to the village";
-		ContentManager.Get().dialogs = new[] { text };
-		GameSpecific.HintData hint = new GameSpecific.HintData();
-		hint.identifier = "jump";
-		hint.hintEnglish = new Texture2D(2, 2);
-		hint.hintEnglish.name = "jumpHint";
-		GUIManager.Get().hints = new[] { hint };
-		Event("talk", 1, Act(T.Dialog, d => { d.Strings[0] = "greeting"; d.Strings[1] = "talked"; }));
-		Event("talked", 1, Act(T.ShowHint, d => { d.Strings[0] = "hinted"; d.Strings[2] = "jump"; d.booleans[0] = true; }));
+		Event("talk", 1, Act(T.Dialog, d => { d.Strings[0] = "dialog-Welcome"; d.Strings[1] = "talked"; }));
+		Event("talked", 1, Act(T.ShowHint, d => { d.Strings[0] = "hinted"; d.Strings[2] = "hint-Map"; d.booleans[0] = true; }));
 		Event("hinted", 1, Act(T.ShowGUI, d => d.booleans[0] = false));
 
 		EventManager.Get().HandleEvent("talk");
 		EngineHost.Frames(2);
-		Assert.Contains("Welcome to the village", Play.Drawn);
+		Assert.Contains("'dialog-Welcome'", Play.Drawn);
 		EngineHost.PressMouse(0);
 		EngineHost.Frames(2);
-		Assert.DoesNotContain("Welcome to the village", Play.Drawn);
-		Assert.Contains("[jumpHint]", Play.Drawn);
+		Assert.DoesNotContain("'dialog-Welcome'", Play.Drawn);
+		Assert.Contains("[hint-Map]", Play.Drawn);
 		Assert.Single(PlayerManager.GetScript().statistics.lockdowns);
 		Play.Click("iconConfirm");
 		EngineHost.Frames(2);
@@ -210,28 +201,17 @@ public class EventTests
 	public void LoadSceneWithAndWithoutSaveAndSaveGame()
 	{
 		Player player = Game();
-		EngineHost.RegisterScene("90_Events", delegate
-		{
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent(typeof(Camera));
-			camera.AddComponent(typeof(AudioListener));
-			camera.AddComponent(typeof(SandBoxCamera));
-			((PlayerTarget)new GameObject("PlayerTarget").AddComponent(typeof(PlayerTarget))).projectorMaterial = new Material(Shader.Find("Diffuse"));
-		});
 		LevelManager levels = LevelManager.Get();
-		levels.sceneList = new string[91];
-		levels.sceneList[90] = "90_Events";
 		int counter = levels.saveCounter;
 		Event("save", 1, Act(T.SaveGame, d => d.booleans[0] = false));
 		EventManager.Get().HandleEvent("save");
 		EngineHost.Frame();
 		Assert.Equal(counter + 1, levels.saveCounter);
 
-		Event("travel", 1, Act(T.LoadScene, d => { d.Strings[0] = "90_Events"; d.booleans[0] = true; d.Vector3s[0] = new Vector3(4, 0, 6); }));
+		Event("travel", 1, Act(T.LoadScene, d => { d.Strings[0] = "12"; d.booleans[0] = true; d.Vector3s[0] = new Vector3(4, 0, 6); }));
 		EventManager.Get().HandleEvent("travel");
 		EngineHost.Wait(4f);
-		Assert.Equal("90_Events", Application.loadedLevelName);
+		Assert.Equal("12", Application.loadedLevelName);
 		Assert.Equal(new Vector3(4, 0, 6), PlayerManager.GetObj().transform.position);
 
 		Event("back", 1, Act(T.LoadScene, d => d.Strings[0] = "11"));
@@ -275,15 +255,12 @@ public class EventTests
 		functions.SetInvincible(false);
 		Assert.Equal(family, player.statistics.family);
 
-		Item key = new Item();
-		key.identifier = "Key";
-		PlayerManager.Get().inventory = new[] { key };
+		ContentManager.Get().LootItem("Key");
 		functions.DropItem("Key");
 		Assert.Empty(PlayerManager.Get().inventory);
-		EngineHost.RegisterScene("90_Events", delegate { });
-		functions.LoadScene("90_Events");
+		functions.LoadScene("12");
 		EngineHost.Frame();
-		Assert.Equal("90_Events", Application.loadedLevelName);
+		Assert.Equal("12", Application.loadedLevelName);
 		Play.NoErrors();
 	}
 
@@ -399,24 +376,19 @@ public class EventTests
 	public void ConditionActiversSetTheirObjectsByMemoryQuestAndInventory()
 	{
 		Player player = Game();
-		ContentManager.Get().RegisterMemory("bridge", 1);
-		Quest quest = new Quest();
-		quest.identifier = "Ferry";
-		quest.questState = GameSpecific.QuestStatus.Finished;
-		QuestManager.Get().quests = new[] { quest };
-		Item coin = new Item();
-		coin.identifier = "Coin";
-		coin.quantity = 2;
-		PlayerManager.Get().inventory = new[] { coin };
+		ContentManager.Get().SetMemory("CarreRouge", 1);
+		QuestManager.Get().GetQuest("quest-Gate").questState = GameSpecific.QuestStatus.Finished;
+		ContentManager.Get().LootItem("Key");
+		ContentManager.Get().LootItem("Key");
 		GameObject bridge = new GameObject("Bridge"), ferry = new GameObject("Ferry"), stall = new GameObject("Stall");
 		ConditionActiver1 byMemory = Place<ConditionActiver1>("ByMemory", new Vector3(20, 0, 0));
-		byMemory.memoryIdentifier = "bridge";
+		byMemory.memoryIdentifier = "CarreRouge";
 		byMemory.gameObjects = new[] { bridge };
 		ConditionActiver2 byQuest = Place<ConditionActiver2>("ByQuest", new Vector3(20, 0, 0));
-		byQuest.questIdentifier = "Ferry";
+		byQuest.questIdentifier = "quest-Gate";
 		byQuest.gameObjects = new[] { ferry };
 		ConditionActiver3 byItems = Place<ConditionActiver3>("ByItems", new Vector3(20, 0, 0));
-		byItems.itemIdentifier = "Coin";
+		byItems.itemIdentifier = "Key";
 		byItems.itemCountMinimum = 3;
 		byItems.gameObjects = new[] { stall };
 		EngineHost.Frame();
@@ -432,42 +404,16 @@ public class EventTests
 	public void QuestsUnlockLaunchProgressAndCompleteWithTheirRewards()
 	{
 		Player player = Game();
-		Mark("accepted");
-		Mark("completed");
-		Quest hunt = new Quest(), follow = new Quest(), locked = new Quest();
-		hunt.identifier = "Hunt";
-		hunt.questState = GameSpecific.QuestStatus.Locked;
-		hunt.autocomplete = true;
-		hunt.eventAccept = "accepted";
-		hunt.eventComplete = "completed";
-		hunt.rewardXP = 150;
-		hunt.unlockIdentifiers = new[] { "Locked" };
-		hunt.launchIdentifier = "Follow";
-		GameSpecific.QuestObjective kill = new GameSpecific.QuestObjective(), loot = new GameSpecific.QuestObjective(), place = new GameSpecific.QuestObjective();
-		kill.objectiveType = GameSpecific.QuestObjectiveType.KillCreature;
-		kill.objectiveParameter = "Wolf";
-		kill.valueRequired = 1;
-		loot.objectiveType = GameSpecific.QuestObjectiveType.CollectItem;
-		loot.objectiveParameter = "Pelt";
-		loot.valueRequired = 1;
-		place.objectiveType = GameSpecific.QuestObjectiveType.ExploreArea;
-		place.valueRequired = 2;
-		hunt.objectives = new[] { kill, loot, place };
-		follow.identifier = "Follow";
-		locked.identifier = "Locked";
-		locked.questState = GameSpecific.QuestStatus.Locked;
+		Mark("quest-Hunt-accepted");
+		Mark("quest-Hunt-completed");
 		QuestManager quests = QuestManager.Get();
-		quests.quests = new[] { hunt, follow, locked };
-		Item pelt = new Item();
-		pelt.identifier = "Pelt";
-		ContentManager.Get().items = new[] { pelt };
-
-		Place<QuestUnlock>("Unlock", new Vector3(10, 0, 0)).questIdentifier = "Hunt";
+		Quest hunt = quests.GetQuest("quest-Hunt");
+		Place<QuestUnlock>("Unlock", new Vector3(10, 0, 0)).questIdentifier = "quest-Hunt";
 		QuestLaunchCondition launch = Place<QuestLaunchCondition>("Launch", new Vector3(20, 0, 0));
-		launch.questIdentifier = "Hunt";
+		launch.questIdentifier = "quest-Hunt";
 		launch.xpRequired = 1000;
 		QuestModification modify = Place<QuestModification>("Modify", new Vector3(30, 0, 0));
-		modify.questIdentifier = "Hunt";
+		modify.questIdentifier = "quest-Hunt";
 		modify.questObjective = 2;
 		modify.questModification = 2;
 		EngineHost.Frame();
@@ -480,8 +426,8 @@ public class EventTests
 		launch.xpRequired = 0;
 		Move(player, new Vector3(20, 0, 0));
 		Assert.Equal(GameSpecific.QuestStatus.Active, hunt.questState);
-		Assert.True(Ran("accepted"));
-		quests.TrackQuest("Hunt");
+		Assert.True(Ran("quest-Hunt-accepted"));
+		quests.TrackQuest("quest-Hunt");
 
 		Move(player, new Vector3(30, 0, 0));
 		quests.DeathEvent("Wolf");
@@ -490,10 +436,10 @@ public class EventTests
 		ContentManager.Get().LootItem("Pelt");
 		EngineHost.Frames(2);
 		Assert.Equal(GameSpecific.QuestStatus.Finished, hunt.questState);
-		Assert.True(Ran("completed"));
+		Assert.True(Ran("quest-Hunt-completed"));
 		Assert.True(PlayerManager.Get().level > level);
-		Assert.Equal(GameSpecific.QuestStatus.Unlocked, locked.questState);
-		Assert.Equal(GameSpecific.QuestStatus.Active, follow.questState);
+		Assert.Equal(GameSpecific.QuestStatus.Unlocked, quests.GetQuest("quest-Amber").questState);
+		Assert.Equal(GameSpecific.QuestStatus.Active, quests.GetQuest("quest-Herbs").questState);
 		Assert.Equal(-1, quests.questTracker);
 		Play.NoErrors();
 	}
@@ -502,37 +448,33 @@ public class EventTests
 	public void QuestPopUpsAndTheQuestAchievements()
 	{
 		Player player = Game();
-		Quest quest = new Quest();
-		quest.identifier = "Talk";
-		quest.eventAccept = "accepted";
-		QuestManager.Get().quests = new[] { quest };
-		Mark("accepted");
+		Mark("quest-Gate-accepted");
 		QuestLaunch launch = Place<QuestLaunch>("Launch", new Vector3(20, 0, 0));
-		launch.questIdentifier = "Talk";
+		launch.questIdentifier = "quest-Gate";
 		launch.text = "Speak to the elder";
 		QuestCompletion complete = Place<QuestCompletion>("Complete", new Vector3(30, 0, 0));
-		complete.questIdentifier = new[] { "Talk" };
+		complete.questIdentifier = new[] { "quest-Gate" };
 		complete.text = "Well done";
-		GameSpecific.AchievementInfo primary = new GameSpecific.AchievementInfo();
-		primary.identifier = "quest_Primary";
-		ContentManager.Get().achievements = new[] { primary };
 		EngineHost.Frame();
 
 		Move(player, new Vector3(20, 0, 0));
 		EngineHost.Frame();
 		Assert.Contains("Speak to the elder", Play.Drawn);
 		Assert.Single(player.statistics.lockdowns);
-		Assert.False(Ran("accepted"));
+		Assert.False(Ran("quest-Gate-accepted"));
 		Play.Click("iconConfirm");
-		Assert.True(Ran("accepted"));
+		Assert.True(Ran("quest-Gate-accepted"));
 		Assert.Empty(player.statistics.lockdowns);
+		ContentManager.Get().LootItem("Key");
+		for (int i = 0; i < 3; i++)
+			QuestManager.Get().DeathEvent("Wolf");
 
 		Move(player, new Vector3(30, 0, 0));
 		EngineHost.Frame();
 		Assert.Contains("Well done", Play.Drawn);
-		Assert.Equal(GameSpecific.QuestStatus.Finished, quest.questState);
+		Assert.Equal(GameSpecific.QuestStatus.Finished, QuestManager.Get().GetQuest("quest-Gate").questState);
 		QuestManager.Get().CompletePrimaryQuests();
-		Assert.True(primary.unlocked);
+		Assert.True(ContentManager.Get().GetAchievement("quest_Primary").unlocked);
 		Play.NoErrors();
 	}
 
@@ -540,9 +482,7 @@ public class EventTests
 	public void DoorsOpenForAllowedCreaturesAndCloseAfterTheLastLeavesOrDies()
 	{
 		Player player = Game();
-		Quest quest = new Quest();
-		quest.identifier = "Key";
-		QuestManager.Get().quests = new[] { quest };
+		Quest quest = QuestManager.Get().GetQuest("quest-Gate");
 		GameObject door = new GameObject("Door");
 		door.AddComponent(typeof(AudioSource));
 		Animation animation = (Animation)door.AddComponent(typeof(Animation));
@@ -551,7 +491,7 @@ public class EventTests
 		door.AddComponent(typeof(Door));
 		DoorTrigger trigger = Place<DoorTrigger>("DoorTrigger", new Vector3(20, 0, 0));
 		trigger.door = door;
-		trigger.questCompleted = new[] { "Key" };
+		trigger.questCompleted = new[] { "quest-Gate" };
 		GameObject npc = Creature("Dhaila", new Vector3(-20, 0, 0));
 		EngineHost.Frame();
 
@@ -575,6 +515,7 @@ public class EventTests
 	public void ACollectQuestCompletedByLootingTakesItsItemsAndGivesItsRewardItems()
 	{
 		Player player = Game();
+		QuestManager.Get().TryUnlock("quest-Amber");
 		QuestManager.Get().TryLaunch("quest-Amber");
 		Place<ItemLoot>("Chest", new Vector3(20, 0, 0)).items = new[] { "Amber", "Amber" };
 		EngineHost.Frame();

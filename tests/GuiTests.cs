@@ -204,8 +204,8 @@ public class GuiTests
 	{
 		Game();
 		OptionManager options = OptionManager.Get();
-		BloomAndFlares bloom = (BloomAndFlares)Camera.main.gameObject.AddComponent(typeof(BloomAndFlares));
-		AntialiasingAsPostEffect antialias = (AntialiasingAsPostEffect)Camera.main.gameObject.AddComponent(typeof(AntialiasingAsPostEffect));
+		BloomAndFlares bloom = (BloomAndFlares)Camera.main.GetComponent(typeof(BloomAndFlares));
+		AntialiasingAsPostEffect antialias = (AntialiasingAsPostEffect)Camera.main.GetComponent(typeof(AntialiasingAsPostEffect));
 		Pause();
 		Play.Click("iconOptions");
 		Play.Click("splash-language : English");
@@ -355,9 +355,9 @@ public class GuiTests
 	public void DialogHintAndQuestPopUpsLockThePlayerAndFireTheirEvents()
 	{
 		Player player = Game();
-		foreach (string id in new[] { "talked", "yes", "no", "accepted" })
+		foreach (string id in new[] { "talked", "yes", "no", "quest-Herbs-accepted" })
 			ContentManager.Get().RegisterMemory(id, 0);
-		foreach (string id in new[] { "talked", "yes", "no", "accepted" })
+		foreach (string id in new[] { "talked", "yes", "no", "quest-Herbs-accepted" })
 			Event(id, Act(T.SetMemory, d => { d.Strings[0] = id; d.ints[0] = 1; }));
 		Event("talk", Act(T.Dialog, d => { d.Strings[0] = "dialog-Welcome"; d.Strings[1] = "talked"; d.booleans[0] = true; }));
 		Event("hint", Act(T.ShowHint, d => { d.Strings[0] = "yes"; d.Strings[1] = "no"; d.Strings[2] = "hint-Door"; d.booleans[0] = true; }));
@@ -382,7 +382,6 @@ public class GuiTests
 		Assert.Equal(0, ContentManager.Get().GetMemory("yes"));
 
 		Quest quest = QuestManager.Get().GetQuest("quest-Herbs");
-		quest.eventAccept = "accepted";
 		QuestManager.Get().TryLaunch("quest-Herbs", "Will you look?");
 		EngineHost.Frame();
 		Assert.Contains("'Will you look?'", Play.Drawn);
@@ -390,11 +389,10 @@ public class GuiTests
 		Play.Click("iconConfirm");
 		Assert.False(Locked(player, "Quest"));
 		EngineHost.Frame();
-		Assert.Equal(1, ContentManager.Get().GetMemory("accepted"));
+		Assert.Equal(1, ContentManager.Get().GetMemory("quest-Herbs-accepted"));
 		Assert.Equal(GameSpecific.QuestStatus.Active, quest.questState);
 
 		quest.objectives[0].valueCurrent = 1;
-		quest.autocompletionText = "Done";
 		QuestManager.Get().TryCompletion("quest-Herbs");
 		EngineHost.Frame();
 		Assert.Equal(GameSpecific.QuestStatus.Finished, quest.questState);

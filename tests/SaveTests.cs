@@ -103,16 +103,12 @@ public class SaveTests
 		Play.NoErrors();
 	}
 
-	// Level 11 as a scene would hold it, with an event and a chest whose loot the game records.
+	// Level 11 as GameHost makes it, holding also an event and a chest whose loot the game records.
 	static void LevelWithEventAndChest()
 	{
 		EngineHost.RegisterScene("11", delegate
 		{
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent(typeof(Camera));
-			camera.AddComponent(typeof(PlayerCamera));
-			((PlayerTarget)new GameObject("PlayerTarget").AddComponent(typeof(PlayerTarget))).projectorMaterial = new Material(Shader.Find("Diffuse"));
+			GameHost.CreatePlayerLevel();
 			GameEvent gate = (GameEvent)new GameObject("Gate").AddComponent(typeof(GameEvent));
 			gate.data.identifier = "gate";
 			gate.data.executionRemaining = 1;
@@ -130,12 +126,12 @@ public class SaveTests
 		GameHost.StartNewGame("Ann");
 		PlayerManager.Get().level = 4;
 		PlayerManager.Get().inventoryIDs = new[] { "chest1" };
-		ContentManager.Get().memories = new[] { new GameSpecific.GameMemory { identifier = "dreamt", value = 1 } };
+		ContentManager.Get().SetMemory("CarreRouge", 1);
 		((GameEvent)UnityEngine.Object.FindObjectOfType(typeof(GameEvent))).data.executionRemaining = 3;
 		LevelManager.Get().SaveGame(false);
 		EngineHost.Frame();
 		PlayerManager.Get().level = 9;
-		ContentManager.Get().SetMemory("dreamt", 0);
+		ContentManager.Get().SetMemory("CarreRouge", 0);
 
 		Player player = PlayerManager.GetScript();
 		player.StartCoroutine(player.Die());
@@ -153,7 +149,7 @@ public class SaveTests
 		EngineHost.SetAxis("Horizontal", 0f);
 		EngineHost.Wait(2f);
 		Assert.Equal(4, PlayerManager.Get().level);
-		Assert.Equal(1, ContentManager.Get().GetMemory("dreamt"));
+		Assert.Equal(1, ContentManager.Get().GetMemory("CarreRouge"));
 		Assert.Equal(3, ((GameEvent)UnityEngine.Object.FindObjectOfType(typeof(GameEvent))).data.executionRemaining);
 		Assert.Null(GameObject.Find("Chest"));
 		Assert.NotNull(PlayerManager.GetScript());
@@ -205,7 +201,7 @@ public class SaveTests
 	public void AnIllPlayerComesBackInTheIllModel()
 	{
 		NewGame();
-		ContentManager.Get().memories = new[] { new GameSpecific.GameMemory { identifier = "isIll", value = 1 } };
+		ContentManager.Get().SetMemory("isIll", 1);
 		LevelManager.Get().SaveGame(false);
 		ContinueFromTheMenu();
 		Assert.Equal("Dysan_ill", PlayerManager.GetObj().name);

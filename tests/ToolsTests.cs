@@ -91,17 +91,16 @@ public class ToolsTests : IDisposable
 	{
 		Play.Boot();
 		PlayerManager manager = PlayerManager.Get();
-		manager.transformations = new[] { new GameSpecific.TransformationInfo(), new GameSpecific.TransformationInfo(), new GameSpecific.TransformationInfo() };
-		GameSpecific.TransformationInfo first = manager.transformations[0], last = manager.transformations[2];
+		GameSpecific.TransformationInfo first = manager.transformations[0], third = manager.transformations[2];
 		StatBank bank = Add<StatBank>();
 		bank.manager = manager;
 		Menu(bank, "Copy From Manager");
 		bank.index1 = 0;
 		bank.index2 = 2;
 		Menu(bank, "Switch Index");
-		Assert.Same(last, bank.statistics[0]);
+		Assert.Same(third, bank.statistics[0]);
 		Menu(bank, "Delete Index");
-		Assert.Equal(2, bank.statistics.Length);
+		Assert.Equal(3, bank.statistics.Length);
 		Menu(bank, "Paste");
 		Assert.Same(bank.statistics, manager.transformations);
 		Assert.Same(first, manager.transformations[1]);
@@ -208,9 +207,6 @@ public class ToolsTests : IDisposable
 		Menu(launched, "Launch");
 		Assert.Equal(1, launched.data.executionRemaining);
 
-		PlayerManager.Get().transformations = new[] { new GameSpecific.TransformationInfo() };
-		PlayerManager.Get().transformations[0].assetIdentifier = "Dysan";
-		ContentManager.Get().RegisterMemory("isIll", 0);
 		DysanTransformer illness = Add<DysanTransformer>();
 		Menu(illness, "make ill");
 		Assert.Equal("Dysan_ill", PlayerManager.Get().transformations[0].assetIdentifier);
