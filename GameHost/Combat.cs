@@ -1,7 +1,7 @@
 // Combat's prefabs and data: the spells the actions spawn ("Spells/…": a projectile, areas (a shockwave, a bite), instant casts),
 // the effects the content manager spawns (shield, impacts, falls), the NPC creatures ("Creatures/…": the forms
 // Wolf, Bear, Drakeling, Rabbit, the companion Qwon), the attacks of the forms and the player's combos,
-// the weapon gizmo and dash effect of the player's bodies, the rage attack and the achievements of growth.
+// the weapon gizmo, sounds and dash effect of the player's bodies, the rage attack and the achievements of growth.
 // Runs after the levels and the content, whose player prefabs and forms it arms. Art stays blank.
 using System.Collections.Generic;
 using UnityEngine;
@@ -173,7 +173,8 @@ public static partial class GameHost
 	}
 
 	// The clips combat and the player's moves play (any body may be the player's form), the player's weapon gizmo in
-	// front of the body (off until a blow arms it), the dash effect, the follow point and the ladder camera.
+	// front of the body (off until a blow arms it) and the sounds of its blows and steps (SoundFX, whose steps a
+	// SoundFXModifier swaps), the dash effect, the follow point and the ladder camera.
 	static void ArmBody(GameObject body, bool player)
 	{
 		Animation animation = (Animation)body.GetComponent(typeof(Animation)) ?? (Animation)body.AddComponent(typeof(Animation));
@@ -193,6 +194,9 @@ public static partial class GameHost
 			blade.size = new Vector3(1.5f, 1f, 2f);
 			blade.enabled = false;
 			((MeleeGizmo)weapon.AddComponent(typeof(MeleeGizmo))).gizmoColliders = new Collider[] { blade };
+			SoundFX sounds = (SoundFX)body.AddComponent(typeof(SoundFX));
+			sounds.listAttacks = new AudioClip[] { new AudioClip("attack", 0.5f) };
+			sounds.list1 = new AudioClip[] { new AudioClip("step", 0.5f) };
 		}
 		GameObject dash = new GameObject("DashEffect");
 		dash.transform.parent = body.transform;

@@ -349,12 +349,10 @@ public class SceneScriptTests
 		EngineHost.Wait(1.2f);
 		Assert.Null(GameObject.Find("Audio - coin"));
 
-		SoundFX steps = (SoundFX)player.AddComponent(typeof(SoundFX));
-		steps.listAttacks = new AudioClip[] { new AudioClip("slash", 0.5f) };
+		SoundFX steps = (SoundFX)player.GetComponent(typeof(SoundFX));
 		steps.attackSoundPercentage = 1f;
 		steps.PlayAttackSound();
-		Assert.Equal("slash", ((AudioSource)player.GetComponent(typeof(AudioSource))).clip.name);
-		steps.list1 = new AudioClip[] { new AudioClip("grass", 0.5f) };
+		Assert.Equal("attack", ((AudioSource)player.GetComponent(typeof(AudioSource))).clip.name);
 		GameObject puddle = new GameObject("Puddle");
 		puddle.transform.position = player.transform.position + new Vector3(20f, 0f, 0f);
 		((BoxCollider)puddle.AddComponent(typeof(BoxCollider))).isTrigger = true;
@@ -367,7 +365,7 @@ public class SceneScriptTests
 		Assert.Equal("splash", ((AudioSource)player.GetComponent(typeof(AudioSource))).clip.name);
 		player.transform.position += new Vector3(20f, 0f, 0f);
 		EngineHost.Frames(2);
-		Assert.Equal("grass", steps.list1[0].name);
+		Assert.Equal("step", steps.list1[0].name);
 
 		GameObject npc = new GameObject("Speaker");
 		AudioSource voice = (AudioSource)npc.AddComponent(typeof(AudioSource));
