@@ -155,6 +155,25 @@ public class SceneScriptTests
 	}
 
 	[Fact]
+	public void TheMainCameraIsUnlockedWhenEnabledAgainAfterAShakeEndedOnAnotherCamera()
+	{
+		GameObject main = Scene();
+		CameraFX fx = (CameraFX)GameObject.Find("$GameSystem").GetComponent(typeof(CameraFX));
+		fx.camera1 = main;
+		fx.camera2 = new GameObject("Camera2");
+		fx.camera2.AddComponent(typeof(Camera));
+		fx.camera2.tag = "MainCamera";
+		fx.camera2.active = false;
+		fx.StartCoroutine(fx.Shake());
+		fx.SwitchToCamera(2);
+		EngineHost.Wait(0.5f);
+		fx.SwitchToCamera(1);
+		EngineHost.Wait(0.2f);
+		Assert.False(((SandBoxCamera)main.GetComponent(typeof(SandBoxCamera))).m_bLocked);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void DrinkingGameIsWonLostAndAbortedWithItsEvents()
 	{
 		Scene();

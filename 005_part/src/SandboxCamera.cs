@@ -65,7 +65,7 @@ public class SandBoxCamera : MonoBehaviour {
 		// The coroutine is started by string name so OnDisable can stop it by the same name;
 		// renaming the method breaks both calls.
 		StartCoroutine ("SmoothCameraBuffer");
-		Initialize ();
+		StartCoroutine (Initialize ());
 	}
 
 	void OnDisable () {
