@@ -119,6 +119,38 @@ public class SceneScriptTests
 	}
 
 	[Fact]
+	public void MusicManager2ResumesEachTrackWhereItLeftAndKeepsPlayingInALevelWithoutEntry()
+	{
+		Play.Boot();
+		GameHost.StartNewGame("music2");
+		GameObject prefab = EngineHost.NewPrefab("Music");
+		prefab.AddComponent(typeof(AudioSource));
+		MusicManager2 regions = (MusicManager2)prefab.AddComponent(typeof(MusicManager2));
+		regions.sceneIndex = 11;
+		regions.scenes = new MusicManager2.MusicRegion[12];
+		regions.scenes[11] = new MusicManager2.MusicRegion();
+		regions.scenes[11].explorationMusic = new AudioClip("village", 600f);
+		regions.scenes[11].combatMusic = new AudioClip("battle", 600f);
+		regions.scenes[11].explorationVolume = regions.scenes[11].combatVolume = 80;
+		GameObject music = (GameObject)Object.Instantiate(prefab);
+		AudioSource source = (AudioSource)music.GetComponent(typeof(AudioSource));
+		EngineHost.Wait(20f);
+		music.SendMessage("SetInCombat", true);
+		EngineHost.Wait(2f);
+		Assert.Equal("battle", source.clip.name);
+		Assert.True(source.time < 5f, "battle from " + source.time);
+		EngineHost.Wait(3f);
+		Assert.Equal("village", source.clip.name);
+		Assert.True(source.time > 20f, "village from " + source.time);
+
+		Application.LoadLevel(12);
+		EngineHost.Wait(2f);
+		Assert.Equal("village", source.clip.name);
+		Assert.True(source.isPlaying);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void CameraFXShakesFadesAndSwitchesCameras()
 	{
 		GameObject main = Scene();

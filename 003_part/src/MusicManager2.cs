@@ -162,7 +162,8 @@ public class MusicManager2 : MonoBehaviour {
 			yield return new WaitForSeconds(fadeRate);
 		}
 		if (!fadeIn) {
-			if (InCombat) {
+			// The fading track is saved by what it is: combat may already have started or ended.
+			if (musicPlayer.clip == PlayingMusic.combatMusic) {
 				PlayingMusic.combatSample = musicPlayer.timeSamples;
 			} else {
 				PlayingMusic.explorationSample = musicPlayer.timeSamples;
@@ -217,6 +218,8 @@ public class MusicManager2 : MonoBehaviour {
 
 	void ReadSceneIndex()
 	{
+		// A level without an entry in scenes keeps the music playing.
+		if (Application.loadedLevel >= scenes.Length || scenes [Application.loadedLevel] == null) { return; }
 		if (Application.loadedLevel != sceneIndex) {
 			PlayMusic();
 		}
