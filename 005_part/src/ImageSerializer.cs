@@ -33,8 +33,8 @@ public class ImageSerializer : MonoBehaviour {
 	}
 
 	public string Serialize(string imgPath) {
-		Image img = Image.FromFile(imgPath);
-		return SerializeImage(img);
+		using (Image img = Image.FromFile(imgPath))
+			return SerializeImage(img);
 	}
 
 	public Texture2D Deserialize(string serializedImage) {
