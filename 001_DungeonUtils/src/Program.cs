@@ -77,12 +77,12 @@ namespace DungeonUtils
                 dbconn = new SqliteConnection("URI=file:" + databasePath + databaseName);
                 dbconn.Open();
 
-                SqliteCommand dbcmd = dbconn.CreateCommand();
+                using SqliteCommand dbcmd = dbconn.CreateCommand();
                 dbcmd.CommandText = query;
-                SqliteDataReader reader = dbcmd.ExecuteReader();
+                using SqliteDataReader reader = dbcmd.ExecuteReader();
 
                 // For a write query the command has already executed inside ExecuteReader; the
-                // early return still passes through finally, so the connection is closed.
+                // early return disposes the reader and command, then finally closes the connection.
                 if(!isReadQuery) return;
 
                 // Only a read query gets here, so ExecuteReader has already run the command
@@ -139,9 +139,8 @@ namespace DungeonUtils
         private static void UtilCompiler()
         {
             string script = Read("enter script path...");
-            // The script path is passed as the whole argument string, so the same quoting rule
-            // applies to it.
-            useExternal(utilitiesPath + compilerName, script, true);
+            // The script path is quoted as one argument, so a path with spaces stays whole.
+            useExternal(utilitiesPath + compilerName, "\"" + script + "\"", true);
         }
 
         private static void UtilDiffer()
@@ -150,9 +149,8 @@ namespace DungeonUtils
             string @new = Read("enter updated file path...");
             string patch = Read("enter patch file path...");
 
-            // Arguments are joined with single spaces and not quoted, so a path that contains a
-            // space splits into several arguments for the tool.
-            useExternal(utilitiesPath + diffName, old + ' ' + @new + ' ' + patch, true);
+            // Each path is quoted as one argument, so a path that contains a space stays whole.
+            useExternal(utilitiesPath + diffName, "\"" + old + "\" \"" + @new + "\" \"" + patch + "\"", true);
         }
 
         private static void UtilPatcher()
@@ -161,7 +159,7 @@ namespace DungeonUtils
             string @new = Read("enter updated file path...");
             string patch = Read("enter patch file path...");
 
-            useExternal(utilitiesPath + patchName, old + ' ' + @new + ' ' + patch, true);
+            useExternal(utilitiesPath + patchName, "\"" + old + "\" \"" + @new + "\" \"" + patch + "\"", true);
         }
 
         //console
