@@ -175,6 +175,23 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void ASaveThatFailsWritingItsRowsKeepsTheSaveBefore()
+	{
+		NewGame();
+		LevelManager.Get().SaveGame(true);
+		// A database from a build whose Games rows had no date: the next save cannot write its row.
+		using (var db = new Mono.Data.Sqlite.SqliteConnection("URI=file:" + Application.persistentDataPath + "/profiles.melvinex"))
+		{
+			db.Open();
+			var cmd = db.CreateCommand();
+			cmd.CommandText = "CREATE TABLE Old AS SELECT profile, slot, scene, player, transformations, transformationsPassive, quests, inventory, inventoryIDs, memories, events, maps FROM Games; DROP TABLE Games; ALTER TABLE Old RENAME TO Games;";
+			cmd.ExecuteNonQuery();
+		}
+		LevelManager.Get().SaveGame(true);
+		Assert.Equal(new[] { 8 }, Slots());
+	}
+
+	[Fact]
 	public void DebugConsoleSeesTheSavedRows()
 	{
 		NewGame();

@@ -164,8 +164,9 @@ public class LevelManager : MonoBehaviour
         {
             OpenDatabase(sDB_PATH);
             QueryDatabase("BEGIN");
-            // The old rows are deleted first, in a single transaction, so the REPLACE statements
-            // below leave exactly one row for this profile, slot and scene. The Profiles row is
+            // The old rows are deleted first, so the REPLACE statements below leave exactly one row
+            // for this profile, slot and scene; deletes and writes are one transaction, so a failed
+            // write rolls back (on close) and the old save stays. The Profiles row is
             // keyed by profile only; its counter is the last manual slot (an autosave keeps the one
             // before saveCounter), so RestoreProfile goes on from there.
             QueryDatabase("DELETE FROM Profiles WHERE profile=@p0", data["profile"]);
@@ -173,13 +174,13 @@ public class LevelManager : MonoBehaviour
             // Only the current scene's creature row is replaced; rows for other scenes in the same
             // slot are kept, so every scene visited in this slot keeps its own state.
             QueryDatabase("DELETE FROM Scenes WHERE profile=@p0 AND slot=@p1 AND scene=@p2", data["profile"], data["counter"], data["scene"]);
-            QueryDatabase("COMMIT");
             System.GC.Collect();
             // The column order in these values must match the CREATE TABLE order in
             // CreateDatabase, because the tables have no named-column inserts.
             QueryDatabase("REPLACE INTO Profiles VALUES( @p0, @p1, @p2, @p3 )", data["profile"], data["model"], data["options"], autosave ? ((saveCounter > 1) ? saveCounter - 1 : 7) : data["counter"]);
             QueryDatabase("REPLACE INTO Games VALUES( @p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12 )", data["profile"], data["counter"], data["scene"], data["player"], data["transformations"], data["transformationsPassive"], data["quests"], data["inventory"], data["inventoryIDs"], data["memories"], data["events"], data["maps"], date);
             QueryDatabase("REPLACE INTO Scenes VALUES( @p0, @p1, @p2, @p3, @p4 )", data["profile"], data["counter"], data["scene"], data["npcs"], data["sombrero"]);
+            QueryDatabase("COMMIT");
             System.GC.Collect();
             // The screenshot is written by a coroutine, so the file appears a few frames after
             // SaveGame returns. It uses the same profile-counter naming that DeleteProfile removes
