@@ -171,6 +171,7 @@ public class SaveTests
 		Assert.Equal(5, PlayerManager.Get().level);
 		Assert.Equal(new Vector3(7f, 0f, 7f), PlayerManager.GetObj().transform.position);
 		Assert.Equal(3, LevelManager.Get().saveCounter);
+		Assert.True(PlayerManager.GetStats().canBalance);
 		Play.NoErrors();
 	}
 

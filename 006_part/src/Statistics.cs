@@ -133,6 +133,7 @@ public class Statistics
 		st.canJump = canJump;
 		st.canFly = canFly;
 		st.canClimb = canClimb;
+		st.canBalance = canBalance;
 		st.canPush = canPush;
 		st.canUseDoor = canUseDoor;
 		st.canHold = canHold;
