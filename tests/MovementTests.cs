@@ -204,6 +204,31 @@ public class MovementTests
 	}
 
 	[Fact]
+	public void LeavingATurnedSombreroOnItsLeftLightsItsLeftGroup()
+	{
+		Player player = Start();
+		GameObject trigger = Box("Sombrero", new Vector3(0f, 0f, 3f), new Vector3(2f, 2f, 2f), true);
+		trigger.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+		Sombrero sombrero = (Sombrero)trigger.AddComponent(typeof(Sombrero));
+		sombrero.yieldCount = 0;
+		GameObject left = new GameObject("Left"), right = new GameObject("Right");
+		foreach (GameObject effect in new[] { left, right })
+		{
+			effect.AddComponent(typeof(ParticleEmitter));
+			effect.AddComponent(typeof(ParticleRenderer));
+		}
+		sombrero.GroupLeft = new[] { left };
+		sombrero.GroupRight = new[] { right };
+		// A quarter turn puts the sombrero's left along the world's forward, where the player walks out.
+		Axes(0f, 1f);
+		EngineHost.Wait(3f);
+		Assert.True(player.transform.position.z > 5f, "walked to " + player.transform.position);
+		Assert.True(left.particleEmitter.emit);
+		Assert.False(right.particleEmitter.emit);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void AMovingPlatformCarriesThePlayerStandingOnItFromTheStart()
 	{
 		Player player = Start();

@@ -21,7 +21,7 @@ public class CataVillageSombrero : MonoBehaviour {
 		if (coll.gameObject.tag != "Player") return;
 		
 		//Player closer to gameobject->right; otherwise gameobject closer to player->left
-		if (transform.TransformDirection(transform.position).x <= transform.TransformDirection(coll.gameObject.transform.position).x)
+		if (transform.InverseTransformDirection(transform.position).x <= transform.InverseTransformDirection(coll.gameObject.transform.position).x)
 			StartCoroutine(HandleSide(1));
 		else 
 			StartCoroutine(HandleSide(2));

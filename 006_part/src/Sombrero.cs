@@ -18,9 +18,9 @@ public partial class Sombrero : MonoBehaviour
 		{
 			return;
 		}
-		// Both positions go through TransformDirection before their x values are compared; 1 is
+		// Both positions go into this object's local axes before their x values are compared; 1 is
 		// passed when this object's x is greater, else 2.
-		if ( ((Component)this).transform.TransformDirection(((Component)this).transform.position).x > ((Component)this).transform.TransformDirection(((Component)coll).gameObject.transform.position).x )
+		if ( ((Component)this).transform.InverseTransformDirection(((Component)this).transform.position).x > ((Component)this).transform.InverseTransformDirection(((Component)coll).gameObject.transform.position).x )
 		{
 			StartCoroutine_Auto(HandleSide(1));
 		}
