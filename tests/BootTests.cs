@@ -84,6 +84,19 @@ public class BootTests
 	}
 
 	[Fact]
+	public void LoadingTheBootSceneAgainLeavesOneSystemObjectWhoseManagersGetReturns()
+	{
+		Play.Boot();
+		EngineHost.LoadLevel("0_Black");
+		EngineHost.Frames(2);
+		GameManager[] managers = (GameManager[])Object.FindObjectsOfType(typeof(GameManager));
+		Assert.Single(managers);
+		Assert.Same(managers[0], GameManager.Get());
+		Assert.Same(managers[0].gameObject, ContentManager.Get().gameObject);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void QuitEndsTheProgram()
 	{
 		Play.Boot();

@@ -129,9 +129,16 @@ public class GameManager : MonoBehaviour
 		if (UnityScript.Lang.Extensions.get_length((Array)(GameManager[])(GameManager[])UnityEngine.Object.FindObjectsOfType(typeof(GameManager))) > 1)
 		{
 			Debug.LogWarning((object)"Duplicate GameManager\n");
+			// The newest instance stays, as the managers' Get() now return its system object; the
+			// older system objects go, as LoadMenu does with the one it replaces.
+			foreach (GameManager other in (GameManager[])UnityEngine.Object.FindObjectsOfType(typeof(GameManager)))
+			{
+				if (other != this)
+				{
+					UnityEngine.Object.Destroy(other.gameObject);
+				}
+			}
 		}
-		// DontDestroyOnLoad runs even when a duplicate is found. Extra instances only get a
-		// warning and are kept alive as well.
 		UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
 	}
 	public virtual void TogglePause()
