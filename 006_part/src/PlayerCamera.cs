@@ -23,6 +23,8 @@ public class PlayerCamera : MonoBehaviour
 	public float bobbleDir = 1f;
 	[HideInInspector]
 	public float last;
+	[HideInInspector]
+	public float bobbleOffset;
 	public float bobbleStrength = 0.5f;
 	public float bobbleLimit = 0.4f;
 	
@@ -137,7 +139,8 @@ public class PlayerCamera : MonoBehaviour
 	{
 		angles.y += bobbleDir * Time.deltaTime * bobbleStrength;
 		angles.x += bobbleDir * Time.deltaTime * bobbleStrength;
-		if ( ((angles.y >= bobbleLimit) || !(angles.y > -bobbleLimit)) && !(Time.time <= last + 0.1f) )
+		bobbleOffset += bobbleDir * Time.deltaTime * bobbleStrength;
+		if ( ((bobbleOffset >= bobbleLimit) || !(bobbleOffset > -bobbleLimit)) && !(Time.time <= last + 0.1f) )
 		{
 			bobbleDir *= -1f;
 			last = Time.time;
