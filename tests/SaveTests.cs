@@ -77,6 +77,7 @@ public class SaveTests
 		GameObject guard = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Creatures/Dhaila"), new Vector3(5f, 0f, 5f), Quaternion.identity);
 		guard.tag = "Enemies";
 		((NPC)guard.GetComponent(typeof(NPC))).statistics.health.x = 12f;
+		((NPC)guard.GetComponent(typeof(NPC))).statistics.agressivity = GameSpecific.AgressivityLevel.Coward;
 		SceneLoad door = (SceneLoad)Trigger("Door", new Vector3(30f, 0f, 0f), typeof(SceneLoad)).GetComponent(typeof(SceneLoad));
 		door.scene = 12;
 		door.position = new Vector3(3f, 0f, 4f);
@@ -99,6 +100,7 @@ public class SaveTests
 		NPC back = (NPC)GameObject.Find("Dhaila").GetComponent(typeof(NPC));
 		Assert.InRange(back.statistics.health.x, 12f, 20f);
 		Assert.Equal(new Vector3(5f, 0f, 5f), back.transform.position);
+		Assert.Equal(GameSpecific.AgressivityLevel.Coward, back.statistics.agressivity);
 		Assert.Equal(new Vector3(25f, 0f, 0f), PlayerManager.GetObj().transform.position);
 		Play.NoErrors();
 	}

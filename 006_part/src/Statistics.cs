@@ -125,6 +125,7 @@ public class Statistics
 		st.actions = actions;
 		st.animations = animations;
 		st.idleAnims = idleAnims;
+		st.paradeAnims = paradeAnims;
 		st.idleTimer = idleTimer;
 		st.ladderOffset = ladderOffset;
 		st.objectOffset = objectOffset;
@@ -181,6 +182,7 @@ public class Statistics
 		st.itemRating = itemRating;
 		st.detectCollision = detectCollision;
 		st.attackOnSight = attackOnSight;
+		st.agressivity = agressivity;
 		// Adjust player-specific stuff.
 		st.statPoints = PlayerManager.Get().statPoints;
 		st.skillPoints = PlayerManager.Get().skillPoints;
