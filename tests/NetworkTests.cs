@@ -416,4 +416,21 @@ public class NetworkTests
 		Assert.Equal(80f, copy.GetComponent<CreatureStats>().health.x);
 		Play.NoErrors();
 	}
+
+	[Fact]
+	public void TheRemoteCopyReplaysItsStatesATenthOfASecondBehindAlsoOnceTheBufferWraps()
+	{
+		PhotonPlayer bob = Arena("Cooperation");
+		GameObject copy = PhotonNetwork.SimulateInstantiate(bob, (GameObject)Resources.Load("Dysan"), Vector3.zero, Quaternion.identity);
+		EngineHost.Frames(3);
+		for (int i = 0; i < 25; i++)
+		{
+			EngineHost.Wait(0.1f);
+			PhotonNetwork.SimulateSerialize(copy.GetComponent<PhotonView>(), "run", Vector3.zero, Quaternion.identity, new Vector2(50 + i, 100), new Vector2(50, 100), true, -1);
+		}
+		EngineHost.Wait(0.05f);
+		// The render time lies between the last two states, so the health is between theirs.
+		Assert.InRange(copy.GetComponent<CreatureStats>().health.x, 73.1f, 73.9f);
+		Play.NoErrors();
+	}
 }

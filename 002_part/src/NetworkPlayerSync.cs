@@ -137,7 +137,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 			// surround the render time.
 			double interpolationTime = PhotonNetwork.time - limitInterpolation;
 			NetworkPlayerState interpolationState = null;
-			if (states[0].timestamp > interpolationTime)
+			if (states[lastStateIndex].timestamp > interpolationTime)
 				interpolationState = InterpolateState(interpolationTime);
 			else
 				interpolationState = ExtrapolateState(interpolationTime);
@@ -179,10 +179,13 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 	{
 		for (int i = 0; i < states.Length; i++)
 		{			
-			if (states[i].timestamp <= interpolationTime || i == lastStateIndex)
+			// Walks back from the latest slot to the latest state at or before the render time, or to
+			// the oldest state (whose previous one wraps round to the latest).
+			int index = (lastStateIndex - i + states.Length) % states.Length;
+			if (states[index].timestamp <= interpolationTime || RetrievePreviousState(index) == states[lastStateIndex])
 			{
-				NetworkPlayerState rhs = states[i];
-				NetworkPlayerState lhs = RetrievePreviousState(lastStateIndex);	
+				NetworkPlayerState lhs = states[index];
+				NetworkPlayerState rhs = states[index == lastStateIndex ? index : WrapAroundArray(index, states.Length)];
 				NetworkPlayerState trueState = new NetworkPlayerState();
 					
 				double length = rhs.timestamp - lhs.timestamp;
@@ -192,12 +195,12 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 				double t = length <= 0.0001f ? 0 : (interpolationTime - lhs.timestamp) / length;
 				  
 				// Animation and visibility cannot blend, so they switch at the halfway point.
-				trueState.animation = t >= 0.5f ? lhs.animation : rhs.animation;
+				trueState.animation = t >= 0.5f ? rhs.animation : lhs.animation;
 				trueState.health = Vector2.Lerp(lhs.health, rhs.health, (float) t);
 				trueState.mana = Vector2.Lerp(lhs.mana, rhs.mana, (float) t);
 				trueState.position = Vector3.Lerp(lhs.position, rhs.position, (float) t);
 				trueState.rotation = Quaternion.Slerp(lhs.rotation, rhs.rotation, (float) t);
-				trueState.visible = t >= 0.5f ? lhs.visible : rhs.visible;
+				trueState.visible = t >= 0.5f ? rhs.visible : lhs.visible;
 					
 				return trueState;
 			}
