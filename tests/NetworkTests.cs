@@ -174,6 +174,19 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void InTheArenaOnlyTheChatKeyTogglesTheChat()
+	{
+		Arena("Deathmatch");
+		EngineHost.PressKey(KeyCode.H);
+		EngineHost.Frames(2);
+		Assert.Contains("Button 'Send'", Play.Drawn);
+		EngineHost.PressKey(Gui.toggleChatKey);
+		EngineHost.Frames(2);
+		Assert.DoesNotContain("Button 'Send'", Play.Drawn);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void AnAttackByRpcHurtsAndPushesAndADeathCountsForTheKillerThenThePlayerRespawns()
 	{
 		PhotonPlayer bob = Arena("Deathmatch");

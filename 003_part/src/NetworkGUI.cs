@@ -25,7 +25,7 @@ public class NetworkGUI : Photon.MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.H))
+        if (Input.GetKeyDown(toggleChatKey))
         {
             gameChat = !gameChat;
         }
