@@ -314,6 +314,23 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void DeathsWithoutAKillerAreAnnouncedAndScoreNoPoint()
+	{
+		Arena("Cooperation");
+		for (int i = 0; i < 1000 && !Object.FindObjectOfType<NPC>(); i++)
+			EngineHost.Frame(); // the creature comes within 20 s
+		NPC wolf = Object.FindObjectOfType<NPC>();
+		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
+		wolf.StartCoroutine(wolf.Die());
+		alice.StartCoroutine(alice.Die());
+		EngineHost.Wait(4f);
+		Assert.Contains("*** Creature: Wolf is kahpüt! _unknown_ saved the day! ***", Gui.chat);
+		Assert.Contains("*** Player Alice has fallen! Brutally murdered by _unknown_. ***", Gui.chat);
+		Assert.Equal(0, NetworkManager.Game.GetProperty("Team1-Points"));
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void APlayerCarriesTheOtherTeamsArtefactToItsFlagAndDropsItWhenKilled()
 	{
 		Arena("Capture the Artefact");

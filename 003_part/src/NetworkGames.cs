@@ -303,6 +303,7 @@ public class NetworkGames : Photon.MonoBehaviour {
         string killerName = (killer == null) ? "_unknown_" : killer.GetComponent<CreatureStats>().player.name;
         string victimName = victim.GetComponent<CreatureStats>().player.name;
         if (killer == null) {
+            NetworkActions.Get().PostSystemMessageToAll("Player " + victimName + " has fallen! Brutally murdered by " + killerName + ".");
             return; // a fall without an attacker scores no kill
         }
 
@@ -318,6 +319,10 @@ public class NetworkGames : Photon.MonoBehaviour {
         GameObject killer = NetworkManager.Get().IDToGameObject( killerID );
         string killerName = (killer == null) ? "_unknown_" : killer.GetComponent<CreatureStats>().player.name;
         string victimName = (string) properties["victim"];
+        if (killer == null) {
+            NetworkActions.Get().PostSystemMessageToAll("Creature: " + victimName + " is kahpüt! " + killerName + " saved the day!");
+            return; // a death without a killer scores no point
+        }
 
         int     killerTeam = (int) killer.GetComponent<CreatureStats>().player.GetProperty("Team");
         int currentPlayerKill = (int) killer.GetComponent<CreatureStats>().player.GetProperty("KillsNPC");
