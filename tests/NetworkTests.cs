@@ -107,6 +107,21 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void ChangingRoomLeavesTheOwnRoomFirstAndThenJoinsTheOther()
+	{
+		Lobby();
+		Play.Click("Create Game");
+		EngineHost.Frames(3);
+		BobsRoom();
+		NetworkManager.Get().ChangeRoom("Arena of Bob");
+		EngineHost.Frames(5);
+		Assert.Equal("Arena of Bob", NetworkManager.Game.name);
+		Assert.Equal(PhotonNetwork.NetworkStatus.InRoom, NetworkManager.Status);
+		Assert.Equal("119_MultiplayerLobby", Application.loadedLevelName);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheRoomListsPlayersChatsAndTheHostSetsModeAndMapAndKicks()
 	{
 		PhotonPlayer bob = RoomWithBob();

@@ -12,6 +12,7 @@ public class NetworkManager : Photon.MonoBehaviour {
     public  float reconnectDelay = 1;
 
     private Hashtable roomPropertiesBuffer;
+    private string changeRoomName;
 
     public static string PlayerName {
         get { return _name;  }
@@ -120,7 +121,10 @@ public class NetworkManager : Photon.MonoBehaviour {
 
     public void ChangeRoom(string roomName) {
         if (Game != null) {
+            // Joined once the leave is done and the lobby is back (OnReceivedRoomList).
+            changeRoomName = roomName;
             LeaveRoom();
+            return;
         }
         PhotonNetwork.JoinRoom(roomName);
     }
@@ -201,6 +205,10 @@ public class NetworkManager : Photon.MonoBehaviour {
 
     void OnReceivedRoomList() {
         Debug.LogWarning("OnReceivedRoomList");
+        if (changeRoomName != null) {
+            PhotonNetwork.JoinRoom(changeRoomName);
+            changeRoomName = null;
+        }
     }
     void OnReceivedRoomListUpdate() {
         Debug.LogWarning("OnReceivedRoomListUpdate");
