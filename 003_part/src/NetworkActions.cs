@@ -91,7 +91,7 @@ public class NetworkActions : Photon.MonoBehaviour
         GameObject effect = SpawnEffect(spawnInfo);
 
         //Set spell target from attack target 
-        if (spawnInfo.Contains("parentTarget") && (bool)spawnInfo["parentTarget"])
+        if (target != null && spawnInfo.Contains("parentTarget") && (bool)spawnInfo["parentTarget"])
         {
             effect.transform.parent = target.transform;
             
@@ -123,7 +123,7 @@ public class NetworkActions : Photon.MonoBehaviour
         //send RPC 
         NetworkManager.PostRPC(rpcCall, rpcTarget, parentProperties);
         
-        effect.SendMessage("SetInstantiateType", (bool)spawnInfo["parentTarget"], SendMessageOptions.DontRequireReceiver);
+        effect.SendMessage("SetInstantiateType", spawnInfo.Contains("parentTarget") && (bool)spawnInfo["parentTarget"], SendMessageOptions.DontRequireReceiver);
     }
 	
     public GameObject SpawnEffect(Hashtable spawnInfo)
