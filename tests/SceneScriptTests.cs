@@ -217,9 +217,21 @@ public class SceneScriptTests
 		game.imgs = new Texture2D[] { new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2) };
 		game.player = Animated("Dysan", "victory", "drinkfail", "drinksuccess1", "drinksuccess2");
 		game.opponent = Animated("Drinker", "victory", "drinkfail", "drinksuccess1", "drinksuccess2");
-		game.requiredPoints = 1;
+		game.requiredPoints = 2;
 		game.opponentSkill = 0;
 		game.speed = 40;
+		game.rate = 100f;
+		// One arrow scores once, however often its key is pressed while it crosses the window.
+		game.StartGame();
+		for (int i = 0; i < 200; i++)
+		{
+			foreach (KeyCode key in game.keys)
+				EngineHost.PressKey(key);
+			EngineHost.Frame();
+		}
+		Assert.Contains(": 1 (100%)", Play.Drawn);
+
+		game.requiredPoints = 1;
 		game.StartGame();
 		for (int i = 0; i < 400 && win.data.executionRemaining == 5; i++)
 		{
@@ -240,7 +252,9 @@ public class SceneScriptTests
 		EngineHost.PressKey(KeyCode.F8);
 		EngineHost.Frame();
 		Assert.Equal(2, off.data.executionRemaining);
+		EngineHost.Wait(3f);
 		Assert.Equal(4, win.data.executionRemaining);
+		Assert.Equal(4, lose.data.executionRemaining);
 		Play.NoErrors();
 	}
 

@@ -143,9 +143,6 @@ public class Minigame1 : MonoBehaviour
 			for (int i = 0; i < spawns.Count; i = checked(i + 1))
 			{
 				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(spawnsPosition[i].x, spawnsPosition[i].y, 5f, 5f), imgs[spawns[i]]);
-				// Arrows move here rather than in Update. Unity can call OnGUI several times per
-				// frame, so the fall speed depends on the number of OnGUI calls.
-				spawnsPosition[i] = new Vector2(spawnsPosition[i].x, spawnsPosition[i].y + Time.deltaTime * (float)speed);
 			}
 		}
 	}
@@ -163,6 +160,8 @@ public class Minigame1 : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.F8))
 		{
 			StopGame();
+			// An aborted game ends here, so no roll or key below can still win or lose it.
+			return;
 		}
 		// Reset every frame. When no arrow is in the window, rightKey is None and currentTurn is
 		// 0.
@@ -170,6 +169,9 @@ public class Minigame1 : MonoBehaviour
 		currentTurn = 0;
 		for (int i = 0; i < spawns.Count; i = checked(i + 1))
 		{
+			// Arrows move here, once a frame, rather than in OnGUI, which Unity calls several times
+			// per frame.
+			spawnsPosition[i] = new Vector2(spawnsPosition[i].x, spawnsPosition[i].y + Time.deltaTime * (float)speed);
 			// The hit window is the band just below y = 75, range units tall. The newest arrow
 			// inside it wins.
 			if (spawnsPosition[i].y > 75 && spawnsPosition[i].y < 75 + range)
@@ -183,6 +185,9 @@ public class Minigame1 : MonoBehaviour
 		OpponentPlay();
 		if (Input.GetKeyDown(rightKey))
 		{
+			// The arrow drunk leaves the window for the bottom of the screen, so it scores once and
+			// keeps its index for the opponent's turns.
+			spawnsPosition[currentTurn] = new Vector2(spawnsPosition[currentTurn].x, 100f);
 			Drink();
 			// Returning here keeps the correct key from also reaching the wrong-key loop.
 			return;
