@@ -385,8 +385,14 @@ public class SceneScriptTests
 		brain.LoseHealth(30);
 		EngineHost.Wait(2f);
 		Assert.True(boss.animation.IsPlaying("idle3"));
-		brain.LoseHealth(20);
-		EngineHost.Wait(2f);
+		brain.LoseHealth(10);
+		EngineHost.Wait(0.5f);
+		// Killed while hurt, by two hits at once: one death, whose clip no idle replaces.
+		brain.LoseHealth(10);
+		brain.LoseHealth(10);
+		EngineHost.Wait(1.2f);
+		Assert.False(boss.animation.IsPlaying("idle3"));
+		EngineHost.Wait(1f);
 		Assert.Equal(4, dead.data.executionRemaining);
 		Assert.False(boss);
 

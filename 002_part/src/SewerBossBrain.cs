@@ -15,6 +15,7 @@ public class SewerBossBrain : MonoBehaviour
 	public int healthCurrent;
 	
 	public bool animating = false;
+	bool dead;
 	
 	public virtual void Start ()
 	{
@@ -59,7 +60,9 @@ public class SewerBossBrain : MonoBehaviour
 	}
 	IEnumerator Die ()
 	{
-		if (!enabled) yield break;
+		// Hits during the death animation find the boss dead and start no second death.
+		if (!enabled || dead) yield break;
+		dead = true;
 		animating = true;
 		
 		// The death effect runs only for the length of death1.
@@ -84,6 +87,7 @@ public class SewerBossBrain : MonoBehaviour
 		yield return new WaitForSeconds(1);
 		effectHurt.emit = false;
 		yield return new WaitForSeconds( animation["hurt1"].clip.length-1 );
-		animating = false;
+		// A death begun meanwhile keeps the idles held back.
+		animating = dead;
 	}
 }
