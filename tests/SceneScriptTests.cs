@@ -566,13 +566,14 @@ public class SceneScriptTests
 		GameObject view = new GameObject("MinimapCamera");
 		view.AddComponent<Camera>();
 		view.AddComponent<MinimapHandler>();
-		GameObject pointer = new GameObject("Minimap-Pointer");
-		pointer.transform.parent = view.transform;
 		player.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 		EngineHost.Frames(2);
 		Assert.True(map.renderer.enabled && map.renderer.material.mainTexture && view.camera.enabled);
 		Assert.Equal(player.transform.position + Vector3.up * 3f, view.transform.position);
 		Assert.Equal(90f, view.transform.eulerAngles.y, 1);
+		// The pointer, found once it is there.
+		GameObject pointer = new GameObject("Minimap-Pointer");
+		pointer.transform.parent = view.transform;
 
 		QuestManager quests = QuestManager.Get();
 		quests.quests[0].questTrackerObject = "Well";

@@ -43,7 +43,9 @@ public class MinimapHandler : MonoBehaviour
 		euler = transform.eulerAngles;
 		euler.y = y;
 		transform.eulerAngles = euler;
-		HandleTracking();
+		// The pointer aims only once it is found.
+		if (pointer != null)
+			HandleTracking();
 	}
 	
 	void HandleTracking ()
