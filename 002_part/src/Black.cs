@@ -130,7 +130,7 @@ public class Black : MonoBehaviour
 		
 		// Quit
 		Rect _quit = GuiRectangles.Rect2(55, 80, 40, 10);
-		if(IntroButton(_quit, content.GetOtherDialogText("system-Quit"), drawControls || manager.CursorIsWithin(_quit), ""))
+		if(IntroButton(_quit, content.GetOtherDialogText("system-Quit"), manager.CursorIsWithin(_quit), ""))
 		{
 			Application.Quit();
 			AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
@@ -316,13 +316,14 @@ public class Black : MonoBehaviour
 			return false;
 		
 		GameOptions _package = OptionManager.Get().GetPackage();
-		// Only these twelve bindings are compared. Choosing a control's own current key is also
+		// Only these sixteen bindings are compared. Choosing a control's own current key is also
 		// refused.
 		if(_key == _package.keyAttackLight || _key == _package.keyAttackStrong || 
 			_key == _package.keyAttack1 || _key == _package.keyAttack2 || _key == _package.keyAttack3 || 
 			_key == _package.keyBlock || _key == _package.keyAction || _key == _package.keyDrain || 
 			_key == _package.keyJump || _key == _package.keyRun || _key == _package.keyTarget || 
-			_key == _package.keyMap)
+			_key == _package.keyMap || _key == _package.keyTransform0 || _key == _package.keyTransform1 || 
+			_key == _package.keyTransform2 || _key == _package.keyTransform3)
 			return false;
 		
 		return true;
