@@ -73,7 +73,7 @@ public class MenuButton : MonoBehaviour
 		{
 			GUIManager.Get().ShowCredits(true);
 		}
-		else if (purpose == ButtonPurpose.Multiplayer && purpose == ButtonPurpose.Multiplayer)
+		else if (purpose == ButtonPurpose.Multiplayer && GUIManager.Get().menuPage != "Multiplayer")
 		{
 			GUIManager.Get().menuPage = "Multiplayer";
 			GUIManager.Get()._menuMultiplayer = 101;
