@@ -138,6 +138,8 @@ public class SaveTests
 		Player player = PlayerManager.GetScript();
 		player.StartCoroutine(player.Die());
 		Until(() => Application.loadedLevelName == "5_Dream");
+		// The room turns its camera round, before the camera's own aim takes over.
+		Assert.Equal(180f, Camera.main.transform.eulerAngles.y, 2);
 		EngineHost.Frames(2);
 		Assert.NotNull(GameObject.Find("PlaneBG2").GetComponent(typeof(LoadLevelPanel)));
 		Assert.Null(GameObject.Find("PlaneBG1").GetComponent(typeof(LoadLevelPanel)));
