@@ -719,8 +719,8 @@ public class SceneScriptTests
 		Play.NoErrors();
 	}
 
-	// The spell-lifetime scripts (the copies of the same code, Spelldestroyexplode, Spelldestroycollision,
-	// Spelldestroytimer and Spellstopemitdestroytimer, take the paths shown here).
+	// The spell-lifetime scripts (the copies of the same code, Spelldestroytimer and Spellstopemitdestroytimer,
+	// take the paths shown here).
 	[Fact]
 	public void SpellsStopTheirEmittersExplodeOnHitsAndExpire()
 	{
@@ -734,6 +734,13 @@ public class SceneScriptTests
 		magic.explosionTimerDestroy = 1f;
 		GameObject dart = Box("Dart", new Vector3(0f, 100f, 0f), true, true);
 		dart.AddComponent<Spelldestroyimpact>().destruction = 10f;
+		GameObject orb = Box("Orb", new Vector3(0f, 100f, 0f), true, true), bolt = Box("Bolt", new Vector3(0f, 100f, 0f), true, true);
+		Spelldestroyexplode burst = orb.AddComponent<Spelldestroyexplode>();
+		burst.destruction = 10f;
+		burst.destructionAfterCollision = 0.5f;
+		burst.explosion = EngineHost.NewPrefab("Burst");
+		burst.explosionTimerDestroy = 1f;
+		bolt.AddComponent<Spelldestroycollision>().destructionAfterCollision = 0.5f;
 
 		GameObject glow = new GameObject("Glow"), sparks = new GameObject("Sparks"), smoke = new GameObject("Smoke");
 		ParticleEmitter glowEmitter = glow.AddComponent<ParticleEmitter>();
@@ -745,14 +752,14 @@ public class SceneScriptTests
 		ParticleEmitter smokeEmitter = smoke.AddComponent<ParticleEmitter>();
 		smoke.AddComponent<DelayedEmitterStop>().effect1 = smoke;
 		EngineHost.Frame();
-		missile.transform.position = dart.transform.position = wall.transform.position;
+		missile.transform.position = dart.transform.position = orb.transform.position = bolt.transform.position = wall.transform.position;
 		EngineHost.Frames(2);
-		Assert.True(GameObject.Find("Explosion(Clone)"));
+		Assert.True(GameObject.Find("Explosion(Clone)") && GameObject.Find("Burst(Clone)"));
 		Assert.False(dart);
 		Assert.True(missile);
 		Assert.False(smokeEmitter.emit);
 		EngineHost.Wait(1.2f);
-		Assert.False(missile);
+		Assert.False(missile || orb || bolt);
 		Assert.Null(GameObject.Find("Explosion(Clone)"));
 		Assert.False(gop.emit);
 		Assert.True(glowEmitter.emit);
