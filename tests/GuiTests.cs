@@ -134,14 +134,23 @@ public class GuiTests
 	{
 		Game();
 		PlayerManager players = PlayerManager.Get();
-		players.transformations[1].available = true;
+		players.transformations[1].available = players.transformations[2].available = true;
 		players.transformationsPassive[0].available = true;
 		players.transformationsPassive[0].skillTree.branch3[0].enabled = true;
 		Pause();
 		Play.Click("Thumbnails/Creatures/_Highlight/Wolf");
-		Hover(46.72f, 75.25f, 3.75f, 7);
+		// The attack slots sit screenOffset right of and below their rects, as DisplayCharacters places them.
+		float o = (1920f - Screen.width) / 625f;
+		Hover(46.72f + o, 75.25f + o, 3.75f, 7);
 		EngineHost.Frame();
 		Assert.Contains("[Thumbnails/Spells/_Active/Bite]", Play.Drawn);
+		Hover(55.8f + o, 75.25f + o, 3.75f, 7);
+		EngineHost.Frame();
+		// The bear has no attacks at all.
+		Play.Click("Thumbnails/Creatures/_Highlight/Bear");
+		Hover(37.3f + o, 75.25f + o, 3.75f, 7);
+		EngineHost.Frame();
+		Play.NoErrors();
 		Play.Click("Thumbnails/Creatures/_Highlight/Rabbit");
 		Hover(36.25f, 36.9f, 3.5f, 6f);
 		EngineHost.Frame();
