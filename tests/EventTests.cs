@@ -179,7 +179,7 @@ public class EventTests
 			Act(T.SetMemory, d => { d.Strings[0] = "gate"; d.ints[0] = 2; }),
 			Act(T.Thread, d => d.Strings[0] = "after"));
 		Event("after", -1,
-			Act(T.Instantiate, d => { d.GameObjects = new[] { prefab }; d.Vector3s[0] = new Vector3(1, 2, 3); }),
+			Act(T.Instantiate, d => { d.GameObjects = new[] { prefab, prefab }; d.Vector3s[0] = new Vector3(1, 2, 3); d.Vector3s[1] = new Vector3(4, 5, 6); }),
 			Act(T.Destroy, d => d.GameObjects = new[] { rubble }));
 
 		EventManager.Get().HandleEvent("open-%LANGUAGE%");
@@ -189,7 +189,7 @@ public class EventTests
 		Assert.True(gate.activeSelf);
 		Assert.Equal(2, ContentManager.Get().GetMemory("gate"));
 		Assert.False(rubble);
-		Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("Statue").transform.position);
+		Assert.Equal(new[] { new Vector3(1, 2, 3), new Vector3(4, 5, 6) }, Array.ConvertAll(Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Statue"), t => t.position));
 
 		EventManager.Get().HandleEvent("open-English");
 		EngineHost.Frame();

@@ -176,13 +176,14 @@ public class EventManager : MonoBehaviour
     }
     private void _Instantiate(EventSpecific.EventAction action)
     {
+        int i = -1;
         foreach (GameObject obj in action.data.GameObjects)
             if (obj != null)
             {
                 GameObject go = (GameObject)(UnityEngine.Object.Instantiate(obj, this.transform.position, Quaternion.identity));
-                // IndexOf returns the first match, so if the same prefab is listed twice both
-                // copies take the position of the first entry.
-                int i = Array.IndexOf<GameObject>(action.data.GameObjects, obj);
+                // The search starts after the previous entry placed, so a prefab listed twice
+                // takes each entry's own position.
+                i = Array.IndexOf<GameObject>(action.data.GameObjects, obj, i + 1);
                 go.transform.position = action.data.Vector3s[i];
                 // Removes the suffix Unity adds to clones so later name lookups, such as %f%
                 // names, find the copy by its prefab name.
