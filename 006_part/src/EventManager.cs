@@ -238,6 +238,10 @@ public class EventManager : MonoBehaviour
             parameter = action.data.Vector3s[0];
             break;
         }
+        // A placeholder that resolves to no object (no current target, no object of that name)
+        // sends nothing.
+        if (go == null)
+            return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
         if (action.parameter == EventSpecific.EventFunctionParameter.none)
             go.SendMessage(action.data.Strings[0], SendMessageOptions.DontRequireReceiver);
         else
