@@ -77,12 +77,15 @@ public class MenuTests
 		Assert.Equal("Continue", GUIManager.Get().menuPage);
 
 		OptionManager.Get().volume = 30f;
+		OptionManager.Get().keyPotionMana = KeyCode.Y;
 		LevelManager.Get().CreateProfile("Ann");
 		OptionManager.Get().volume = 90f;
+		OptionManager.Get().keyPotionMana = KeyCode.T;
 		Press("New");
 		Press("Continue");
 		Play.Click("Ann");
 		Assert.Equal(30f, OptionManager.Get().volume);
+		Assert.Equal(KeyCode.Y, OptionManager.Get().keyPotionMana);
 		Assert.Equal("Dysan", PlayerManager.Get().model);
 		Assert.Equal(2, LevelManager.Get().saveCounter);
 		Wait(() => Application.loadedLevel == 11 && PlayerManager.GetObj() != null);

@@ -58,13 +58,13 @@ public class OptionManager : MonoBehaviour
         temp.depthOfField = depthOfField;
         temp.contrastEnhance = contrastEnhance;
         temp.antialias = antialias;
-        // The two potion bindings are not copied into the package, so they always reset to their
-        // defaults after a restore.
         temp.keyAttackLight = keyAttackLight;
         temp.keyAttackStrong = keyAttackStrong;
         temp.keyAttack1 = keyAttack1;
         temp.keyAttack2 = keyAttack2;
         temp.keyAttack3 = keyAttack3;
+        temp.keyPotionHealth = keyPotionHealth;
+        temp.keyPotionMana = keyPotionMana;
         temp.keyBlock = keyBlock;
         temp.keyAction = keyAction;
         temp.keyDrain = keyDrain;
@@ -109,6 +109,8 @@ public class OptionManager : MonoBehaviour
         keyAttack1 = options.keyAttack1;
         keyAttack2 = options.keyAttack2;
         keyAttack3 = options.keyAttack3;
+        keyPotionHealth = options.keyPotionHealth;
+        keyPotionMana = options.keyPotionMana;
         keyBlock = options.keyBlock;
         keyAction = options.keyAction;
         keyDrain = options.keyDrain;
