@@ -406,6 +406,7 @@ public class GuiTests
 		EngineHost.Frame();
 		Assert.Equal(GameSpecific.QuestStatus.Finished, quest.questState);
 		Assert.Contains("'quest-Herbs' style=RegularText", Play.Drawn);
+		Assert.Contains("'quest-Herbs-done' style=RegularText", Play.Drawn);
 		Play.Click("iconConfirm");
 		EngineHost.Frame();
 		Assert.DoesNotContain("'quest-Herbs' style=RegularText", Play.Drawn);

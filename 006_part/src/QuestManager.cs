@@ -170,8 +170,9 @@ public class QuestManager : MonoBehaviour {
 				// The quest is completed before the event or GUI request, so both see it already
 				// Finished.
 				CompleteQuest( candidate );
-				// The request goes to the GUI if either the completer or the quest has text; only
-				// when both are empty does it fire eventComplete directly.
+				// The request goes to the GUI if either the completer or the quest has text, and shows
+				// the completer's text, else the quest's own; only when both are empty does it fire
+				// eventComplete directly.
 				if( (!completer || completer.text == string.Empty) && candidate.autocompletionText == string.Empty ) {
 					EventManager.Get().HandleEvent( candidate.eventComplete );
 					((Player) UnityEngine.Object.FindObjectOfType( typeof(Player) )).RemoveLockdown( "Quest" );
@@ -182,7 +183,7 @@ public class QuestManager : MonoBehaviour {
 					properties					= new Hashtable();
 					properties["quest"]				= quest;
 					properties["request"]			= "Complete";
-					properties["text"]				= completer ? completer.text : string.Empty;
+					properties["text"]				= completer && completer.text != string.Empty ? completer.text : candidate.autocompletionText;
 					properties["event"]				= quest.eventComplete;
 					GUIManager.Get().QuestRequest( properties );
 				}
