@@ -250,7 +250,7 @@ public partial class GUIManager : MonoBehaviour {
 			// The first transformation row is named keyTransformation0 in currentControl but
 			// writes options.keyTransform0. The capture string and the field name differ on every
 			// transformation row, so keep each pair matched by hand.
-			if(GUILayout.Button(content.GetOtherDialogText("key-Transformation"), "Label")) currentControl = "keyTransformation0";
+			if(GUILayout.Button(content.GetOtherDialogText("key-Transformation").Replace("%", 0.ToString()), "Label")) currentControl = "keyTransformation0";
 			if(currentControl != "keyTransformation0") {
 				if(GUILayout.Button(KeyCodeToString(options.keyTransform0), "Button", GUILayout.Width(Screen.width * 0.2f)))
 				currentControl = "keyTransformation0";}
