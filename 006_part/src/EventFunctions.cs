@@ -32,14 +32,16 @@ public class EventFunctions : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the current family before replacing it, so turning invincibility off restores it. A
-    /// call with false before any call with true leaves the family unchanged.
+    /// Saves the current family before replacing it, so turning invincibility off restores it; a
+    /// second call with true keeps the family saved first. A call with false before any call with
+    /// true leaves the family unchanged.
     /// </summary>
     public virtual void SetInvincible(bool invincible)
     {
         if (invincible)
         {
-            buffer["player-family"] = PlayerManager.GetScript().statistics.family;
+            if (PlayerManager.GetScript().statistics.family != GameSpecific.CreatureFamily.Invincible)
+                buffer["player-family"] = PlayerManager.GetScript().statistics.family;
             PlayerManager.GetScript().statistics.family = GameSpecific.CreatureFamily.Invincible;
         }
         else
