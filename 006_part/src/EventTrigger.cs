@@ -73,7 +73,7 @@ public class EventTrigger : MonoBehaviour
 		{
 			foreach (string t in colliderTags)
 			{
-				if (t != string.Empty && t == collider.tag)
+				if (t != string.Empty && collider && t == collider.tag)
 				{
 					found = true;
 					break;
@@ -85,7 +85,7 @@ public class EventTrigger : MonoBehaviour
 		{
 			foreach (string n in colliderNames)
 			{
-				if (n != string.Empty && n == collider.name)
+				if (n != string.Empty && collider && n == collider.name)
 				{
 					found = true;
 					break;
