@@ -135,6 +135,9 @@ public class OptionManager : MonoBehaviour
     
     public static OptionManager Get()
     {
+        // Falls back to a scene search if the constructed instance is gone.
+        if (singleton == null)
+            singleton = (OptionManager)FindObjectOfType(typeof(OptionManager));
         return singleton;
     }
     
