@@ -97,8 +97,8 @@ namespace UnityEngine
 			return list;
 		}
 		static bool IsController(Collider c) { return c.GetType().Name == "CharacterController"; }
-		// Trigger and collision messages raised inside a script's callback wait until it returns, as Unity sends
-		// them at its physics step, never in the middle of another script's Update.
+		// Trigger and collision messages raised inside a script's callback (one of these messages too) wait until it
+		// returns, as Unity sends them at its physics step, never in the middle of another script's Update.
 		internal static int holding;
 		static readonly List<System.Action> held = new List<System.Action>();
 		internal static void Release()
@@ -109,9 +109,12 @@ namespace UnityEngine
 		{
 			if (holding > 0) { held.Add(delegate { Message(to, method, arg); }); return; }
 			if (!to) return;
+			holding++;
 			to.gameObject.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
 			Rigidbody r = to.attachedRigidbody;
 			if (r != null && r.gameObject != to.gameObject) r.gameObject.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
+			holding--;
+			Release();
 		}
 
 		// Called after an object moved: compares its colliders (and its children's) with all others.
