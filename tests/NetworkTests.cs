@@ -308,6 +308,33 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void AOneHitBlowOnlineStrikesOneOfTwoPlayersAndEachFireballDealsTheSameDamage()
+	{
+		PhotonPlayer bob = Arena("Deathmatch");
+		PhotonPlayer carol = PhotonNetwork.SimulateJoin("Carol", NetworkGames.PlayerDefaultProperties());
+		Creature.meleesCount = 0; // the weapons' list, shared by the scenes, is looked up again
+		Player alice = GameObject.FindWithTag("Player").GetComponent<Player>();
+		alice.statistics.damageIncrease = 25f; // the player's growth: Might
+		foreach (PhotonPlayer other in new[] { bob, carol })
+		{
+			GameObject body = PhotonNetwork.SimulateInstantiate(other, (GameObject)Resources.Load("Dysan"), Vector3.zero, Quaternion.identity);
+			PhotonNetwork.SimulateSerialize(body.GetComponent<PhotonView>(), "idle1", alice.transform.position + Vector3.forward * 6 + Vector3.right * (other == bob ? 0f : 0.5f), Quaternion.identity, new Vector2(45, 45), new Vector2(75, 75), true, -1);
+		}
+		EngineHost.Wait(1f);
+		EngineHost.PressKey(OptionManager.Get().keyAttackLight);
+		EngineHost.Wait(2f);
+		Assert.Single(PhotonNetwork.networkingPeer.sentRpcs, rpc => rpc.method == "NetworkAttack");
+		for (int i = 0; i < 2; i++)
+		{
+			EngineHost.PressKey(OptionManager.Get().keyAttack1);
+			EngineHost.Wait(2.5f);
+		}
+		float[] damages = PhotonNetwork.networkingPeer.sentRpcs.Where(rpc => rpc.method == "NetworkAttack").Skip(1).Select(rpc => (float)((Hashtable)rpc.parameters[0])["damage"]).ToArray();
+		Assert.Equal(new[] { 15f, 15f }, damages);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheCooperationCreatureKilledByKeyScoresForTheKillersTeam()
 	{
 		Arena("Cooperation");

@@ -1457,10 +1457,12 @@ public class Creature : MonoBehaviour
 				else
 					GameObject.Find("$NetworkManager").SendMessage("SpawnSpellEffect", spawnInfo);
 	
-				// In multiplayer the network manager spawns the effect, and caster modifiers and
-				// the damage reset are skipped.
+				// In multiplayer the network manager spawns the effect, and caster modifiers are
+				// skipped.
 				yield return new WaitForSeconds(animationTime - action.instantiateDelay - action.meleeDelay);
 				statistics.attacking = false;
+				action.damage = dmgBuffer;
+				action.damageOverTime.x = dmgBuffer2;
 				yield break;
 			}
 			

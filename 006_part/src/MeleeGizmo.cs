@@ -95,6 +95,10 @@ public class MeleeGizmo : Spell
 			
 			//rpc on server for other clients
 			network.SendMessage("SendAttack", remoteSpellHit);
+			if ( oneHit ) 
+			{
+				DisableGizmo();
+			}
 		}
 		else
 		{	
