@@ -467,6 +467,29 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void AForcedTransformationWaitsOnlineForRoomThenTakesPlaceAndFreesTheKeys()
+	{
+		Arena("Cooperation");
+		GameObject dysan = GameObject.FindWithTag("Player");
+		GameObject rock = new GameObject("Overhang"); // just above the head: no room for the new body
+		rock.transform.position = dysan.transform.position + Vector3.up * 3.55f;
+		rock.AddComponent(typeof(BoxCollider));
+		DysanTransformer cure = (DysanTransformer)new GameObject("Cure").AddComponent(typeof(DysanTransformer));
+		cure.forceTransformation = true;
+		cure.MakeHealthy();
+		EngineHost.Wait(1f);
+		Assert.Equal(dysan, GameObject.FindWithTag("Player"));
+		rock.transform.position += Vector3.right * 50f;
+		EngineHost.Wait(1.5f);
+		Assert.False(dysan);
+		PlayerManager.Get().transformations[2].available = true; // the player's progress: the third form unlocked
+		EngineHost.PressKey(OptionManager.Get().keyTransform3);
+		EngineHost.Wait(1f);
+		Assert.StartsWith("Qwon", GameObject.FindWithTag("Player").name);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheSyncComponentsWriteTheirStateAndMoveTheRemoteCopyBetweenStates()
 	{
 		PhotonPlayer bob = Arena("Cooperation");

@@ -619,13 +619,11 @@ public class ContentManager : MonoBehaviour
 				{
 					yield return new WaitForSeconds(0.5f);
 				}
+				waitingTransform = false;
 			}
-			else
-			{
-				((Creature)PlayerManager.GetScript()).Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
-				((Creature)PlayerManager.GetScript()).IdleAnimations();
-				GameObject.Find("$NetworkManager").SendMessage("TransformInto", creatureIndex);
-			}
+			((Creature)PlayerManager.GetScript()).Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
+			((Creature)PlayerManager.GetScript()).IdleAnimations();
+			GameObject.Find("$NetworkManager").SendMessage("TransformInto", creatureIndex);
 			yield break;
 		}
 		GameObject playerObject = GameObject.FindWithTag("Player");
@@ -800,8 +798,8 @@ public class ContentManager : MonoBehaviour
 			((MonoBehaviour)player).StartCoroutine(((Creature)player).ApplyModifier(array2[i2]));
 		}
 		Creature.meleesTime = float.PositiveInfinity;
-		// The waiting flag is cleared only here. A forced transform that is still polling blocks
-		// every other request until it finishes.
+		// Offline the waiting flag is cleared only here. A forced transform that is still polling
+		// blocks every other request until it finishes.
 		waitingTransform = false;
 	}
 
