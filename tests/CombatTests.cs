@@ -261,6 +261,24 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AFormWithoutRoomIsRefusedAndLeavesThePlayersModifierToRunOutOnce()
+	{
+		Player player = Start();
+		player.statistics.agility = 0;
+		PlayerManager.Get().transformations[1].available = true;
+		GameObject rock = new GameObject("Overhang"); // just above the head: no room for the new body
+		rock.transform.position = player.transform.position + Vector3.up * 3.55f;
+		rock.AddComponent(typeof(BoxCollider));
+		player.SendMessage("ApplyModifier", new StatisticModifier { statistic = StatisticList.DamageIgnore, modification = 50, completionTime = 2f });
+		Press(OptionManager.Get().keyTransform2);
+		EngineHost.Wait(3f);
+		Assert.Equal("Dysan", PlayerManager.GetScript().statistics.model);
+		player.LoseHealth(10f);
+		Assert.Equal(35f, player.statistics.health.x);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void TheWolfsMightConcentrationAndFocusRaiseItsBiteHalveItsCostAndLengthenTheForm()
 	{
 		Start();

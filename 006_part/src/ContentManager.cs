@@ -669,7 +669,8 @@ public class ContentManager : MonoBehaviour
 			manaRequired -= manaRequired * 0.25f;
 			maximumDuration += maximumDuration * 0.25f;
 		}
-		if (!forced && !(player.statistics.mana.x >= manaRequired))
+		// Unforced requests give up here, before anything changes, without the mana or the room.
+		if (!forced && !(player.statistics.mana.x >= manaRequired && TransformationCleared(playerObject.transform.position, target.assetIdentifier)))
 		{
 			yield break;
 		}
@@ -684,8 +685,7 @@ public class ContentManager : MonoBehaviour
 		{
 			((MonoBehaviour)player).StartCoroutine(((Creature)player).RemoveModifier(modifiers[i]));
 		}
-		// Unforced requests give up when there is no room. Forced ones, such as the timed revert,
-		// poll every 0.5 s until the space is clear.
+		// Forced requests, such as the timed revert, poll every 0.5 s until the space is clear.
 		if (!TransformationCleared(playerObject.transform.position, target.assetIdentifier))
 		{
 			if (!forced)
