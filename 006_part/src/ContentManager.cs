@@ -797,7 +797,7 @@ public class ContentManager : MonoBehaviour
 		{
 			((MonoBehaviour)player).StartCoroutine(((Creature)player).ApplyModifier(array2[i2]));
 		}
-		Creature.meleesTime = float.PositiveInfinity;
+		Creature.meleesTime = float.NegativeInfinity;
 		// Offline the waiting flag is cleared only here. A forced transform that is still polling
 		// blocks every other request until it finishes.
 		waitingTransform = false;
