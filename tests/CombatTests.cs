@@ -495,6 +495,25 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void ACursedTargetDummyDiesOnceUnderItsBurn()
+	{
+		Player player = Start();
+		TargetDummy dummy = (TargetDummy)Target("Dummy", player.transform.position + player.transform.forward * 6f).AddComponent(typeof(TargetDummy));
+		dummy.health = new Vector2(2f, 2f);
+		dummy.deathEvent = "DummyDead";
+		GameEvent dead = (GameEvent)new GameObject("OnDead").AddComponent(typeof(GameEvent));
+		dead.data.identifier = "DummyDead";
+		dead.data.executionRemaining = 5;
+		EngineHost.Frames(3);
+		player.statistics.attack1 = 3;
+		Press(OptionManager.Get().keyAttack1);
+		EngineHost.Wait(3f);
+		Assert.Equal(0f, dummy.health.x);
+		Assert.Equal(4, dead.data.executionRemaining);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void AnNpcWalksItsWaypointsAndSleepsFarFromThePlayer()
 	{
 		Player player = Start();

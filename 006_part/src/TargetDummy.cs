@@ -15,6 +15,9 @@ public class TargetDummy : MonoBehaviour
 	
 	public virtual void LoseHealth(float damage)
 	{
+		// A dead dummy takes no more hits, so it dies once.
+		if (health.x <= 0)
+			return;
 		health.x -= damage;
 		health.x = Mathf.Clamp(health.x, 0, health.y);
 			
