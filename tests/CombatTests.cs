@@ -544,6 +544,18 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AFightingDrakelingWithoutAttacksComesToThePlayer()
+	{
+		Player player = Start();
+		NPC drakeling = Spawn("Drakeling", player.transform.position + player.transform.forward * 8f);
+		drakeling.statistics.canFight = drakeling.statistics.attackOnSight = true;
+		EngineHost.Wait(6f);
+		Assert.InRange(Vector3.Distance(drakeling.transform.position, player.transform.position), 1.5f, 4f);
+		Assert.True(drakeling.statistics.fighting);
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void WolvesCrowdingThePlayerTakeTurnsParrying()
 	{
 		Player player = Start();

@@ -86,8 +86,9 @@ public class NPC : Creature
 		// The minimum falls back to 2 when no action has a nonzero minimum above 1
 		// (effectiveRange.x still Infinity) or the smallest is at most 1; otherwise it is 80% of
 		// it, e.g. a smallest minimum of 10 gives 8, so the creature stops just inside its closest
-		// usable range.
+		// usable range. Without a nonzero minimum the approach keeps to that fallback as well.
 		statistics.rangeMinimum = effectiveRange.x <= 1 || effectiveRange.x >= Mathf.Infinity ? 2 : effectiveRange.x * 0.8f;
+		if (effectiveRange.x >= Mathf.Infinity) effectiveRange.x = statistics.rangeMinimum;
 
 		heightOffsetOwn = transform.Find("Suivi").localPosition.y * 0.5f * transform.lossyScale.y;
 	}
