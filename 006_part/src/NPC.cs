@@ -202,9 +202,8 @@ public class NPC : Creature
 	void HandleArea()
 	{
 		if (Time.time < m_fNextAreaMove) return;
-		// Random.Range with two ints excludes the upper bound, so this always yields 0 and the
-		// area check runs on every update.
-		m_fNextAreaMove = Time.time + UnityEngine.Random.Range(0, 1);
+		// The area check runs again after a random delay of up to 1 second.
+		m_fNextAreaMove = Time.time + UnityEngine.Random.Range(0f, 1f);
 
 		if (targetObject && Vector3.Distance(targetObject.transform.position, transform.position) < statistics.rangeMinimum)
 			StepBack();
