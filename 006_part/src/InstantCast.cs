@@ -31,7 +31,7 @@ public class InstantCast : Spell
 			}
 			else 
 			{
-				if ( action.instantiateType == ActionSpawnType.TargetRelative ) 
+				if ( action.instantiateType == ActionSpawnType.TargetRelative && target ) 
 				{
 					gameObject.transform.parent = target.transform;
 				}
