@@ -69,7 +69,7 @@ public class Projectile : Spell
 	{
 		// Anything that is not the assigned target only spawns the post-effect and optionally
 		// destroys the projectile; without a target, every contact takes this branch.
-		if ( coll.gameObject != target || Boo.Lang.Runtime.RuntimeServices.EqualityOperator( LayerMask.LayerToName(coll.gameObject.layer), 2 ) )
+		if ( coll.gameObject != target || coll.gameObject.layer == 2 )
 		{
 			if ( postEffect ) 
 			{
