@@ -24,6 +24,8 @@ public static partial class GameHost
 		content.fallLow = content.fallHigh = Effect("Effects/Fall", 1f);
 		if (content.transformation == null)
 			content.transformation = Effect("Effects/Transformation", 1f);
+		// The full rage meter's looped sound, which the meter finds again by its name ("Audio - RageEffect").
+		content.soundRageEffect = new AudioClip("RageEffect", 2f);
 
 		Projectile fireball = (Projectile)Spell("Spells/Fireball", typeof(Projectile), 3f, 0.5f);
 		fireball.speed = 20f;

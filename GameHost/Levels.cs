@@ -83,17 +83,24 @@ public static partial class GameHost
 		follow.transform.parent = prefab.transform;
 		follow.transform.localPosition = new Vector3(0f, 1.5f, 0f);
 		AddLadderCamera(prefab);
-		// Dysan's left bracer (the ill one's too), which glows while the rage meter is full (PlayerManager.SetMeterEffect).
+		// Dysan's bracers, left and right (the ill one's too), which glow while the rage meter is full (PlayerManager.SetMeterEffect).
 		if (!model.StartsWith("Dysan"))
 			return;
-		Transform bone = prefab.transform;
-		foreach (string name in "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L".Split('/'))
+		foreach (string side in new string[] { "L", "R" })
 		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = bone;
-			bone = child.transform;
+			Transform bone = prefab.transform;
+			foreach (string name in ("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Spine2/Bip001 Neck/Bip001 " + side + " Clavicle/Bip001 " + side + " UpperArm/Bip001 " + side + " Forearm/Bracer_" + side).Split('/'))
+			{
+				Transform child = bone.Find(name);
+				if (child == null)
+				{
+					child = new GameObject(name).transform;
+					child.parent = bone;
+				}
+				bone = child;
+			}
+			((ParticleEmitter)bone.gameObject.AddComponent(typeof(ParticleEmitter))).emit = false;
 		}
-		((ParticleEmitter)bone.gameObject.AddComponent(typeof(ParticleEmitter))).emit = false;
 	}
 
 	// The camera a ladder switches to (LadderCameraSwitch).

@@ -236,14 +236,15 @@ public class PlayerManager : MonoBehaviour
     private void SetMeterEffect(bool value)
     {
         // Particle emitters are looked up on the model named Dysan only; for other forms they stay
-        // null and the catch below swallows the failure.
+        // null and only the rage sound is switched.
         if (par1 == null && GetStats().model == "Dysan")
             par1 = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L").GetComponent(typeof(ParticleEmitter));
         if (par2 == null && GetStats().model == "Dysan")
-            par2 = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L").GetComponent(typeof(ParticleEmitter));
+            par2 = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bracer_R").GetComponent(typeof(ParticleEmitter));
         try
         {
-            par1.emit = par2.emit = value;
+            if (par1 != null)
+                par1.emit = par2.emit = value;
             // The rage sound is found by its object name, so it must not be renamed where it is
             // spawned.
             GameObject a = GameObject.Find("Audio - RageEffect");
