@@ -256,8 +256,8 @@ public class Black : MonoBehaviour
 		options.keyTarget = KeyBindRow(content.GetOtherDialogText("key-Target"), "keyTarget", options.keyTarget);
 		options.keyMap = KeyBindRow(content.GetOtherDialogText("key-Map"), "keyMap", options.keyMap);
 		// Row ids only need to be unique per row; they need not match the field names.
-		options.keyTransform0 = KeyBindRow(content.GetOtherDialogText("key-Transformation"), "keyTransformation0", options.keyTransform0);
-		// "%" in the text is replaced by the slot number. Slot 0 uses the text unchanged.
+		options.keyTransform0 = KeyBindRow(content.GetOtherDialogText("key-Transformation").Replace("%", 0.ToString()), "keyTransformation0", options.keyTransform0);
+		// "%" in the text is replaced by the slot number.
 		options.keyTransform1 = KeyBindRow(content.GetOtherDialogText("key-Transformation").Replace("%", 1.ToString()), "keyTransformation1", options.keyTransform1);
 		options.keyTransform2 = KeyBindRow(content.GetOtherDialogText("key-Transformation").Replace("%", 2.ToString()), "keyTransformation2", options.keyTransform2);
 		options.keyTransform3 = KeyBindRow(content.GetOtherDialogText("key-Transformation").Replace("%", 3.ToString()), "keyTransformation3", options.keyTransform3);

@@ -517,6 +517,10 @@ public partial class GUIManager : MonoBehaviour
 		    || key == _myOptions.keyRun
 		    || key == _myOptions.keyTarget
 		    || key == _myOptions.keyMap
+		    || key == _myOptions.keyTransform0
+		    || key == _myOptions.keyTransform1
+		    || key == _myOptions.keyTransform2
+		    || key == _myOptions.keyTransform3
 		    )
 			return false;
 		return true;
