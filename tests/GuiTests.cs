@@ -322,7 +322,8 @@ public class GuiTests
 		EngineHost.Frames(2);
 		GameSpecific.AreaMap map = ContentManager.Get().GetAreaMap();
 		Assert.Single(map.markers);
-		// Clicking the marker removes it and places none.
+		// Clicking the marker, away from its point, removes it and places none.
+		EngineHost.SetMousePosition(new Vector3(Screen.width * 0.52f, Screen.height * 0.47f, 0f));
 		EngineHost.PressMouse(0);
 		EngineHost.Frame();
 		Play.Click("mapIcon0");

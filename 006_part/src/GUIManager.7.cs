@@ -52,9 +52,11 @@ public partial class GUIManager : MonoBehaviour
 			}
 		}
 
-		// A release over the map places a marker, unless it removed one on this pass. The
-		// duplicate check in AddMapIcon skips points within 1 unit of an existing marker.
-		if (Input.GetKeyUp(KeyCode.Mouse0) && !removed)
+		// A release over the map places a marker on the release event itself, unless a marker
+		// button took that event. OnGUI also runs for the frame's layout and repaint, where no
+		// button returns true. The duplicate check in AddMapIcon skips points within 1 unit of
+		// an existing marker.
+		if (Input.GetKeyUp(KeyCode.Mouse0) && Event.current.type == EventType.MouseUp && !removed)
 			AddMapIcon();
 	}
 

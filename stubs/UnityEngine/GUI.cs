@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin),
 // headless: each control drawn during OnGUI is recorded for the frame (EngineHost.Drawn); the control
 // the host clicked returns true, text fields return what the host typed, sliders the value it set.
+// A frame with an input event first runs OnGUI for layout, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -82,6 +83,7 @@ namespace UnityEngine
 		internal static string typeText; internal static int typeNth = 1, typeSeen;
 		internal static float? slideValue; internal static int slideNth = 1, slideSeen;
 		internal static List<string> drawn = new List<string>(), lastDrawn = new List<string>();
+		static bool layout;
 		static Stack<Vector2> offsets = new Stack<Vector2>();
 
 		internal static void Reset()
@@ -91,7 +93,20 @@ namespace UnityEngine
 			drawn = new List<string>(); lastDrawn = new List<string>(); offsets.Clear();
 		}
 		internal static void BeginFrame() { drawn = new List<string>(); clickSeen = typeSeen = slideSeen = 0; clicked = false; }
+		// As in Unity, a frame's input event reaches OnGUI after a Layout pass, which draws and clicks nothing.
 		internal static void Run(MonoBehaviour b)
+		{
+			if (Event.current.type != EventType.Repaint) {
+				Event e = Event.current;
+				Event.current = new Event { type = EventType.Layout, mousePosition = e.mousePosition, shift = e.shift, control = e.control, alt = e.alt };
+				layout = true;
+				Pass(b);
+				layout = false;
+				Event.current = e;
+			}
+			Pass(b);
+		}
+		static void Pass(MonoBehaviour b)
 		{
 			currentSkin = null; color = Color.white; enabled = true; changed = false; matrix = Matrix4x4.identity;
 			offsets.Clear(); GUILayout.Clear();
@@ -114,6 +129,7 @@ namespace UnityEngine
 		// Records a control; returns true when it is the one the host clicked.
 		internal static bool Control(string kind, Rect r, GUIContent c, GUIStyle style, bool clickable)
 		{
+			if (layout) return false;
 			Vector2 o = Offset();
 			Rect s = new Rect(r.x + o.x, r.y + o.y, r.width, r.height);
 			string styleName = style != null ? style.name : "";
@@ -134,7 +150,7 @@ namespace UnityEngine
 		internal static string Field(string kind, Rect r, string text, GUIStyle style)
 		{
 			Control(kind, r, new GUIContent(text), style, false);
-			if (typeText == null || !enabled || ++typeSeen != typeNth) return text;
+			if (layout || typeText == null || !enabled || ++typeSeen != typeNth) return text;
 			string t = typeText;
 			typeText = null;
 			changed = true;
@@ -143,7 +159,7 @@ namespace UnityEngine
 		internal static float Slider(Rect r, float value, float left, float right, GUIStyle style)
 		{
 			Control("Slider", r, new GUIContent(value.ToString(CultureInfo.InvariantCulture)), style, false);
-			if (slideValue == null || !enabled || ++slideSeen != slideNth) return value;
+			if (layout || slideValue == null || !enabled || ++slideSeen != slideNth) return value;
 			float v = Mathf.Clamp(slideValue.Value, Mathf.Min(left, right), Mathf.Max(left, right));
 			slideValue = null;
 			changed = true;

@@ -83,6 +83,8 @@ namespace UnityEngine
 			releaseNext.Clear(); holdNext.Clear(); pressNext.Clear();
 			inputString = "";
 			Event e = new Event { mousePosition = new Vector2(mousePosition.x, Screen.height - mousePosition.y) };
+			foreach (KeyCode k in up)
+				if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) { e.type = EventType.MouseUp; e.button = k - KeyCode.Mouse0; e.clickCount = 1; }
 			foreach (KeyCode k in down) {
 				if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) { e.type = EventType.MouseDown; e.button = k - KeyCode.Mouse0; e.clickCount = 1; }
 				else { e.type = EventType.KeyDown; e.keyCode = k; if ((int)k >= 32 && (int)k < 127) e.character = (char)k; }
