@@ -135,7 +135,7 @@ public class OptionManager : MonoBehaviour
     
     public static OptionManager Get()
     {
-        // Falls back to a scene search if the constructed instance is gone.
+        // Falls back to a scene search until the scene's manager has woken, or once it is gone.
         if (singleton == null)
             singleton = (OptionManager)FindObjectOfType(typeof(OptionManager));
         return singleton;
@@ -145,10 +145,10 @@ public class OptionManager : MonoBehaviour
     {
     }
     /// <summary>
-    /// The static reference is set in the constructor, so the last instance built wins, including
-    /// ones made by the editor.
+    /// The static reference is set when the scene's manager wakes, so an instance built by loading
+    /// or the editor doesn't take it.
     /// </summary>
-    public OptionManager()
+    public virtual void Awake()
     {
         singleton = this;
     }
