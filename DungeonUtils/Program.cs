@@ -8,8 +8,6 @@ namespace DungeonUtils
 
     internal class Program
     {
-        public Program() { }
-
 
 
         //---functions---
@@ -38,7 +36,6 @@ namespace DungeonUtils
             EndLine();
 
 			string path = databasePath + databaseName;
-			FileInfo file = new FileInfo(path);
 
             // A file deleted between this check and File.Delete causes no error, because
             // File.Delete does nothing for a missing file.
@@ -168,11 +165,9 @@ namespace DungeonUtils
             Write("printing commands...");
             EndLine();
 
-            string output;
             foreach(KeyValuePair<string, Action> pair in commands)
             {
-                output = "cmd: " + pair.Key.ToString();
-                Write(output);
+                Write("cmd: " + pair.Key);
             }
         }
 
@@ -261,7 +256,7 @@ namespace DungeonUtils
         /// <summary>
         /// An empty prompt prints nothing, so Wait just blocks until the next line is entered.
         /// </summary>
-        private static string Read(string output = "") { if(output != "") { Write(output); } return Console.ReadLine(); }
+        private static string Read(string prompt = "") { if(prompt != "") { Write(prompt); } return Console.ReadLine(); }
 
         /// <summary>
         /// Returns true only for the confirm string; the prompt shows both choices in brackets.
@@ -294,8 +289,7 @@ namespace DungeonUtils
             // trailing space will not match.
             if(commands.ContainsKey(input))
             {
-                Action action = commands[input];
-                action.Invoke();
+                commands[input].Invoke();
             }
 			else
 			{
@@ -352,9 +346,7 @@ namespace DungeonUtils
             // Runs until exit is entered; each command's output is followed by a blank line.
             while(true)
             {
-                string readline = Read("ready!");
-
-                Interpret(readline);
+                Interpret(Read("ready!"));
                 EndLine();
             }
         }
