@@ -140,7 +140,7 @@ public static partial class GameHost
 		statistics.speedClimb = 2f;
 		statistics.ladderOffset = new Vector2(0.5f, 1f);
 		statistics.objectOffset = new Vector3(0f, 1f, 1f);
-		// The race's path (002 Minigame2) from the start line where StartGame puts the player.
+		// The race's path (Minigame2) from the start line where StartGame puts the player.
 		statistics.waypoints = new GameSpecific.Waypoint[] { new GameSpecific.Waypoint { waypoint = new Vector3(1553f, 223.5f, 1459f) }, new GameSpecific.Waypoint { waypoint = new Vector3(1561f, 223.5f, 1453f) } };
 		return statistics;
 	}
