@@ -57,11 +57,11 @@ public class NetworkGUI : Photon.MonoBehaviour
 
             if (GUILayout.Button("rename"))
             {
-                string name = NetworkManager.PlayerName;
+                string oldName = NetworkManager.PlayerName;
                 // The new name is eight random uppercase letters; the old name is kept so others
                 // can be told of the change.
                 NetworkManager.PlayerName = RandomString(8, false);
-                NetworkActions.Get().PostSystemMessageToOthers(name + " is now known as " + NetworkManager.PlayerName);
+                NetworkActions.Get().PostSystemMessageToOthers(oldName + " is now known as " + NetworkManager.PlayerName);
             }
 
             if (GUILayout.Button("SendToHost"))
@@ -165,10 +165,10 @@ public class NetworkGUI : Photon.MonoBehaviour
         {
             // True only when late entry is allowed and the game is already running; both
             // properties must be present as bools or the casts throw.
-            bool isHostOrLateEntry = ((bool)NetworkManager.Game.GetProperty("LateEntry") && (bool)NetworkManager.Game.GetProperty("IsRunning") == true);
+            bool lateEntryOpen = ((bool)NetworkManager.Game.GetProperty("LateEntry") && (bool)NetworkManager.Game.GetProperty("IsRunning") == true);
 
             // Enter World
-            GUI.enabled = (NetworkManager.Player == NetworkManager.Host || isHostOrLateEntry) && PhotonNetwork.playerList.Count > 1;
+            GUI.enabled = (NetworkManager.Player == NetworkManager.Host || lateEntryOpen) && PhotonNetwork.playerList.Count > 1;
             if (GUI.Button(Rect2(79.5f, 5f, 7.5f, 5f), "Enter World")) {
                 NetworkActions.Get().PostSystemMessageToAll("starting game. currently " + PhotonNetwork.time);
 
@@ -178,7 +178,7 @@ public class NetworkGUI : Photon.MonoBehaviour
 
                 // A late joiner loads the arena scene locally only; otherwise the host sends the
                 // LoadScene RPC to every player, itself included.
-                if (isHostOrLateEntry) {
+                if (lateEntryOpen) {
                     NetworkActions.Get().StartCoroutine(NetworkActions.Get().LoadScene(scene));
                 }
                 else {
