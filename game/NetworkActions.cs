@@ -26,7 +26,7 @@ public class NetworkActions : Photon.MonoBehaviour
     	GameObject currentPlayer = GameObject.FindWithTag("Player");
     	
     	//Grab the transformation object
-    	GameObject transform = NetworkGames.Get().transformations[creatureIndex];
+    	GameObject transformation = NetworkGames.Get().transformations[creatureIndex];
     	
     	//See if the player unlocked this creature to transform into
     	bool validCreature = false;
@@ -57,7 +57,7 @@ public class NetworkActions : Photon.MonoBehaviour
     	InstantiateObject(transformationEffect, currentPlayer.transform.position, currentPlayer.transform.rotation);
     	
     	//4. Launch sequential suicide/instantiate
-    	StartCoroutine(FinalizeTransformInto(currentPlayer, transform));
+    	StartCoroutine(FinalizeTransformInto(currentPlayer, transformation));
     	
     	GameObject.Find("$GameSystem").SendMessage("SetMultiplayerIndex",creatureIndex);
 
@@ -173,7 +173,7 @@ public class NetworkActions : Photon.MonoBehaviour
     public GameObject InstantiateObject(GameObject obj, Vector3 position, Quaternion rotation, int group = 0)
     {
     
-    	return (GameObject)PhotonNetwork.Instantiate(obj, position, rotation, group);
+    	return PhotonNetwork.Instantiate(obj, position, rotation, group);
 
     }
     
@@ -306,7 +306,7 @@ public class NetworkActions : Photon.MonoBehaviour
             target.SendMessage("LoseHealth", (float)attack["damage"]);
             target.SendMessage("LoseHealthOverTime", (Vector3)attack["damageOverTime"]);
             target.SendMessage("Pushback", (Vector3)attack["pushback"]);
-            target.SendMessage("SetLastAttacker", (GameObject)NetworkManager.Get().IDToGameObject((int)attack["caster"]) , SendMessageOptions.DontRequireReceiver);
+            target.SendMessage("SetLastAttacker", NetworkManager.Get().IDToGameObject((int)attack["caster"]) , SendMessageOptions.DontRequireReceiver);
         }
 
     }
@@ -344,10 +344,10 @@ public class NetworkActions : Photon.MonoBehaviour
 
         Application.LoadLevel(scene);
         
-        GameObject _network = GameObject.Find("$GameSystem");
+        GameObject gameSystem = GameObject.Find("$GameSystem");
         
-        _network.SendMessage("SetPVPMode", (bool)NetworkManager.Game.GetProperty("PVPmode"));
-        _network.SendMessage("SetGameMode", (string)NetworkManager.Game.GetProperty("GameMode"));
+        gameSystem.SendMessage("SetPVPMode", (bool)NetworkManager.Game.GetProperty("PVPmode"));
+        gameSystem.SendMessage("SetGameMode", (string)NetworkManager.Game.GetProperty("GameMode"));
 
 		SetHost();
         //wait for level to be completely loaded
@@ -403,8 +403,8 @@ public class NetworkActions : Photon.MonoBehaviour
     //This Function Gets The GameSystem To UPDATE THE HOST PROPERTY
     public void SetHost()
     {
-    	GameObject _network = GameObject.Find("$GameSystem");
-    	_network.SendMessage("SetHost", (bool)(NetworkManager.Host == NetworkManager.Player));
+    	GameObject gameSystem = GameObject.Find("$GameSystem");
+    	gameSystem.SendMessage("SetHost", NetworkManager.Host == NetworkManager.Player);
     }
     
     [RPC]
