@@ -219,10 +219,10 @@ public class NetworkGames : Photon.MonoBehaviour {
     }
 
     public void SpawnFlag(int team, bool setCapture = true) {
-        GameObject flagtest = flags[team-1];
-        Vector3 spawnpos = GameObject.Find(flagtest.name).transform.position;
-        Quaternion spawnrot = GameObject.Find(flagtest.name).transform.rotation;
-        GameObject instance = NetworkActions.Get().InstantiateObject(flagtest, spawnpos, spawnrot, 0);
+        GameObject flag = flags[team-1];
+        Vector3 spawnpos = GameObject.Find(flag.name).transform.position;
+        Quaternion spawnrot = GameObject.Find(flag.name).transform.rotation;
+        GameObject instance = NetworkActions.Get().InstantiateObject(flag, spawnpos, spawnrot, 0);
         instance.SendMessage("SetCapture", setCapture, SendMessageOptions.DontRequireReceiver);
     }
     public void SpawnEnemies(int quantity) {
@@ -235,16 +235,16 @@ public class NetworkGames : Photon.MonoBehaviour {
     public void SpawnNeutralFlag(int quantity)
     {
         GameObject[] objectsPos = GameObject.FindGameObjectsWithTag("NeutralFlag");
-        bool[] identifier = new bool[objectsPos.Length];
+        bool[] taken = new bool[objectsPos.Length];
         int random = 0;
 
         for (int i=0; i < quantity; i++) {
             do {
                 random = Random.Range(0, objectsPos.Length);
             }
-            while (identifier[random]);
+            while (taken[random]);
 
-            identifier[random] = true;
+            taken[random] = true;
             GameObject waypoint = objectsPos[random];
             Vector3    spawnpos = waypoint.transform.position;
             Quaternion spawnrot = waypoint.transform.rotation;
@@ -309,9 +309,9 @@ public class NetworkGames : Photon.MonoBehaviour {
 
         int currentPlayerKill = (int) killer.GetComponent<CreatureStats>().player.GetProperty("Kills");
         killer.GetComponent<CreatureStats>().player.UpdateProperty("Kills", currentPlayerKill+1);
-        int teamPlayer = (int) killer.GetComponent<CreatureStats>().player.GetProperty("Team");
-        NetworkActions.Get().PostSystemMessageToAll("Player " + victimName + " has fallen! Brutally murdered by " + killerName + ". Team #" + teamPlayer + " gets a point (+1).");
-        IncreaseTeamPoint(teamPlayer, 1);
+        int killerTeam = (int) killer.GetComponent<CreatureStats>().player.GetProperty("Team");
+        NetworkActions.Get().PostSystemMessageToAll("Player " + victimName + " has fallen! Brutally murdered by " + killerName + ". Team #" + killerTeam + " gets a point (+1).");
+        IncreaseTeamPoint(killerTeam, 1);
     }
 
     static void OnCreatureDied(Hashtable properties){
