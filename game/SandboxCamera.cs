@@ -37,7 +37,7 @@ public class SandBoxCamera : MonoBehaviour {
 	[HideInInspector] private float m_fLast = 0;
 	[HideInInspector] private Vector2 m_pVec2Ang = Vector2.zero;
 	private Vector3 m_pForward;
-	private Vector3 m_pVec3Temp;
+	private Vector3 m_pVec3Goal;
 	private float m_fLeastDistance;
 	private float m_fActualDist;
 	public LayerMask m_pMask = -1;
@@ -113,13 +113,13 @@ public class SandBoxCamera : MonoBehaviour {
 		Quaternion pCamRot = Quaternion.Euler(m_pVec2Ang.y, m_pVec2Ang.x, 0);
 		// m_fLeastDistance is eased by SmoothCameraBuffer, so the orbit radius shrinks toward
 		// walls step by step rather than jumping.
-		m_pVec3Temp = m_pRefLookAt.position - (pCamRot * m_pForward * m_fLeastDistance);
+		m_pVec3Goal = m_pRefLookAt.position - (pCamRot * m_pForward * m_fLeastDistance);
 		// When the camera has fallen three times the max distance behind, it snaps into place
 		// instead of lerping; with m_fDistCamMax 10 that is 30 units.
 		if(m_fActualDist >= 3f * m_fDistCamMax) {
-			transform.position = m_pVec3Temp;
+			transform.position = m_pVec3Goal;
 		} else {
-            transform.position = m_bFPSMode ? m_pRefLookAt.position : Vector3.Lerp(transform.position, m_pVec3Temp, m_fCamLerpParam);
+            transform.position = m_bFPSMode ? m_pRefLookAt.position : Vector3.Lerp(transform.position, m_pVec3Goal, m_fCamLerpParam);
         }
         transform.rotation = Quaternion.Slerp(transform.rotation, pCamRot, m_fCamSLerpParam);
 
@@ -134,8 +134,8 @@ public class SandBoxCamera : MonoBehaviour {
 				yield return new WaitForSeconds(0.1f);
 				continue;
 			}
-			Vector3 pTemp2 = m_pRefLookAt.position;
-			float fTemp2 = m_fDistCamMax;
+			Vector3 pLookAtPos = m_pRefLookAt.position;
+			float fNearestDist = m_fDistCamMax;
 
 			//Angle x and center of rotation
 			float fCenterX = m_pVec2Ang.x;
@@ -153,13 +153,13 @@ public class SandBoxCamera : MonoBehaviour {
 					if(fCurrAngY > -10) {
 						//Creating raycast
 						Quaternion pQuat = Quaternion.Euler(fCurrAngY, fCenterX + nAngX, 0);
-						Vector3 pTemp = pTemp2 - pQuat * m_pForward * (m_fDistCamMax + runFactor);
+						Vector3 pRayEnd = pLookAtPos - pQuat * m_pForward * (m_fDistCamMax + runFactor);
 
 						RaycastHit pCollisionHit;
-						if(Physics.Linecast(pTemp2, pTemp, out pCollisionHit, m_pMask)) {
-							float fTemp = Vector3.Distance(pTemp2, pCollisionHit.point);
-							if(fTemp < fTemp2) {
-								fTemp2 = fTemp;
+						if(Physics.Linecast(pLookAtPos, pRayEnd, out pCollisionHit, m_pMask)) {
+							float fHitDist = Vector3.Distance(pLookAtPos, pCollisionHit.point);
+							if(fHitDist < fNearestDist) {
+								fNearestDist = fHitDist;
 							}
 						}
 					}
@@ -169,9 +169,9 @@ public class SandBoxCamera : MonoBehaviour {
 			m_fActualDist = Vector3.Distance(transform.position, m_pRefLookAt.position);
 			// The distance moves by at most m_fCamSpd per tick and holds still within that band,
 			// which keeps it from flickering between two values.
-			if(m_fLeastDistance > fTemp2 + m_fCamSpd) {
+			if(m_fLeastDistance > fNearestDist + m_fCamSpd) {
 				m_fLeastDistance -= m_fCamSpd;
-			} else if(m_fLeastDistance < fTemp2 - m_fCamSpd) {
+			} else if(m_fLeastDistance < fNearestDist - m_fCamSpd) {
 				m_fLeastDistance += m_fCamSpd;
 			}
 
@@ -266,18 +266,18 @@ public class SandBoxCamera : MonoBehaviour {
 		Vector3 pos = m_pRefLookAt.position;
 		Lock ();
 		int deg = 3;
-		Quaternion quat = Quaternion.AngleAxis (-deg, new Vector3 (-1, 0, 1)), quat2 = Quaternion.AngleAxis (deg, Vector3.up);
-		Vector3 pTemp = (Quaternion.AngleAxis (m_nAngLimitYMax, new Vector3 (-1, 0, 1)) * m_pRefLookAt.forward).normalized;
+		Quaternion pitchStep = Quaternion.AngleAxis (-deg, new Vector3 (-1, 0, 1)), yawStep = Quaternion.AngleAxis (deg, Vector3.up);
+		Vector3 pOffset = (Quaternion.AngleAxis (m_nAngLimitYMax, new Vector3 (-1, 0, 1)) * m_pRefLookAt.forward).normalized;
 		// Tries shrinking radii one unit at a time, pitches from the max down to half, and a full
 		// turn of yaw, taking the first unobstructed line.
 		for(float i = m_fDistCamMax; i > 0; i--) {
 			for(int x = m_nAngLimitYMax; x >= m_nAngLimitYMax / 2; x -= deg) {
-				pTemp = quat * pTemp;
+				pOffset = pitchStep * pOffset;
 				for(int y = 360; y > 0; y -= deg) {
-					pTemp = quat2 * pTemp.normalized * i;
+					pOffset = yawStep * pOffset.normalized * i;
 					RaycastHit pCollisionHit;
-					if(!Physics.Linecast(pos, pos - pTemp, out pCollisionHit, m_pMask)) {
-						transform.position = pos - pTemp;
+					if(!Physics.Linecast(pos, pos - pOffset, out pCollisionHit, m_pMask)) {
+						transform.position = pos - pOffset;
 						transform.LookAt(pos, Vector3.up);
 						m_fLeastDistance = i;
                         yield break;
