@@ -38,9 +38,7 @@ public class ImageSerializer : MonoBehaviour {
 	}
 
 	public Texture2D Deserialize(string serializedImage) {
-		byte[] byteArrayIn = System.Convert.FromBase64String(serializedImage);
-
-		MemoryStream ms = new MemoryStream(byteArrayIn);
+		MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(serializedImage));
 		Image img = Image.FromStream(ms);
 
 		// write the output file
@@ -58,8 +56,7 @@ public class ImageSerializer : MonoBehaviour {
 		// base64.
 		image.Save(ms, image.RawFormat);
 
-		byte[] byteArrayOut = ms.ToArray();
-		return System.Convert.ToBase64String(byteArrayOut); 
+		return System.Convert.ToBase64String(ms.ToArray()); 
 	}
 
 	string RandomString(int length) {
