@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// Direction along which a dragged decal is projected.
+/// </summary>
 public enum DecalDragProjectionType{
 
-	/// <summary>
-	/// Direction along which a dragged decal is projected.
-	/// </summary>
 	AlongEditorCameraRay,
 	AlongSurfaceNormal
 

@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// How a flow is applied: dropped or spread out.
+/// </summary>
 public enum FlowType{
 
-	/// <summary>
-	/// How a flow is applied: dropped or spread out.
-	/// </summary>
 	Drop,
 	Spread
 }

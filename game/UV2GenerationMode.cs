@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// Source channel used for the second UV set.
+/// </summary>
 public enum UV2GenerationMode{
 
-	/// <summary>
-	/// Source channel used for the second UV set.
-	/// </summary>
 	FromUV,
 	FromUV2
 }

@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// How decal UVs are produced.
+/// </summary>
 public enum UVGenerationMode{
 
-	/// <summary>
-	/// How decal UVs are produced.
-	/// </summary>
 	Projective,
 	Preserve,
 	Normalized
