@@ -82,27 +82,27 @@ public class CameraFX : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator FadeToCamera(int cameraIndex)
 	{
-		GameObject gameObject = Camera.main.gameObject;
-		GameObject gameObject2 = null;
+		GameObject currentCamera = Camera.main.gameObject;
+		GameObject nextCamera = null;
 		if (cameraIndex == 1)
 		{
-			gameObject2 = camera1;
+			nextCamera = camera1;
 		}
 		else if (cameraIndex == 2)
 		{
-			gameObject2 = camera2;
+			nextCamera = camera2;
 		}
 		else if (cameraIndex == 3)
 		{
-			gameObject2 = camera3;
+			nextCamera = camera3;
 		}
 		// The target takes the current camera's position so the view does not jump at the swap.
-		gameObject2.transform.position = gameObject.transform.position;
+		nextCamera.transform.position = currentCamera.transform.position;
 		FadeOut();
 		// Swap cameras only once the fade-out has had 0.4 s to darken the screen.
 		yield return new WaitForSeconds(0.4f);
-		gameObject.active = false;
-		gameObject2.active = true;
+		currentCamera.active = false;
+		nextCamera.active = true;
 		FadeIn();
 	}
 
@@ -111,23 +111,23 @@ public class CameraFX : MonoBehaviour
 	/// </summary>
 	public virtual void SwitchToCamera(int cameraIndex)
 	{
-		GameObject gameObject = Camera.main.gameObject;
-		GameObject gameObject2 = null;
+		GameObject currentCamera = Camera.main.gameObject;
+		GameObject nextCamera = null;
 		if (cameraIndex == 1)
 		{
-			gameObject2 = camera1;
+			nextCamera = camera1;
 		}
 		else if (cameraIndex == 2)
 		{
-			gameObject2 = camera2;
+			nextCamera = camera2;
 		}
 		else if (cameraIndex == 3)
 		{
-			gameObject2 = camera3;
+			nextCamera = camera3;
 		}
-		gameObject2.transform.position = gameObject.transform.position;
-		gameObject.active = false;
-		gameObject2.active = true;
+		nextCamera.transform.position = currentCamera.transform.position;
+		currentCamera.active = false;
+		nextCamera.active = true;
 	}
 
 	public virtual void FadeIn()
