@@ -22,7 +22,6 @@ public class LoadLevelManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		LoadLevelManager sw = this;
 		string[] games = LevelManager.Get().RetrieveGames();
 		int[] slots = LevelManager.Get().RetrieveSlots();
 		// Slots run from 1 to 8. Slot i uses "PlaneBG" + i and array index i - 1.
@@ -33,7 +32,7 @@ public class LoadLevelManager : MonoBehaviour
 			{
 				// StartCoroutine runs LoadImage up to its first yield, which creates images[i - 1]
 				// before the next lines assign it. The pixels fill that same texture later.
-				StartCoroutine_Auto(sw.LoadImage(i));
+				StartCoroutine_Auto(LoadImage(i));
 				planes[checked(i - 1)] = (MeshRenderer)plane.GetComponent(typeof(MeshRenderer));
 				planes[i - 1].material.mainTexture = images[i - 1];
 			}
@@ -84,19 +83,17 @@ public class LoadLevelManager : MonoBehaviour
 
 	public virtual void Update()
 	{
-		LoadLevelManager sw = this;
 		// Beyond 45 units from the spawn point, for example at distance 46, the player is sent
 		// back.
 		if ((bool)player && !(Vector3.Distance(player.transform.position, new Vector3(0f, 5.75f, 0f)) <= 45f))
 		{
-			StartCoroutine_Auto(sw.TeleportBack());
+			StartCoroutine_Auto(TeleportBack());
 		}
 	}
 
 	private IEnumerator LoadImage(int index)
 	{
-		string text = Application.persistentDataPath;
-		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("file://", text), "/"), LevelManager.Get().profile), "-"), index), ".png"));
+		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("file://", Application.persistentDataPath), "/"), LevelManager.Get().profile), "-"), index), ".png"));
 		images[checked(index - 1)] = new Texture2D(1024, 1024, TextureFormat.RGB24, false);
 		while (!www.isDone)
 		{
@@ -114,12 +111,12 @@ public class LoadLevelManager : MonoBehaviour
 			yield break;
 		}
 		teleporting = true;
-		((Player)PlayerManager.GetScript()).Lockdown(new CreatureLockdown("TeleportBack", float.PositiveInfinity));
+		PlayerManager.GetScript().Lockdown(new CreatureLockdown("TeleportBack", float.PositiveInfinity));
 		UnityEngine.Object.Instantiate(ContentManager.Get().transformation, player.transform.position, Quaternion.identity);
-		((Player)PlayerManager.GetScript()).Animate("energize");
+		PlayerManager.GetScript().Animate("energize");
 		yield return new WaitForSeconds(3.5f);
 		player.transform.position = new Vector3(0f, 5.75f, 0f);
-		((Player)PlayerManager.GetScript()).RemoveLockdown("TeleportBack");
+		PlayerManager.GetScript().RemoveLockdown("TeleportBack");
 		teleporting = false;
 	}
 }
