@@ -6,14 +6,14 @@ public class DayNightTransition : UnityEngine.MonoBehaviour {
 	public float speed;
     public float duration;
 	private float nextTransition;
-	private int reversed;
+	private int direction;
 	private float blend;
 
 	public DayNightTransition ()
 	{
 		this.speed = 1;
 		this.duration = 120;
-		this.reversed = 1;
+		this.direction = 1;
 	}
 
 	public virtual void Start () 
@@ -27,7 +27,7 @@ public class DayNightTransition : UnityEngine.MonoBehaviour {
 		if ((UnityEngine.Time.time >= this.nextTransition))
         {
 			// At speed 1 the blend moves 0.025 per second, so a full sweep takes 40 seconds.
-			this.blend += ((UnityEngine.Time.deltaTime * this.reversed) * (this.speed * 0.025f));
+			this.blend += ((UnityEngine.Time.deltaTime * this.direction) * (this.speed * 0.025f));
 			this.blend = UnityEngine.Mathf.Clamp(this.blend, 0, 1);
 
 			// Sun intensity is 0.7 at blend 0 and 0.2 at blend 1.
@@ -37,7 +37,7 @@ public class DayNightTransition : UnityEngine.MonoBehaviour {
             // seconds.
             if ((this.blend % 1) == 0)
             {
-                this.reversed *= -1;
+                this.direction *= -1;
                 this.nextTransition = UnityEngine.Time.time + this.duration;
             }
 		}
@@ -45,7 +45,7 @@ public class DayNightTransition : UnityEngine.MonoBehaviour {
 
 	public UnityEngine.Vector3 GetSkyTime()
 	{
-		return new UnityEngine.Vector3(this.nextTransition, this.reversed, this.blend);
+		return new UnityEngine.Vector3(this.nextTransition, this.direction, this.blend);
 	}
 
 	public void SetSkyTime(UnityEngine.Vector3 skytime)
@@ -55,7 +55,7 @@ public class DayNightTransition : UnityEngine.MonoBehaviour {
 			return;
 
 		this.nextTransition = skytime.x;
-		this.reversed = (int)skytime.y;
+		this.direction = (int)skytime.y;
 		this.blend = skytime.z;
 	}
 
