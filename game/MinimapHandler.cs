@@ -50,16 +50,16 @@ public class MinimapHandler : MonoBehaviour
 	
 	void HandleTracking ()
 	{
-		Vector3 teleportPoint = pointer.transform.position + pointer.transform.TransformDirection(Vector3.forward);
+		Vector3 aimPoint = pointer.transform.position + pointer.transform.TransformDirection(Vector3.forward);
 		// With no tracked quest, or no scene object for it, the pointer aims behind its root
 		// object.
 		if (quests.questTracker != -1 && GameObject.Find(quests.GetTrackedQuest().questTrackerObject))
-			teleportPoint = GameObject.Find(quests.GetTrackedQuest().questTrackerObject).transform.position;
+			aimPoint = GameObject.Find(quests.GetTrackedQuest().questTrackerObject).transform.position;
 		else
-			teleportPoint = pointer.transform.root.transform.position + pointer.transform.root.transform.TransformDirection(Vector3.back);
+			aimPoint = pointer.transform.root.transform.position + pointer.transform.root.transform.TransformDirection(Vector3.back);
 		// Flattening the target height makes LookAt only yaw the pointer.
-		teleportPoint.y = pointer.transform.position.y;
-		pointer.transform.LookAt(teleportPoint);
+		aimPoint.y = pointer.transform.position.y;
+		pointer.transform.LookAt(aimPoint);
 
 		// After LookAt, a quest target flips the pointer 180 degrees, while the fallback aim is
 		// left unflipped.
