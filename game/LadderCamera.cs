@@ -6,7 +6,7 @@ public class LadderCamera : MonoBehaviour
 {
 	private GameObject _camera;
 
-	private bool player;
+	private bool isPlayer;
 
 	public LadderCamera()
 	{
@@ -15,14 +15,14 @@ public class LadderCamera : MonoBehaviour
 	public virtual void OnEnable()
 	{
 		// True only if this object has a Player component.
-		player = (Player)GetComponent(typeof(Player));
+		isPlayer = (Player)GetComponent(typeof(Player));
 		// A child named "LadderCamera" must exist, or this throws.
 		_camera = this.transform.Find("LadderCamera").gameObject;
 	}
 
 	public virtual void Update()
 	{
-		if (!player)
+		if (!isPlayer)
 		{
 			return;
 		}
