@@ -8,7 +8,7 @@ public class SewerBoss : MonoBehaviour
 	public ParticleEmitter effectHurt;
 	public ParticleEmitter effectDead;
 	public string eventIdentifier = string.Empty;
-	string animator = string.Empty;
+	string animationChildName = string.Empty;
 	Animation _animation;
 	bool dead;
 
@@ -27,17 +27,17 @@ public class SewerBoss : MonoBehaviour
 			Debug.Log(gameObject.name + ":" + _animation.clip.name);
 	}
 
-	public virtual IEnumerator LoseHealth (float _health)
+	public virtual IEnumerator LoseHealth (float damage)
 	{
 		// Damage is ignored while disabled, or once health is gone and death1 is not playing.
 		if (! enabled || (health <= 0 && ! _animation.IsPlaying("death1")))
 			yield break;
 			
-		health -= (int)_health;
+		health -= (int)damage;
 		// The animation lives on a child named after this object, so "Boss" looks for "Boss_anim".
-		animator = gameObject.name + "_anim";
+		animationChildName = gameObject.name + "_anim";
 		if (_animation == null)
-			_animation = (Animation) transform.Find(animator).GetComponent(typeof(Animation));
+			_animation = (Animation) transform.Find(animationChildName).GetComponent(typeof(Animation));
 		
 		if (health > 0)
 		{
