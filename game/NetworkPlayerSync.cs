@@ -11,7 +11,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 {
 	Creature creature;
 	CharacterController ctrl;
-	CreatureStats csharp;
+	CreatureStats creatureStats;
 	string syncedAnimation = "idle1";
 	Vector3 syncedPosition = Vector3.zero;
 	Quaternion syncedRotation = Quaternion.identity;
@@ -35,8 +35,8 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 
 	public virtual void OnGUI ()
 	{
-		string cout = playerName + " [" + creature.statistics.model + "]\n" + creature.statistics.health.x + "/" + creature.statistics.health.y + "\n" + networkID + ":" + networkObjectID;
-		GUI.Label(new Rect(Camera.main.WorldToScreenPoint(transform.position).x - 50, Screen.height - Camera.main.WorldToScreenPoint(transform.position).y, 200, 200), cout);
+		string label = playerName + " [" + creature.statistics.model + "]\n" + creature.statistics.health.x + "/" + creature.statistics.health.y + "\n" + networkID + ":" + networkObjectID;
+		GUI.Label(new Rect(Camera.main.WorldToScreenPoint(transform.position).x - 50, Screen.height - Camera.main.WorldToScreenPoint(transform.position).y, 200, 200), label);
 	}
 
 	public virtual void Start ()
@@ -58,7 +58,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 				((Creature) GetComponent(typeof(Creature))).enabled = false;
 		}
 
-		csharp = (CreatureStats) gameObject.AddComponent(typeof(CreatureStats));
+		creatureStats = (CreatureStats) gameObject.AddComponent(typeof(CreatureStats));
 		creature = (Creature) GetComponent(typeof(Creature));
 		ctrl = (CharacterController) GetComponent(typeof(CharacterController));
 		// For example, "Hero(Clone)" becomes "Hero(Player)" or "Hero(Remote)".
@@ -72,7 +72,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 		Hashtable msg = new Hashtable();
 		msg["event"] = "playerenterworld";
 		msg["senderID"] = networkID;
-		csharp.SetPlayer(photonView.owner);
+		creatureStats.SetPlayer(photonView.owner);
 		// Only the object tagged "Player" announces entering the world, so each player sends this
 		// event once.
 		if (gameObject.tag == "Player")
@@ -103,8 +103,8 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 				// receipt.
 				stream.SendNext(NetworkManager.Get().GameObjectToID(creature.lastAttacker));
 			}
-			csharp.SetHealth(creature.statistics.health);
-			csharp.SetMana(creature.statistics.mana);
+			creatureStats.SetHealth(creature.statistics.health);
+			creatureStats.SetMana(creature.statistics.mana);
 		}	
 		else
 		{
@@ -168,8 +168,8 @@ public class NetworkPlayerSync : Photon.MonoBehaviour
 			creature.statistics.health = trueState.health;
 			creature.statistics.mana = trueState.mana;
 			creature.SetVisibility(trueState.visible);
-			csharp.SetHealth(creature.statistics.health);
-			csharp.SetMana(creature.statistics.mana);
+			creatureStats.SetHealth(creature.statistics.health);
+			creatureStats.SetMana(creature.statistics.mana);
 		}
 		if (managePosition)
 			ctrl.Move(Vector3.up * Time.deltaTime * 0.01f);
