@@ -133,12 +133,12 @@ public class Minigame1 : MonoBehaviour
 			GUI.skin = GUIManager.Get().guiSkin;
 			if (totalSpawn > 0)
 			{
-				string a = traductionsPlayer[OptionManager.Get().GetLanguageIndex()];
-				string b = traductionsOpponent[OptionManager.Get().GetLanguageIndex()];
+				string playerLabel = traductionsPlayer[OptionManager.Get().GetLanguageIndex()];
+				string opponentLabel = traductionsOpponent[OptionManager.Get().GetLanguageIndex()];
 				// Integer percentage: 7 points over 20 spawns gives 700 / 20 = 35, shown as "35%".
 				// The totalSpawn > 0 check prevents division by zero.
-				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 10.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(a, " : "), playerPoints), " ("), (checked(playerPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
-				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 15.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(b, " : "), opponentPoints), " ("), (checked(opponentPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
+				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 10.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerLabel, " : "), playerPoints), " ("), (checked(playerPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
+				GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10.0f, 15.0f, 20.0f, 5.0f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(opponentLabel, " : "), opponentPoints), " ("), (checked(opponentPoints * 100) / totalSpawn).ToString("f0")), "%)"), "MessageText");
 			}
 			for (int i = 0; i < spawns.Count; i = checked(i + 1))
 			{
@@ -192,8 +192,7 @@ public class Minigame1 : MonoBehaviour
 			// Returning here keeps the correct key from also reaching the wrong-key loop.
 			return;
 		}
-		KeyCode[] array = keys;
-		foreach (KeyCode key in array)
+		foreach (KeyCode key in keys)
 		{
 			// With no arrow in the window, any arrow key counts as a miss. A miss costs no points.
 			if (Input.GetKeyDown(key) && key != rightKey)
@@ -214,11 +213,11 @@ public class Minigame1 : MonoBehaviour
 			spawnsPosition = new List<Vector2>();
 			opponentTurns = new List<int>();
 		}
-		int num = UnityEngine.Random.Range(0, 100);
+		int arrow = UnityEngine.Random.Range(0, 100);
 		// Splits 0..99 into four equal buckets, one per arrow key.
-		num = ((num < 25) ? 0 : ((num < 50) ? 1 : ((num < 75) ? 2 : 3)));
+		arrow = ((arrow < 25) ? 0 : ((arrow < 50) ? 1 : ((arrow < 75) ? 2 : 3)));
 		totalSpawn = checked(totalSpawn + 1);
-		spawns.Add(num);
+		spawns.Add(arrow);
 		// Range's int max is exclusive, so boardWidth 40 gives x in 30..69.
 		spawnsPosition.Add(new Vector2((float)checked(UnityEngine.Random.Range((100 - boardWidth) / 2, (100 - boardWidth) / 2 + boardWidth)), 0f));
 		nextSpawn = Time.time + rate;
@@ -233,9 +232,9 @@ public class Minigame1 : MonoBehaviour
 			return;
 		}
 		// Values 0..20 give a 21% chance of "drinksuccess2", otherwise "drinksuccess1".
-		int num = ((UnityEngine.Random.Range(0, 100) <= 20) ? 2 : 1);
-		player.animation.Rewind(RuntimeServices.op_Addition("drinksuccess", num));
-		player.animation.CrossFade(RuntimeServices.op_Addition("drinksuccess", num));
+		int variant = ((UnityEngine.Random.Range(0, 100) <= 20) ? 2 : 1);
+		player.animation.Rewind(RuntimeServices.op_Addition("drinksuccess", variant));
+		player.animation.CrossFade(RuntimeServices.op_Addition("drinksuccess", variant));
 		audioPlayer.clip = soundSuccess;
 		audioPlayer.Play();
 	}
@@ -263,9 +262,9 @@ public class Minigame1 : MonoBehaviour
 				StartCoroutine_Auto(Defeat());
 				return;
 			}
-			int num = ((UnityEngine.Random.Range(0, 100) <= 20) ? 2 : 1);
-			opponent.animation.Rewind(RuntimeServices.op_Addition("drinksuccess", num));
-			opponent.animation.CrossFade(RuntimeServices.op_Addition("drinksuccess", num));
+			int variant = ((UnityEngine.Random.Range(0, 100) <= 20) ? 2 : 1);
+			opponent.animation.Rewind(RuntimeServices.op_Addition("drinksuccess", variant));
+			opponent.animation.CrossFade(RuntimeServices.op_Addition("drinksuccess", variant));
 		}
 		else
 		{
