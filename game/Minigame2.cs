@@ -64,7 +64,7 @@ public class Minigame2 : MonoBehaviour
 		player.transform.rotation = rot;
 		GameObject _opponent = (GameObject)Instantiate(opponent, p2, rot);
 		ctrlO = (CharacterController)_opponent.GetComponent(typeof(CharacterController));
-		((Creature)(NPC)_opponent.GetComponent(typeof(NPC))).Lockdown(new CreatureLockdown("Minigame", checked((float)(countdown + 1))));
+		((NPC)_opponent.GetComponent(typeof(NPC))).Lockdown(new CreatureLockdown("Minigame", checked((float)(countdown + 1))));
 		Camera.main.gameObject.SendMessage("FocusPlayer");
 		player.animation.CrossFade("idle1");
 		playing = false;
@@ -79,7 +79,7 @@ public class Minigame2 : MonoBehaviour
 			i = checked(i - 1);
 		}
 		playing = true;
-		((Creature)(NPC)_opponent.GetComponent(typeof(NPC))).RemoveLockdown("Minigame");
+		((NPC)_opponent.GetComponent(typeof(NPC))).RemoveLockdown("Minigame");
 	}
 
 	public void StopGame()
@@ -100,12 +100,12 @@ public class Minigame2 : MonoBehaviour
 		// CharacterController.Move applies no gravity, so a constant downward move keeps the
 		// player grounded.
 		ctrl.Move(Vector3.down * Time.deltaTime * 10f);
-		Vector3 val = ((Creature)(Player)player.GetComponent(typeof(Player))).statistics.waypoints[index].waypoint;
+		Vector3 target = ((Player)player.GetComponent(typeof(Player))).statistics.waypoints[index].waypoint;
 		// Flattening to the player's height makes the 1-unit arrival check horizontal.
-		val.y = player.transform.position.y;
-		if (Vector3.Distance(val, player.transform.position) < 1f)
+		target.y = player.transform.position.y;
+		if (Vector3.Distance(target, player.transform.position) < 1f)
 		{
-			if (index < checked(((Creature)(Player)player.GetComponent(typeof(Player))).statistics.waypoints.Length - 1))
+			if (index < checked(((Player)player.GetComponent(typeof(Player))).statistics.waypoints.Length - 1))
 			{
 				index = checked(index + 1);
 			}
@@ -113,10 +113,10 @@ public class Minigame2 : MonoBehaviour
 			{
 				// At the last waypoint the race ends: won unless the opponent already stands at its
 				// own last waypoint, within the distance at which its walk counts a waypoint reached.
-				Waypoint[] path = ((Creature)(NPC)ctrlO.GetComponent(typeof(NPC))).statistics.waypoints;
+				Waypoint[] path = ((NPC)ctrlO.GetComponent(typeof(NPC))).statistics.waypoints;
 				Vector3 end = path[checked(path.Length - 1)].waypoint;
 				end.y = ctrlO.transform.position.y;
-				string result = ((Vector3.Distance(end, ctrlO.transform.position) < ((Creature)(NPC)ctrlO.GetComponent(typeof(NPC))).statistics.rangeMinimum) ? "loseMinigame2" : "winMinigame2");
+				string result = ((Vector3.Distance(end, ctrlO.transform.position) < ((NPC)ctrlO.GetComponent(typeof(NPC))).statistics.rangeMinimum) ? "loseMinigame2" : "winMinigame2");
 				StopGame();
 				EventManager.Get().HandleEvent(result);
 				return;
@@ -125,14 +125,14 @@ public class Minigame2 : MonoBehaviour
 		Quaternion rotation = player.transform.rotation;
 		// LookAt is used only to read the target yaw. The rotation is then restored and turned
 		// toward that yaw at 100 degrees per second.
-		player.transform.LookAt(val);
+		player.transform.LookAt(target);
 		float y = player.transform.eulerAngles.y;
 		player.transform.rotation = rotation;
-		float num = Mathf.MoveTowardsAngle(player.transform.eulerAngles.y, y, Time.deltaTime * 100f);
+		float yaw = Mathf.MoveTowardsAngle(player.transform.eulerAngles.y, y, Time.deltaTime * 100f);
 		Vector3 eulerAngles = player.transform.eulerAngles;
-		eulerAngles.y = num;
+		eulerAngles.y = yaw;
 		player.transform.eulerAngles = eulerAngles;
-		ctrl.Move((val - player.transform.position).normalized * Time.deltaTime * speed);
+		ctrl.Move((target - player.transform.position).normalized * Time.deltaTime * speed);
 		if (Input.GetKeyDown(key1))
 		{
 			MoveForward(key1);
@@ -149,13 +149,13 @@ public class Minigame2 : MonoBehaviour
 	private void MoveForward(KeyCode key)
 	{
 		// A repeated key gives the negative acceleration. lastKey is not reset between races.
-		float num = ((key != lastKey) ? accelerationGood : accelerationWrong);
-		speed = Mathf.Clamp(speed + num, 0f, speedMax);
+		float acceleration = ((key != lastKey) ? accelerationGood : accelerationWrong);
+		speed = Mathf.Clamp(speed + acceleration, 0f, speedMax);
 		// Each press sways the heading by stepRotation: negative for key1, positive for key2.
 		// Steering above pulls it back.
-		float num2 = player.transform.eulerAngles.y + (float)checked(stepRotation * ((key != key1) ? 1 : (-1)));
+		float yaw = player.transform.eulerAngles.y + (float)checked(stepRotation * ((key != key1) ? 1 : (-1)));
 		Vector3 eulerAngles = player.transform.eulerAngles;
-		eulerAngles.y = num2;
+		eulerAngles.y = yaw;
 		player.transform.eulerAngles = eulerAngles;
 		if (!(speed > speedMax * 0.5f))
 		{
