@@ -26,11 +26,11 @@ public class DaySkyCycle : UnityEngine.MonoBehaviour {
 		this.speed += (UnityEngine.Time.deltaTime / this.secondpercycle);
 		UnityEngine.RenderSettings.skybox.SetFloat("_Blend", (this.cycles * 2));
 		UnityEngine.RenderSettings.skybox = SkyBoxMaterial1;
-		var vll = (UnityEngine.Light)this.sun.GetComponent(typeof(UnityEngine.Light));
-		vll.intensity = (0.7f - this.cycles);
+		var sunLight = (UnityEngine.Light)this.sun.GetComponent(typeof(UnityEngine.Light));
+		sunLight.intensity = (0.7f - this.cycles);
 	}
 
 	public virtual void Main() {
-		var vll = (UnityEngine.Light)this.sun.GetComponent(typeof(UnityEngine.Light));
+		var sunLight = (UnityEngine.Light)this.sun.GetComponent(typeof(UnityEngine.Light));
 	}
 }
