@@ -23,10 +23,9 @@ public class magicmissiles : MonoBehaviour {
 	} 
 
 	public virtual void  OnTriggerEnter (Collider other ){
-		float cd = timer;
 		// timer is a one-shot flag, so only the first non-Player hit explodes and shortens the
 		// lifetime.
-		if (cd == 0){
+		if (timer == 0){
 			if (other.collider.tag != "Player"){
 				Vector3 position = transform.gameObject.transform.position;
 				Quaternion rotation = transform.gameObject.transform.rotation;

@@ -24,9 +24,8 @@ public class Spelldestroyexplode : MonoBehaviour {
 	} 
 
 	public virtual void  OnTriggerEnter (Collider other ){
-		float cd = timer;
 		// timer acts as a one-shot flag, so only the first non-Player hit spawns an explosion.
-		if (cd == 0){
+		if (timer == 0){
 			if (other.collider.tag != "Player"){
 				Vector3 position = transform.gameObject.transform.position;
 				Quaternion rotation = transform.gameObject.transform.rotation;
