@@ -10,9 +10,9 @@ public class creaturespeed : MonoBehaviour {
 	public virtual void  SetSpeed (){
 		var looplength = 0;
 		GameObject[] objs = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-		foreach (GameObject i in objs){
-			NPC c = i.GetComponent<NPC>();
-			if (!c) continue;
+		foreach (GameObject obj in objs){
+			NPC npc = obj.GetComponent<NPC>();
+			if (!npc) continue;
 			looplength++;
 		}
 		Debug.Log(looplength + " creatures affected.");
@@ -26,10 +26,10 @@ public class creaturespeed : MonoBehaviour {
 	public virtual void  SetRange (){
 		var looplength = 0;
 		GameObject[] objs = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-		foreach (GameObject i in objs){
-			NPC c = i.GetComponent<NPC>();
-			if (!c || c.statistics.model != model) continue;
-			c.statistics.rangeMaximum = rangeMax;
+		foreach (GameObject obj in objs){
+			NPC npc = obj.GetComponent<NPC>();
+			if (!npc || npc.statistics.model != model) continue;
+			npc.statistics.rangeMaximum = rangeMax;
 			looplength++;
 		}
 		Debug.Log(looplength + " creatures affected.");
