@@ -11,7 +11,7 @@ public class Cut_cinematic : MonoBehaviour
 			// scene. A new EventManager is added beside the old one before the old one is removed.
 			Application.LoadLevel("4_Choice");
 			EventManager oldEventManager = (EventManager) FindObjectOfType(typeof(EventManager));
-			EventManager eventManager = (EventManager)oldEventManager.gameObject.AddComponent(typeof(EventManager));
+			oldEventManager.gameObject.AddComponent(typeof(EventManager));
 			EventManager.debug = EventManager.debug;
             Destroy( oldEventManager );
 		}
