@@ -18,9 +18,9 @@ public class MenuButton : MonoBehaviour
 	/// <summary>
 	/// Messages are indexed by LanguageIndex: 0 is English, 1 is French.
 	/// </summary>
-	private static string[] maximumNumbers = new string[2] { "Maximum number of profiles already attributed.", "Nombre maximum de profile atteint." };
+	private static string[] tooManyProfilesMessages = new string[2] { "Maximum number of profiles already attributed.", "Nombre maximum de profile atteint." };
 
-	private static string[] noProfiles = new string[2] { "No profile found.", "Aucun profile trouve." };
+	private static string[] noProfileMessages = new string[2] { "No profile found.", "Aucun profile trouve." };
 
 	public virtual void Awake()
 	{
@@ -52,7 +52,7 @@ public class MenuButton : MonoBehaviour
 			// At most 4 profiles. A fifth is refused with a message.
 			if (GUIManager.Get().profiles.Length >= 4)
 			{
-				GUIManager.Get().MessageRequest(maximumNumbers[LanguageIndex()]);
+				GUIManager.Get().MessageRequest(tooManyProfilesMessages[LanguageIndex()]);
 				yield break;
 			}
 			GUIManager.Get().menuPage = "New";
@@ -64,7 +64,7 @@ public class MenuButton : MonoBehaviour
 			// With no profiles a message is shown, but the Continue page still opens.
 			if (GUIManager.Get().profiles.Length < 1)
 			{
-				GUIManager.Get().MessageRequest(noProfiles[LanguageIndex()]);
+				GUIManager.Get().MessageRequest(noProfileMessages[LanguageIndex()]);
 			}
 			GUIManager.Get().menuPage = "Continue";
 			GUIManager.Get()._menuContinue = 101;
