@@ -120,9 +120,9 @@ public class Minigame3 : MonoBehaviour
 			{
 				obj = RuntimeServices.Coerce(obj, typeof(GameObject));
 			}
-			GameObject gameObject = (GameObject)obj;
-			UnityEngine.Object.Destroy(gameObject);
-			UnityRuntimeServices.Update(enumerator, gameObject);
+			GameObject thrownDart = (GameObject)obj;
+			UnityEngine.Object.Destroy(thrownDart);
+			UnityRuntimeServices.Update(enumerator, thrownDart);
 		}
 		((Collider)GameObject.Find("triggerStart").GetComponent(typeof(Collider))).enabled = true;
 		CallEvent("dartsDisable");
