@@ -18,7 +18,6 @@ public class Minimap : MonoBehaviour
 		map.mainTexture = ContentManager.Get().GetMap();
 		// The map is shown only while its assigned camera is the main camera. It is rechecked
 		// every 0.5 s, not every frame.
-		bool visible = Camera.main == _camera;
-		renderer.enabled = visible;
+		renderer.enabled = Camera.main == _camera;
 	}
 }
