@@ -81,7 +81,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.GameMemory[] array = memories;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == identifier)
@@ -98,7 +98,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.GameMemory[] array = memories;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == identifier)
@@ -113,7 +113,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.ObjectGroup[] array = objectGroups;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			// Every group with a matching identifier is spawned. The loaded flag is set only if
@@ -142,7 +142,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		Item[] array = items;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		while (true)
 		{
 			if (num >= length)
@@ -156,7 +156,7 @@ public class ContentManager : MonoBehaviour
 				// The quest event fires only for identifiers in the catalog, once the item is added.
 				int num2 = 0;
 				Item[] inventory = PlayerManager.Get().inventory;
-				int length2 = ((System.Array)inventory).Length;
+				int length2 = inventory.Length;
 				while (num2 < length2)
 				{
 					if (inventory[num2].identifier == identifier)
@@ -181,7 +181,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		Item[] inventory = PlayerManager.Get().inventory;
-		int length = ((System.Array)inventory).Length;
+		int length = inventory.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (inventory[num].identifier == itemIdentifier)
@@ -251,7 +251,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.AchievementInfo[] array = achievements;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == achievementName)
@@ -304,7 +304,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.DialogText[] array = dialogs;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == id)
@@ -339,7 +339,7 @@ public class ContentManager : MonoBehaviour
 		string result = string.Empty;
 		int num = 0;
 		GameSpecific.DialogText[] array = dialogs;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == id)
@@ -364,7 +364,7 @@ public class ContentManager : MonoBehaviour
 		string result = string.Empty;
 		int num = 0;
 		GameSpecific.DialogText[] array = dialogsOther;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == id)
@@ -392,7 +392,7 @@ public class ContentManager : MonoBehaviour
 		float result = 0f;
 		int num = 0;
 		GameSpecific.DialogText[] array = dialogsOther;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == section + "-" + label + "-" + setting && !float.TryParse(array[num].textEnglish, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result))
@@ -422,7 +422,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.HintData[] array = GUIManager.Get().hints;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == _identifier)
@@ -437,7 +437,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.HintData[] array = GUIManager.Get().hints;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == _identifier)
@@ -452,7 +452,7 @@ public class ContentManager : MonoBehaviour
 	{
 		int num = 0;
 		GameSpecific.VoiceData[] array = voices;
-		int length = ((System.Array)array).Length;
+		int length = array.Length;
 		for (; num < length; num = checked(num + 1))
 		{
 			if (array[num].identifier == _identifier)
@@ -484,7 +484,7 @@ public class ContentManager : MonoBehaviour
 		Statistics statistics = ((NPC)(object)target.GetComponent(typeof(NPC))).statistics;
 		int num2 = 0;
 		GameSpecific.TransformationInfo[] transformations = PlayerManager.Get().transformations;
-		int length = ((System.Array)transformations).Length;
+		int length = transformations.Length;
 		while (num2 < length)
 		{
 			// If the form is already owned, nothing happens: no animation and no achievement
@@ -503,7 +503,7 @@ public class ContentManager : MonoBehaviour
 		}
 		int num3 = 0;
 		GameSpecific.TransformationInfo[] transformationsPassive = PlayerManager.Get().transformationsPassive;
-		int length2 = ((System.Array)transformationsPassive).Length;
+		int length2 = transformationsPassive.Length;
 		while (num3 < length2)
 		{
 			if (transformationsPassive[num3].assetIdentifier == statistics.model)
@@ -538,7 +538,7 @@ public class ContentManager : MonoBehaviour
 		int num3 = 0;
 		int num4 = 0;
 		GameSpecific.TransformationInfo[] transformations = PlayerManager.Get().transformations;
-		int length = ((System.Array)transformations).Length;
+		int length = transformations.Length;
 		while (num4 < length)
 		{
 			num = checked(num + 1);
@@ -550,7 +550,7 @@ public class ContentManager : MonoBehaviour
 		}
 		int num5 = 0;
 		GameSpecific.TransformationInfo[] transformationsPassive = PlayerManager.Get().transformationsPassive;
-		int length2 = ((System.Array)transformationsPassive).Length;
+		int length2 = transformationsPassive.Length;
 		while (num5 < length2)
 		{
 			num = checked(num + 1);
@@ -792,7 +792,7 @@ public class ContentManager : MonoBehaviour
 		player.statistics.lockdowns = new GameSpecific.CreatureLockdown[0];
 		int i2 = 0;
 		GameSpecific.StatisticModifier[] array2 = modifiers;
-		int length2 = ((System.Array)array2).Length;
+		int length2 = array2.Length;
 		for (; i2 < length2; i2 = checked(i2 + 1))
 		{
 			((MonoBehaviour)player).StartCoroutine(((Creature)player).ApplyModifier(array2[i2]));
@@ -902,7 +902,7 @@ public class ContentManager : MonoBehaviour
 		RaycastHit[] array = Physics.CapsuleCastAll(position, position + Vector3.up * vector.y, vector.x, Vector3.up, 0.1f);
 		int i = 0;
 		RaycastHit[] array2 = array;
-		int length = ((System.Array)array2).Length;
+		int length = array2.Length;
 		for (; i < length; i = checked(i + 1))
 		{
 			// Triggers and anything tagged "Player" do not block. Any other collider in the
@@ -915,7 +915,7 @@ public class ContentManager : MonoBehaviour
 		array = Physics.RaycastAll(position, Vector3.up, vector.y);
 		int j = 0;
 		RaycastHit[] array3 = array;
-		int length2 = ((System.Array)array3).Length;
+		int length2 = array3.Length;
 		for (; j < length2; j = checked(j + 1))
 		{
 			if (!array3[j].collider.isTrigger && ((Component)array3[j].collider).gameObject.tag != "Player")
