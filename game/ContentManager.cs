@@ -195,19 +195,19 @@ public class ContentManager : MonoBehaviour
 	public virtual void ConsumeItem(Item item)
 	{
 		Player player = (Player)UnityEngine.Object.FindObjectOfType(typeof(Player));
-		float num = 0;
+		float onePercent = 0;
 		if (item.type == GameSpecific.ItemType.PotionHealth)
 		{
 			// consumeValue is a percentage of the maximum. For example, a maximum of 200 health
 			// and a value of 25 gives 50.
-			num = player.statistics.health.y * 0.01f;
-			player.StartCoroutine(player.GainHealth(checked((int)(num * item.consumeValue))));
+			onePercent = player.statistics.health.y * 0.01f;
+			player.StartCoroutine(player.GainHealth(checked((int)(onePercent * item.consumeValue))));
 			AudioPlayer.Get().PlayAudio(Get().soundPotion, 0.45f);
 		}
 		else if (item.type == GameSpecific.ItemType.PotionMana)
 		{
-			num = player.statistics.mana.y * 0.01f;
-			player.StartCoroutine(player.GainMana(checked((int)(num * item.consumeValue))));
+			onePercent = player.statistics.mana.y * 0.01f;
+			player.StartCoroutine(player.GainMana(checked((int)(onePercent * item.consumeValue))));
 			AudioPlayer.Get().PlayAudio(Get().soundPotion, 0.45f);
 		}
 	}
@@ -470,8 +470,7 @@ public class ContentManager : MonoBehaviour
 	{
 		if (GameManager.multiplayer)
 		{
-			float num = (float)creature.animation["energize"].clip.length;
-			creature.Lockdown(new GameSpecific.CreatureLockdown("Drain", num));
+			creature.Lockdown(new GameSpecific.CreatureLockdown("Drain", creature.animation["energize"].clip.length));
 			creature.Animate("energize");
 			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 		}
@@ -518,8 +517,7 @@ public class ContentManager : MonoBehaviour
 			}
 			num3 = checked(num3 + 1);
 		}
-		float num4 = (float)creature.animation["energize"].clip.length;
-		creature.Lockdown(new GameSpecific.CreatureLockdown("Drain", num4));
+		creature.Lockdown(new GameSpecific.CreatureLockdown("Drain", creature.animation["energize"].clip.length));
 		AudioPlayer.Get().PlayAudio(Get().soundDrainEffect, 1f);
 		creature.Animate("energize");
 		// This runs only after a new form was absorbed or none matched.
@@ -533,39 +531,39 @@ public class ContentManager : MonoBehaviour
 	/// </summary>
 	public virtual void CompleteDrainAchievement()
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 0;
+		int total = 0;
+		int half = 0;
+		int owned = 0;
+		int activeIndex = 0;
 		GameSpecific.TransformationInfo[] transformations = PlayerManager.Get().transformations;
 		int length = transformations.Length;
-		while (num4 < length)
+		while (activeIndex < length)
 		{
-			num = checked(num + 1);
-			if (transformations[num4].available)
+			total = checked(total + 1);
+			if (transformations[activeIndex].available)
 			{
-				num3 = checked(num3 + 1);
+				owned = checked(owned + 1);
 			}
-			num4 = checked(num4 + 1);
+			activeIndex = checked(activeIndex + 1);
 		}
-		int num5 = 0;
+		int passiveIndex = 0;
 		GameSpecific.TransformationInfo[] transformationsPassive = PlayerManager.Get().transformationsPassive;
 		int length2 = transformationsPassive.Length;
-		while (num5 < length2)
+		while (passiveIndex < length2)
 		{
-			num = checked(num + 1);
-			if (transformationsPassive[num5].available)
+			total = checked(total + 1);
+			if (transformationsPassive[passiveIndex].available)
 			{
-				num3 = checked(num3 + 1);
+				owned = checked(owned + 1);
 			}
-			num5 = checked(num5 + 1);
+			passiveIndex = checked(passiveIndex + 1);
 		}
-		num2 = num / 2;
-		if (num3 >= num2)
+		half = total / 2;
+		if (owned >= half)
 		{
 			UnlockAchievement("drain_Half");
 		}
-		if (num3 >= num)
+		if (owned >= total)
 		{
 			UnlockAchievement("drain_All");
 		}
@@ -698,7 +696,7 @@ public class ContentManager : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 			}
 		}
-		((Component)Camera.main).gameObject.SendMessage("MoveMaxDist", (SendMessageOptions)1);
+		Camera.main.gameObject.SendMessage("MoveMaxDist", SendMessageOptions.DontRequireReceiver);
 		((Creature)player).Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
 		((Creature)player).IdleAnimations();
 		if (GameManager.multiplayer)
@@ -729,7 +727,7 @@ public class ContentManager : MonoBehaviour
 		spawn.tag = "Player";
 		if (!(bool)(UnityEngine.Object)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
 		{
-			Component component = spawn.AddComponent(typeof(AudioListener));
+			spawn.AddComponent(typeof(AudioListener));
 		}
 		if ((bool)(UnityEngine.Object)spawn.transform.Find("LadderCamera"))
 		{
@@ -782,7 +780,7 @@ public class ContentManager : MonoBehaviour
 		// Unity destroys objects at the end of the frame. The 0.25 s wait lets the old body
 		// disappear before the player is looked up again by tag.
 		UnityEngine.Object.Destroy(playerObject);
-		((Component)Camera.main).gameObject.SendMessage("Initialize", (SendMessageOptions)1);
+		Camera.main.gameObject.SendMessage("Initialize", SendMessageOptions.DontRequireReceiver);
 		yield return new WaitForSeconds(0.25f);
 		playerObject = GameObject.FindWithTag("Player");
 		player = (Player)(object)playerObject.GetComponent(typeof(Player));
@@ -825,7 +823,7 @@ public class ContentManager : MonoBehaviour
 		spawn.tag = "Player";
 		if (!(bool)(UnityEngine.Object)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
 		{
-			Component component = spawn.AddComponent(typeof(AudioListener));
+			spawn.AddComponent(typeof(AudioListener));
 		}
 		Transform transform = spawn.transform.Find("LadderCamera");
 		if (transform != null)
@@ -948,8 +946,7 @@ public class ContentManager : MonoBehaviour
 			character = Convert.ToChar(Convert.ToInt32(System.Math.Floor(26 * random.NextDouble() + 65)));
 			stringBuilder.Append(character);
 			
-            int i = checked(i2 + 1);
-            i2 = i;
+            i2 = checked(i2 + 1);
         }
         return stringBuilder.ToString().ToLower();
 	}
