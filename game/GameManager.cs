@@ -69,36 +69,34 @@ public class GameManager : MonoBehaviour
 	public GameManager()
 	{
 		targetFrameRate = -1;
-		rememberProfile = (bool)(true);
+		rememberProfile = true;
 		regex = "[a-zA-Z0-9]";
 		regexer = new System.Text.RegularExpressions.Regex(regex);
 		// Negative start times make the item and listener timers fire on the first eligible
 		// Update. nextOptionsUpdate starts at 0 and fires once Time.time is past 0.
 		nextItemUpdate = -100f;
 		nextListenerSearch = -100f;
-		UPDOPTIONS = (bool)(true);
+		UPDOPTIONS = true;
 		// Both the constructor and Awake set the singleton, so Get works before Awake has run. The
 		// most recently built instance wins.
-		singleton = (GameManager)(this);
+		singleton = this;
 	}
 	public virtual void Awake()
 	{
-		GameManager gameManager = (GameManager)(this);
-		singleton = (GameManager)(this);
+		singleton = this;
 		FindManagers();
-		gameManager.RememberProfile();
-		if (gameManager.gameObject.tag == "OUTDATED ASSET")
+		RememberProfile();
+		if (gameObject.tag == "OUTDATED ASSET")
 		{
-			Debug.LogError((object)"[GameManager] : GameManager is marked as OUTDATED ? Are you using an old Manager?!\n");
+			Debug.LogError("[GameManager] : GameManager is marked as OUTDATED ? Are you using an old Manager?!\n");
 		}
 		// A value of -1 leaves the platform default frame rate in place.
-		Application.targetFrameRate = (int)(targetFrameRate);
+		Application.targetFrameRate = targetFrameRate;
 	}
 	public virtual void Start()
 	{
-		GameManager gameManager = (GameManager)(this);
-		singleton = (GameManager)(this);
-		gameManager.HandleDuplicate();
+		singleton = this;
+		HandleDuplicate();
 		FindManagers();
 		// Same scene list as in Update. Camera.main may be absent in these scenes, so the camera
 		// lookup has to be skipped.
@@ -108,27 +106,26 @@ public class GameManager : MonoBehaviour
 		}
 		regexer = new System.Text.RegularExpressions.Regex(regex);
 		cameraObject = Camera.main.gameObject;
-		listener = (AudioListener)(cameraObject.GetComponent(typeof(AudioListener)));
-		Application.targetFrameRate = (int)(targetFrameRate);
+		listener = (AudioListener)cameraObject.GetComponent(typeof(AudioListener));
+		Application.targetFrameRate = targetFrameRate;
 	}
 	public virtual IEnumerator StartGame()
 	{
-		GameManager gameManager = (GameManager)(this);
-		gameManager.cameraObject = Camera.main.gameObject;
-		gameManager.listener = (AudioListener)(gameManager.cameraObject.GetComponent(typeof(AudioListener)));
+		cameraObject = Camera.main.gameObject;
+		listener = (AudioListener)cameraObject.GetComponent(typeof(AudioListener));
 		// Camera setup and fade-in are started first. After one second the player target and
 		// player are set up, which needs both to exist in the scene.
-		gameManager.cameraObject.SendMessage("Initialize");
-		((Component)(GameManager)gameManager).gameObject.SendMessage("FadeIn");
-		yield return (object)(new WaitForSeconds(1f));
-		((Component)(PlayerTarget)(PlayerTarget)UnityEngine.Object.FindObjectOfType(typeof(PlayerTarget))).SendMessage("Initialize");
-		((Player)(Player)UnityEngine.Object.FindObjectOfType(typeof(Player))).SetupPlayer();
+		cameraObject.SendMessage("Initialize");
+		gameObject.SendMessage("FadeIn");
+		yield return new WaitForSeconds(1f);
+		((PlayerTarget)UnityEngine.Object.FindObjectOfType(typeof(PlayerTarget))).SendMessage("Initialize");
+		((Player)UnityEngine.Object.FindObjectOfType(typeof(Player))).SetupPlayer();
 	}
 	private void HandleDuplicate()
 	{
-		if (UnityScript.Lang.Extensions.get_length((Array)(GameManager[])(GameManager[])UnityEngine.Object.FindObjectsOfType(typeof(GameManager))) > 1)
+		if (UnityScript.Lang.Extensions.get_length((GameManager[])UnityEngine.Object.FindObjectsOfType(typeof(GameManager))) > 1)
 		{
-			Debug.LogWarning((object)"Duplicate GameManager\n");
+			Debug.LogWarning("Duplicate GameManager\n");
 			// The newest instance stays, as the managers' Get() now return its system object; the
 			// older system objects go, as LoadMenu does with the one it replaces.
 			foreach (GameManager other in (GameManager[])UnityEngine.Object.FindObjectsOfType(typeof(GameManager)))
@@ -148,7 +145,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 		paused = !paused;
-		map = (bool)(false);
+		map = false;
 		AudioPlayer.Get().PlayAudio(GUIManager.Get().rectMenuOpen, 1f);
 		// In multiplayer, pausing never stops time, because other players keep running. The local
 		// player only switches to idle animations.
@@ -160,7 +157,7 @@ public class GameManager : MonoBehaviour
 		{
 			if (paused)
 			{
-				Time.timeScale = (float)(0f);
+				Time.timeScale = 0f;
 				Camera.main.gameObject.SendMessage("Pause", SendMessageOptions.DontRequireReceiver);
 			}
 			else
@@ -171,7 +168,7 @@ public class GameManager : MonoBehaviour
 				{
 					return;
 				}
-				Time.timeScale = (float)(1f);
+				Time.timeScale = 1f;
 				Camera.main.gameObject.SendMessage("Resume", SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -185,7 +182,7 @@ public class GameManager : MonoBehaviour
 		map = !map;
 		if (map)
 		{
-			Time.timeScale = (float)(0f);
+			Time.timeScale = 0f;
 			Camera.main.gameObject.SendMessage("Pause", SendMessageOptions.DontRequireReceiver);
 		}
 		else
@@ -196,23 +193,23 @@ public class GameManager : MonoBehaviour
 			{
 				return;
 			}
-			Time.timeScale = (float)(1f);
+			Time.timeScale = 1f;
 			Camera.main.gameObject.SendMessage("Resume", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	public virtual void Update()
 	{
 		// Recomputed every frame from the scene name, so any value set elsewhere is overwritten.
-		multiplayer = (bool)(Application.loadedLevelName.Contains("Multiplayer"));
+		multiplayer = Application.loadedLevelName.Contains("Multiplayer");
 		if (Application.loadedLevelName == "1_Splash" || Application.loadedLevelName == "5_Dream")
 		{
-			Screen.lockCursor = (bool)(true);
+			Screen.lockCursor = true;
 		}
 		else
 		{
 			if (Application.loadedLevelName == "2_Menu")
 			{
-				Screen.lockCursor = (bool)(false);
+				Screen.lockCursor = false;
 			}
 		}
 		// Boot, menu, cutscene, lobby and loading scenes have no gameplay camera or managers, so
@@ -221,13 +218,13 @@ public class GameManager : MonoBehaviour
 		{
 			return;
 		}
-		if (!(bool)(cameraObject))
+		if (!cameraObject)
 		{
 			cameraObject = Camera.main.gameObject;
 		}
 		if (gui.InMenu())
 		{
-			lastMenu = (int)(0);
+			lastMenu = 0;
 		}
 		else
 		{
@@ -241,7 +238,7 @@ public class GameManager : MonoBehaviour
 		{
 			// Option volume is on a 0 to 100 scale and AudioListener.volume is 0 to 1, so 75
 			// becomes 0.75. Mute forces 0 whatever the volume is.
-			AudioListener.volume = (float)((!OptionManager.Get().mute) ? (OptionManager.Get().volume * 0.01f) : 0);
+			AudioListener.volume = (!OptionManager.Get().mute) ? (OptionManager.Get().volume * 0.01f) : 0;
 		}
 		else
 		{
@@ -250,7 +247,7 @@ public class GameManager : MonoBehaviour
 			if (!(Time.time <= nextListenerSearch))
 			{
 				nextListenerSearch = Time.time + 1f;
-				listener = (AudioListener)(UnityEngine.Object.FindObjectOfType(typeof(AudioListener)));
+				listener = (AudioListener)UnityEngine.Object.FindObjectOfType(typeof(AudioListener));
 			}
 		}
 		if (!(Time.time <= nextOptionsUpdate))
@@ -280,49 +277,49 @@ public class GameManager : MonoBehaviour
 	}
 	public virtual IEnumerator _UpdateOptions()
 	{
-		QualitySettings.currentLevel = (QualityLevel)(OptionManager.Get().levelOfDetail);
-		ColorCorrectionCurves[] colors = (ColorCorrectionCurves[])(ColorCorrectionCurves[])UnityEngine.Object.FindObjectsOfType(typeof(ColorCorrectionCurves));
-		int colorIndex = (int)(0);
+		QualitySettings.currentLevel = OptionManager.Get().levelOfDetail;
+		ColorCorrectionCurves[] colors = (ColorCorrectionCurves[])UnityEngine.Object.FindObjectsOfType(typeof(ColorCorrectionCurves));
+		int colorIndex = 0;
 		int colorCount = (colors != null) ? colors.Length : 0;
 		while (colorIndex < colorCount)
 		{
-			((Behaviour)(ColorCorrectionCurves)colors[colorIndex]).enabled = (bool)(OptionManager.Get().colorCorrection);
+			colors[colorIndex].enabled = OptionManager.Get().colorCorrection;
 			colorIndex = checked(colorIndex + 1);
 		}
-		yield return (object)(null);
-		BloomAndFlares[] blooms = (BloomAndFlares[])(BloomAndFlares[])UnityEngine.Object.FindObjectsOfType(typeof(BloomAndFlares));
-		int bloomIndex = (int)(0);
+		yield return null;
+		BloomAndFlares[] blooms = (BloomAndFlares[])UnityEngine.Object.FindObjectsOfType(typeof(BloomAndFlares));
+		int bloomIndex = 0;
 		int bloomCount = (blooms != null) ? blooms.Length : 0;
 		while (bloomIndex < bloomCount)
 		{
-			((Behaviour)(BloomAndFlares)blooms[bloomIndex]).enabled = (bool)(OptionManager.Get().bloomAndFlares);
+			blooms[bloomIndex].enabled = OptionManager.Get().bloomAndFlares;
 			bloomIndex = checked(bloomIndex + 1);
 		}
-		yield return (object)(null);
-		DepthOfField[] depths = (DepthOfField[])(DepthOfField[])UnityEngine.Object.FindObjectsOfType(typeof(DepthOfField));
-		int depthIndex = (int)(0);
+		yield return null;
+		DepthOfField[] depths = (DepthOfField[])UnityEngine.Object.FindObjectsOfType(typeof(DepthOfField));
+		int depthIndex = 0;
 		int depthCount = (depths != null) ? depths.Length : 0;
 		while (depthIndex < depthCount)
 		{
-			((Behaviour)(DepthOfField)depths[depthIndex]).enabled = (bool)(OptionManager.Get().depthOfField);
+			depths[depthIndex].enabled = OptionManager.Get().depthOfField;
 			depthIndex = checked(depthIndex + 1);
 		}
-		yield return (object)(null);
-		ContrastEnhance[] contrasts = (ContrastEnhance[])(ContrastEnhance[])UnityEngine.Object.FindObjectsOfType(typeof(ContrastEnhance));
-		int contrastIndex = (int)(0);
+		yield return null;
+		ContrastEnhance[] contrasts = (ContrastEnhance[])UnityEngine.Object.FindObjectsOfType(typeof(ContrastEnhance));
+		int contrastIndex = 0;
 		int contrastCount = (contrasts != null) ? contrasts.Length : 0;
 		while (contrastIndex < contrastCount)
 		{
-			((Behaviour)(ContrastEnhance)contrasts[contrastIndex]).enabled = (bool)(OptionManager.Get().contrastEnhance);
+			contrasts[contrastIndex].enabled = OptionManager.Get().contrastEnhance;
 			contrastIndex = checked(contrastIndex + 1);
 		}
-		yield return (object)(null);
-		AntialiasingAsPostEffect[] antialias = (AntialiasingAsPostEffect[])(AntialiasingAsPostEffect[])UnityEngine.Object.FindObjectsOfType(typeof(AntialiasingAsPostEffect));
-		int antialiasIndex = (int)(0);
+		yield return null;
+		AntialiasingAsPostEffect[] antialias = (AntialiasingAsPostEffect[])UnityEngine.Object.FindObjectsOfType(typeof(AntialiasingAsPostEffect));
+		int antialiasIndex = 0;
 		int antialiasCount = (antialias != null) ? antialias.Length : 0;
 		while (antialiasIndex < antialiasCount)
 		{
-			((Behaviour)(AntialiasingAsPostEffect)antialias[antialiasIndex]).enabled = (bool)(OptionManager.Get().antialias);
+			antialias[antialiasIndex].enabled = OptionManager.Get().antialias;
 			antialiasIndex = checked(antialiasIndex + 1);
 		}
 		yield break;
@@ -339,7 +336,7 @@ public class GameManager : MonoBehaviour
 	}
 	public virtual void LockCursor()
 	{
-		Screen.lockCursor = (bool)(true);
+		Screen.lockCursor = true;
 	}
 	private void RememberProfile()
 	{
@@ -374,22 +371,22 @@ public class GameManager : MonoBehaviour
 	}
 	public virtual void SetPVPMode(bool mode)
 	{
-		pvp = (bool)(mode);
+		pvp = mode;
 	}
 	public virtual void SetGameMode(string mode)
 	{
-		gamemode = (string)(mode);
+		gamemode = mode;
 	}
 	public virtual void SetHost(bool _host)
 	{
-		host = (bool)(_host);
+		host = _host;
 	}
 	public static GameManager Get()
 	{
 		// Logs an error but still returns null. Callers must handle null.
 		if (singleton == null)
 		{
-			Debug.LogError((object)"GameManager.Get() : Game Manager has not been created.");
+			Debug.LogError("GameManager.Get() : Game Manager has not been created.");
 		}
 		return singleton;
 	}
