@@ -308,9 +308,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 				}
 			}
 			if (!hoveredFrame) {
-				GUIManager manager = this;
-				global::UnityEngine.Rect rect = default(global::UnityEngine.Rect);
-				manager.rectHover = rect;
+				rectHover = default(global::UnityEngine.Rect);
 			}
 			// Health and mana show their .y component. The other stats are shown as they are.
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(17.4f, 56, 5, 8), PlayerManager.Get().playerStatistics.health.y.ToString(), "MenuTextSmall2");

@@ -333,13 +333,13 @@ public partial class GUIManager : MonoBehaviour {
 		///<summary> Draws the GUI Hints </summary>
 		///<returns> void </returns>
 		
-		List<GameSpecific.HintData> temp = new List<GameSpecific.HintData>();
+		List<GameSpecific.HintData> helpfulHints = new List<GameSpecific.HintData>();
 		
 		//Flag the helpful hints
-		for(int i=0; i<hints.Length; i++) {if (hints[i].isHelpfulHint == true) {temp.Add(hints[i]);}}
+		for(int i=0; i<hints.Length; i++) {if (hints[i].isHelpfulHint == true) {helpfulHints.Add(hints[i]);}}
 		
 		//Instantiate the buttons
-		for(int i=0; i<temp.Count; i++) {if(GUI.Button(GUI2.Rect2(11, 25 + i * 4, 23, 3.5f), "Hint #" + (i + 1), "Clear")) previewIndex5 = GetHintIndex(temp[i].identifier);}
+		for(int i=0; i<helpfulHints.Count; i++) {if(GUI.Button(GUI2.Rect2(11, 25 + i * 4, 23, 3.5f), "Hint #" + (i + 1), "Clear")) previewIndex5 = GetHintIndex(helpfulHints[i].identifier);}
 		
 		//No need to draw if nothing is selected
 		if(previewIndex5 == -1) return;

@@ -80,10 +80,10 @@ public partial class GUIManager : MonoBehaviour
 			if (Vector2.Distance(myMouseToScreen, new Vector2(ContentManager.Get().GetAreaMap().markers[i].x,ContentManager.Get().GetAreaMap().markers[i].y)) < 1)
 				return;
 
-		WildUtilities.WildUtilities.ArrayModifier<Vector3> s = new WildUtilities.WildUtilities.ArrayModifier<Vector3> ();
+		WildUtilities.WildUtilities.ArrayModifier<Vector3> modifier = new WildUtilities.WildUtilities.ArrayModifier<Vector3> ();
 		// Each marker is stored as (x, y, icon index) and the array is replaced with the grown
 		// copy.
-		ContentManager.Get().GetAreaMap().markers = s.AddTo (ContentManager.Get().GetAreaMap().markers, new Vector3(myMouseToScreen.x,myMouseToScreen.y,mapIconIndex));
+		ContentManager.Get().GetAreaMap().markers = modifier.AddTo (ContentManager.Get().GetAreaMap().markers, new Vector3(myMouseToScreen.x,myMouseToScreen.y,mapIconIndex));
 	}
 	
 	protected virtual void RemoveMapIcon (int index)
@@ -94,9 +94,9 @@ public partial class GUIManager : MonoBehaviour
 		if (myMouseToScreen.x < 23 || myMouseToScreen.x > 77 || myMouseToScreen.y < 11 || myMouseToScreen.y > 86)
 			return;
 
-		WildUtilities.WildUtilities.ArrayModifier<Vector3> s = new WildUtilities.WildUtilities.ArrayModifier<Vector3> ();
+		WildUtilities.WildUtilities.ArrayModifier<Vector3> modifier = new WildUtilities.WildUtilities.ArrayModifier<Vector3> ();
 		// index refers to the markers array as it stood when the buttons were drawn.
-		ContentManager.Get().GetAreaMap().markers = s.RemoveFrom (ContentManager.Get().GetAreaMap().markers, index); 
+		ContentManager.Get().GetAreaMap().markers = modifier.RemoveFrom (ContentManager.Get().GetAreaMap().markers, index); 
 	}
 
 	public virtual void MessageRequest(string _message)
@@ -339,7 +339,6 @@ public partial class GUIManager : MonoBehaviour
 		if (GameManager.paused || !showPortrait)
 			return;
 
-		GUIManager _myGUI = this;
 		GUI.DrawTexture(GUI2.Rect2(0, 73, 15, 27), portraitBG);
 		// Index is the health fraction scaled onto the texture array. With 30 of 100 health and 11
 		// textures, floor(0.3 * 10) gives 3, and full health gives 10, the last one. The fraction
@@ -350,27 +349,27 @@ public partial class GUIManager : MonoBehaviour
 		index = (int)Mathf.Floor((PlayerManager.GetStats().mana.x/PlayerManager.GetStats().mana.y) * (portraitMana.Length-1));
 		GUI.DrawTexture(GUI2.Rect2(0, 73, 15, 27), portraitMana[index]);
 
-		GUI.DrawTexture(GUI2.Rect2(4.25f, 80, 8, 14), _myGUI.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetStats().thumbnail));
+		GUI.DrawTexture(GUI2.Rect2(4.25f, 80, 8, 14), GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetStats().thumbnail));
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation1).available)
-			GUI.DrawTexture(GUI2.Rect2(-0.15f, 73, 8, 15), _myGUI.GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation1).assetIdentifier));
+			GUI.DrawTexture(GUI2.Rect2(-0.15f, 73, 8, 15), GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation1).assetIdentifier));
 
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation2).available)
-			GUI.DrawTexture(GUI2.Rect2(-1.25f, 78.5f, 8, 15), _myGUI.GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation2).assetIdentifier));
+			GUI.DrawTexture(GUI2.Rect2(-1.25f, 78.5f, 8, 15), GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation2).assetIdentifier));
 
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation3).available)
-			GUI.DrawTexture(GUI2.Rect2(-0.65f, 84.25f, 8, 15), _myGUI.GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation3).assetIdentifier));
+			GUI.DrawTexture(GUI2.Rect2(-0.65f, 84.25f, 8, 15), GetThumbnail("Creatures/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation3).assetIdentifier));
 
 		if (PlayerManager.GetStats().attack1 < PlayerManager.GetStats().actions.Length
 			&& PlayerManager.GetStats().actions[PlayerManager.GetStats().attack1].available)
-			GUI.DrawTexture(GUI2.Rect2(7.65f, 93, 4, 7), _myGUI.GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack1].thumbnail));
+			GUI.DrawTexture(GUI2.Rect2(7.65f, 93, 4, 7), GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack1].thumbnail));
 
 		if (PlayerManager.GetStats().attack2 < PlayerManager.GetStats().actions.Length
 			&& PlayerManager.GetStats().actions[PlayerManager.GetStats().attack2].available)
-			GUI.DrawTexture(GUI2.Rect2(10.1f, 92, 3, 5.2f), _myGUI.GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack2].thumbnail));
+			GUI.DrawTexture(GUI2.Rect2(10.1f, 92, 3, 5.2f), GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack2].thumbnail));
 
 		if (PlayerManager.GetStats().attack3 < PlayerManager.GetStats().actions.Length
 			&& PlayerManager.GetStats().actions[PlayerManager.GetStats().attack3].available)
-			GUI.DrawTexture(GUI2.Rect2(11.35f, 89.5f, 2.5f, 4.5f), _myGUI.GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack3].thumbnail));
+			GUI.DrawTexture(GUI2.Rect2(11.35f, 89.5f, 2.5f, 4.5f), GetThumbnail("Spells/_Quick/" + PlayerManager.GetStats().actions[PlayerManager.GetStats().attack3].thumbnail));
 	}
 	
 	public virtual bool InMenu()
@@ -548,23 +547,23 @@ public partial class GUIManager : MonoBehaviour
 
 	public virtual IEnumerator PlaySound (AudioClip sound)
 	{
-		GameObject playerObject = new GameObject("SoundFX - " + sound.name);
-		playerObject.transform.position = PlayerManager.GetObj().transform.position;
+		GameObject soundObject = new GameObject("SoundFX - " + sound.name);
+		soundObject.transform.position = PlayerManager.GetObj().transform.position;
 		// Parented to the player so the sound follows them. The object is also destroyed with the
 		// player, which is why the loop below checks for null.
-		playerObject.transform.parent = PlayerManager.GetObj().transform;
-		AudioSource player = (AudioSource)playerObject.AddComponent(typeof(AudioSource));
-		player.rolloffMode = AudioRolloffMode.Linear;
-		player.volume = audioVolume;
+		soundObject.transform.parent = PlayerManager.GetObj().transform;
+		AudioSource source = (AudioSource)soundObject.AddComponent(typeof(AudioSource));
+		source.rolloffMode = AudioRolloffMode.Linear;
+		source.volume = audioVolume;
 		// Priority 1 is close to the highest, so this source is among the last to be culled when
 		// voices run out.
-		player.priority = 1;
-		player.clip = sound;
-		player.Play();
-		while (player != null && player.isPlaying)
+		source.priority = 1;
+		source.clip = sound;
+		source.Play();
+		while (source != null && source.isPlaying)
 			yield return null;
-		if (playerObject != null)
-			GameObject.Destroy(playerObject);
+		if (soundObject != null)
+			GameObject.Destroy(soundObject);
 	}
 
 	void RestoreDefaultOptions()

@@ -47,7 +47,7 @@ public partial class GUIManager : MonoBehaviour
 		AudioSource source = (AudioSource)GameObject.Find("AudioPlayer").GetComponent(typeof(AudioSource));
 		source.clip = ContentManager.Get().soundFailure;
 		source.Play();
-		((Creature)PlayerManager.GetScript()).DetermineStatistics();
+		PlayerManager.GetScript().DetermineStatistics();
 	}
 	#endregion
 	#region Confirmation GUI.

@@ -371,17 +371,17 @@ using System.Text.RegularExpressions;
         // The Dysan form shifts the whole stat column 32 units to the right; any other identifier
         // leaves it in place.
         int offset = transfo.assetIdentifier == "Dysan" ? 32 : 0;
-        ContentManager language = ContentManager.Get();
+        ContentManager contentManager = ContentManager.Get();
         // The explanation texture is picked by language index, so the array needs an entry for
         // every language index in use.
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(13, 10, 40, 80), statsExplications[OptionManager.Get().GetLanguageIndex()]);
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(55, 10, 20, 80), scroll);
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25 + offset, 12.5f, 6, 10), GetThumbnail("Creatures/_Highlight/" + transfo.assetIdentifier));
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(27 + offset, 22, 20, 8), language.GetOtherDialogText("system-statPoints") + " : " + PlayerManager.Get().statPoints, "MenuTextBig2");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(27 + offset, 22, 20, 8), contentManager.GetOtherDialogText("system-statPoints") + " : " + PlayerManager.Get().statPoints, "MenuTextBig2");
         if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 26, 5, 8), iconHealth, "Clear")) { }
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 28, 7, 8), language.GetOtherDialogText("stat-Health") + ":\n\t" + PlayerManager.Get().playerStatistics.health.y.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 28, 7, 8), contentManager.GetOtherDialogText("stat-Health") + ":\n\t" + PlayerManager.Get().playerStatistics.health.y.ToString(), "MenuTextSmall");
         if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 32.5f, 5, 8), iconMana, "Clear")) { }
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 34.5f, 7, 8), language.GetOtherDialogText("stat-Mana") + ":\n\t" + PlayerManager.Get().playerStatistics.mana.y.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 34.5f, 7, 8), contentManager.GetOtherDialogText("stat-Mana") + ":\n\t" + PlayerManager.Get().playerStatistics.mana.y.ToString(), "MenuTextSmall");
         // Cleared here and read after the stat rows, so rectHover is reset whenever no frame on
         // this pass set hoveredFrame.
         hoveredFrame = false;
@@ -398,7 +398,7 @@ using System.Text.RegularExpressions;
             if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 43.05f, 1.5f, 2.4f), iconRemoveOn, "Clear")) DecreaseStatistic("Attack");
         }
         else GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 43.05f, 1.5f, 2.4f), iconRemove, "Clear");
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 40.1f, 7, 8), language.GetOtherDialogText("stat-Attack") + ":\n\t" + PlayerManager.Get().playerStatistics.attack.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 40.1f, 7, 8), contentManager.GetOtherDialogText("stat-Attack") + ":\n\t" + PlayerManager.Get().playerStatistics.attack.ToString(), "MenuTextSmall");
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 45.5f, 4.75f, 8), iconAgility);
         if (CursorIsWithin(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 47.05f, 1.5f, 2.4f)))
         {
@@ -410,7 +410,7 @@ using System.Text.RegularExpressions;
             if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 49.55f, 1.5f, 2.4f), iconRemoveOn, "Clear")) DecreaseStatistic("Agility");
         }
         else GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 49.55f, 1.5f, 2.4f), iconRemove, "Clear");
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 46.6f, 7, 8), language.GetOtherDialogText("stat-Agility") + ":\n\t" + PlayerManager.Get().playerStatistics.agility.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 46.6f, 7, 8), contentManager.GetOtherDialogText("stat-Agility") + ":\n\t" + PlayerManager.Get().playerStatistics.agility.ToString(), "MenuTextSmall");
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 52, 4.75f, 8), iconVitality);
         if (CursorIsWithin(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 53.55f, 1.5f, 2.4f)))
         {
@@ -422,7 +422,7 @@ using System.Text.RegularExpressions;
             if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 56.15f, 1.5f, 2.4f), iconRemoveOn, "Clear")) DecreaseStatistic("Vitality");
         }
         else GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 56.15f, 1.5f, 2.4f), iconRemove, "Clear");
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 53.1f, 7, 8), language.GetOtherDialogText("stat-Vitality") + ":\n\t" + PlayerManager.Get().playerStatistics.vitality.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 53.1f, 7, 8), contentManager.GetOtherDialogText("stat-Vitality") + ":\n\t" + PlayerManager.Get().playerStatistics.vitality.ToString(), "MenuTextSmall");
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 58.5f, 4.75f, 8), iconMagic);
         if (CursorIsWithin(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 60.05f, 1.5f, 2.4f)))
         {
@@ -434,7 +434,7 @@ using System.Text.RegularExpressions;
             if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 62.65f, 1.5f, 2.4f), iconRemoveOn, "Clear")) DecreaseStatistic("Magic");
         }
         else GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 62.65f, 1.5f, 2.4f), iconRemove, "Clear");
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 59.6f, 7, 8), language.GetOtherDialogText("stat-Magic") + ":\n\t" + PlayerManager.Get().playerStatistics.magic.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 59.6f, 7, 8), contentManager.GetOtherDialogText("stat-Magic") + ":\n\t" + PlayerManager.Get().playerStatistics.magic.ToString(), "MenuTextSmall");
         GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(25.5f + offset, 65, 4.75f, 8), iconRegeneration);
         if (CursorIsWithin(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 66.55f, 1.5f, 2.4f)))
         {
@@ -446,7 +446,7 @@ using System.Text.RegularExpressions;
             if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 69.05f, 1.5f, 2.4f), iconRemoveOn, "Clear")) DecreaseStatistic("Regeneration");
         }
         else GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(29.65f + offset, 69.05f, 1.5f, 2.4f), iconRemove, "Clear");
-        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 66.1f, 7, 8), language.GetOtherDialogText("stat-Regeneration") + ":\n\t" + PlayerManager.Get().playerStatistics.regeneration.ToString(), "MenuTextSmall");
+        GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(31.5f + offset, 66.1f, 7, 8), contentManager.GetOtherDialogText("stat-Regeneration") + ":\n\t" + PlayerManager.Get().playerStatistics.regeneration.ToString(), "MenuTextSmall");
         if (!hoveredFrame) rectHover = new Rect();
         if (GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(28 + offset, 78, 5, 8), iconConfirm, "Clear"))
         {
