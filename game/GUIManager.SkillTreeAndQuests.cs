@@ -56,12 +56,9 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 					// branch cannot be started until the root icon is owned.
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch1[checked(i - 1)].enabled)
 					{
-						PlayerManager playerManager = PlayerManager.Get();
-						int num2 = this.previewIndex1;
-						string identifier = skillNode.identifier;
 						// AcquireSkill is called with the transformation index being previewed,
 						// not with any current transformation.
-						playerManager.AcquireSkill(num2, identifier);
+						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
 					}
 					else
 					{
@@ -477,7 +474,6 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void DisplaySpellMouseOver(string spellIdentifier)
 	{
-		GUIManager gUIManager = this;
 		if (spellIdentifier == string.Empty || this.showUnload)
 		{
 			return;
@@ -505,7 +501,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			// starts with a newline, which puts mana cost and damage on the line below it.
 			string targetText = (!attackDataForCreature.targetRequired) ? string.Empty : ContentManager.Get().GetOtherDialogText("menu-targetNeeded");
 			string manaText = RuntimeServices.op_Addition(targetText, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n", ContentManager.Get().GetOtherDialogText("menu-manaCost")), " : "), attackDataForCreature.manaCost));
-			string text = RuntimeServices.op_Addition(manaText, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\t\t", ContentManager.Get().GetOtherDialogText("menu-damage")), " : "), gUIManager.GetAttackDamageText(attackDataForCreature)));
+			string text = RuntimeServices.op_Addition(manaText, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\t\t", ContentManager.Get().GetOtherDialogText("menu-damage")), " : "), GetAttackDamageText(attackDataForCreature)));
 			UnityEngine.GUI.Label(new UnityEngine.Rect(rect.x + 10f, rect.y + 95f, rect.width - 20f, rect.height - 20f), text);
 		}
 	}
@@ -568,14 +564,14 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 	private void DisplayQuests()
 	{
 		Quest[] quests = QuestManager.Get().quests;
-		List<Quest> list = new List<Quest>();
-		List<Quest> list2 = new List<Quest>();
+		List<Quest> primaryQuests = new List<Quest>();
+		List<Quest> secondaryQuests = new List<Quest>();
 		Quest[] array = quests;
 		int i = 0;
-		int num = checked(array.Length);
+		int questCount = checked(array.Length);
 		Quest questEntry;
 
-		while (i < num)
+		while (i < questCount)
 		{
 			questEntry = array[i];
 
@@ -583,39 +579,39 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (questEntry.displayCode == QuestDisplay.Primary)
 				{
-					list.Add(questEntry);
+					primaryQuests.Add(questEntry);
 				}
 				else if (questEntry.displayCode == QuestDisplay.Secondary)
 				{
-					list2.Add(questEntry);
+					secondaryQuests.Add(questEntry);
 				}
 			}
 			i = checked(i + 1);
 		}
-		int num2;
-		UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2((float)10, (float)22, (float)23, 3.5f), ContentManager.Get().GetOtherDialogText("quest-Primary"), "MenuTextSmall");
-		for (i = 0; i < list.Count; i = checked(i + 1))
+		int rowY;
+		UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10, 22, 23, 3.5f), ContentManager.Get().GetOtherDialogText("quest-Primary"), "MenuTextSmall");
+		for (i = 0; i < primaryQuests.Count; i = checked(i + 1))
 		{
 			// Primary rows start at 25 and are 4 apart.
-			if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2((float)11, (float)checked(25 + i * 4), (float)23, 3.5f), list[i].DisplayName(), "Clear"))
+			if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(11, checked(25 + i * 4), 23, 3.5f), primaryQuests[i].DisplayName(), "Clear"))
 			{
 				// previewIndex4 indexes the full quests array, not these filtered lists, so it
 				// stays valid while the lists change between frames.
-				this.previewIndex4 = QuestManager.Get().GetQuestIndex(list[i].identifier);
+				this.previewIndex4 = QuestManager.Get().GetQuestIndex(primaryQuests[i].identifier);
 			}
 		}
 
 		// The Secondary header goes right after the last primary row, and its entries start 3
 		// below it. With two primary quests, the header is at 33 and the rows are at 36, 40 and so
 		// on.
-		num2 = checked(25 + list.Count * 4);
-		UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2((float)10, (float)num2, (float)23, 3.5f), ContentManager.Get().GetOtherDialogText("quest-Secondary"), "MenuTextSmall");
-		for (i = 0; i < list2.Count; i = checked(i + 1))
+		rowY = checked(25 + primaryQuests.Count * 4);
+		UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(10, rowY, 23, 3.5f), ContentManager.Get().GetOtherDialogText("quest-Secondary"), "MenuTextSmall");
+		for (i = 0; i < secondaryQuests.Count; i = checked(i + 1))
 		{
-			num2 = checked(28 + list.Count * 4 + i * 4);
-			if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2((float)11, (float)num2, (float)23, 3.5f), list2[i].DisplayName(), "Clear"))
+			rowY = checked(28 + primaryQuests.Count * 4 + i * 4);
+			if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(11, rowY, 23, 3.5f), secondaryQuests[i].DisplayName(), "Clear"))
 			{
-				this.previewIndex4 = QuestManager.Get().GetQuestIndex(list2[i].identifier);
+				this.previewIndex4 = QuestManager.Get().GetQuestIndex(secondaryQuests[i].identifier);
 			}
 		}
 
@@ -643,18 +639,18 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				QuestManager.Get().StopTracking();
 				return;
 			}
-			int num3 = 0;
-			int num4 = checked(quests[this.previewIndex4].objectives.Length);
+			int objectiveIndex = 0;
+			int objectiveCount = checked(quests[this.previewIndex4].objectives.Length);
 			GameSpecific.QuestObjective questObjective;
 
-			while (num3 < num4)
+			while (objectiveIndex < objectiveCount)
 			{
-				questObjective = quests[this.previewIndex4].objectives[num3];
+				questObjective = quests[this.previewIndex4].objectives[objectiveIndex];
 				// Objectives without a description fall back to the objective type and parameter.
 				// Progress is appended as "( current/required )", and rows are 4.6 apart from 42.
 				string text = (!(questObjective.Description() != string.Empty)) ? RuntimeServices.op_Addition(RuntimeServices.op_Addition(questObjective.objectiveType.ToString(), " "), questObjective.objectiveParameter) : questObjective.Description();
-				UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(45f, 42f + (float)num3 * 4.6f, 40f, 4f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, " ( "), questObjective.valueCurrent), "/"), questObjective.valueRequired), " )"), "MenuTextSmall");
-				num3 = checked(num3 + 1);
+				UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(45f, 42f + (float)objectiveIndex * 4.6f, 40f, 4f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, " ( "), questObjective.valueCurrent), "/"), questObjective.valueRequired), " )"), "MenuTextSmall");
+				objectiveIndex = checked(objectiveIndex + 1);
 			}
 		}
 	}
