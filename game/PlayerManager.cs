@@ -145,25 +145,25 @@ public class PlayerManager : MonoBehaviour
     {
         // The first match in active forms wins; passive forms are only searched when no active
         // form matches.
-        foreach (GameSpecific.TransformationInfo uaa in transformations)
+        foreach (GameSpecific.TransformationInfo form in transformations)
         {
-            if (uaa.assetIdentifier == character.model)
+            if (form.assetIdentifier == character.model)
             {
-                uaa.skillTree = character.skillTree;
-                uaa.attackLight = character.attackLight;
-                uaa.attackStrong = character.attackStrong;
-                uaa.attackSpecial = character.actions;
+                form.skillTree = character.skillTree;
+                form.attackLight = character.attackLight;
+                form.attackStrong = character.attackStrong;
+                form.attackSpecial = character.actions;
                 return;
             }
         }
-        foreach (GameSpecific.TransformationInfo uab in transformationsPassive)
+        foreach (GameSpecific.TransformationInfo form in transformationsPassive)
         {
-            if (uab.assetIdentifier == character.model)
+            if (form.assetIdentifier == character.model)
             {
-                uab.skillTree = character.skillTree;
-                uab.attackLight = character.attackLight;
-                uab.attackStrong = character.attackStrong;
-                uab.attackSpecial = character.actions;
+                form.skillTree = character.skillTree;
+                form.attackLight = character.attackLight;
+                form.attackStrong = character.attackStrong;
+                form.attackSpecial = character.actions;
                 break;
             }
         }
@@ -247,11 +247,11 @@ public class PlayerManager : MonoBehaviour
                 par1.emit = par2.emit = value;
             // The rage sound is found by its object name, so it must not be renamed where it is
             // spawned.
-            GameObject a = GameObject.Find("Audio - RageEffect");
-            if (value && a == null)
+            GameObject rageAudio = GameObject.Find("Audio - RageEffect");
+            if (value && rageAudio == null)
                 AudioPlayer.Get().PlayCombatAudio(ContentManager.Get().soundRageEffect, 0.55f, true);
-            else if (!value && a != null)
-                StartCoroutine(DestroyAudioPlayer((AudioSource)a.GetComponent(typeof(AudioSource))));
+            else if (!value && rageAudio != null)
+                StartCoroutine(DestroyAudioPlayer((AudioSource)rageAudio.GetComponent(typeof(AudioSource))));
         }
         catch (Exception) {}
     }
@@ -268,7 +268,7 @@ public class PlayerManager : MonoBehaviour
             yield return null;
             audioPlayer.volume = Mathf.Clamp(audioPlayer.volume - Time.deltaTime * 0.5f, 0, 100);
         }
-        Destroy((UnityEngine.Object)audioPlayer.gameObject);
+        Destroy(audioPlayer.gameObject);
         destroyingAudio = false;
     }
     
@@ -343,35 +343,35 @@ public class PlayerManager : MonoBehaviour
         GameSpecific.TransformationInfo creature = GetTransformation(creatureIndex);
         if (PlayerManager.Get().skillPoints < 1)
             return;
-        foreach (GameSpecific.SkillNode uaa in creature.skillTree.branch0)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch0)
         {
-            if (uaa.identifier == identifier)
+            if (node.identifier == identifier)
             {
-                ApplyNewSkill(creature, uaa);
+                ApplyNewSkill(creature, node);
                 return;
             }
         }
-        foreach (GameSpecific.SkillNode uab in creature.skillTree.branch1)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch1)
         {
-            if (uab.identifier == identifier)
+            if (node.identifier == identifier)
             {
-                ApplyNewSkill(creature, uab);
+                ApplyNewSkill(creature, node);
                 return;
             }
         }
-        foreach (GameSpecific.SkillNode uac in creature.skillTree.branch2)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch2)
         {
-            if (uac.identifier == identifier)
+            if (node.identifier == identifier)
             {
-                ApplyNewSkill(creature, uac);
+                ApplyNewSkill(creature, node);
                 return;
             }
         }
-        foreach (GameSpecific.SkillNode uad in creature.skillTree.branch3)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch3)
         {
-            if (uad.identifier == identifier)
+            if (node.identifier == identifier)
             {
-                ApplyNewSkill(creature, uad);
+                ApplyNewSkill(creature, node);
                 break;
             }
         }
@@ -379,25 +379,25 @@ public class PlayerManager : MonoBehaviour
     
     public virtual GameSpecific.SkillNode GetSkill(GameSpecific.TransformationInfo creature, string identifier)
     {
-        foreach (GameSpecific.SkillNode uaa in creature.skillTree.branch0)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch0)
         {
-            if (uaa.identifier == identifier)
-                return uaa;
+            if (node.identifier == identifier)
+                return node;
         }
-        foreach (GameSpecific.SkillNode uab in creature.skillTree.branch1)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch1)
         {
-            if (uab.identifier == identifier)
-                return uab;
+            if (node.identifier == identifier)
+                return node;
         }
-        foreach (GameSpecific.SkillNode uac in creature.skillTree.branch2)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch2)
         {
-            if (uac.identifier == identifier)
-                return uac;
+            if (node.identifier == identifier)
+                return node;
         }
-        foreach (GameSpecific.SkillNode uad in creature.skillTree.branch3)
+        foreach (GameSpecific.SkillNode node in creature.skillTree.branch3)
         {
-            if (uad.identifier == identifier)
-                return uad;
+            if (node.identifier == identifier)
+                return node;
         }
         return null;
     }
@@ -410,14 +410,14 @@ public class PlayerManager : MonoBehaviour
         AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
         skill.enabled = true;
         skillPoints = checked(skillPoints - 1);
-        string a = skill.skillType.ToString();
-        if (a == "LearnAbility")
+        string skillType = skill.skillType.ToString();
+        if (skillType == "LearnAbility")
             LearnAbility(creature, skill.valueText);
-        else if (a == "DamageIncrease")
+        else if (skillType == "DamageIncrease")
             creature.damageIncrease = creature.damageIncrease + skill.valueNumeric;
-        else if (a == "DurationIncrease")
+        else if (skillType == "DurationIncrease")
             creature.durationIncrease = creature.durationIncrease + skill.valueNumeric;
-        else if (a == "ManaCostReduction")
+        else if (skillType == "ManaCostReduction")
         {
             creature.manaCostReduction = creature.manaCostReduction + skill.valueNumeric;
             ((Player)UnityEngine.Object.FindObjectOfType(typeof(Player))).statistics.manaCostReduction = creature.manaCostReduction;
@@ -451,11 +451,11 @@ public class PlayerManager : MonoBehaviour
     
     private void LearnAbility(GameSpecific.TransformationInfo creature, string ability)
     {
-        foreach (Action uaa in creature.attackSpecial)
+        foreach (Action action in creature.attackSpecial)
         {
-            if (uaa.identifier == ability)
+            if (action.identifier == ability)
             {
-                uaa.available = true;
+                action.available = true;
                 break;
             }
         }
@@ -472,18 +472,17 @@ public class PlayerManager : MonoBehaviour
         if (statPoints < 1)
             return;
         statPoints = checked(statPoints - 1);
-        string a = statistic;
-        if (a == "Attack")
+        if (statistic == "Attack")
             GetStats().attack = checked((int)(GetStats().attack + value));
-        else if (a == "Agility")
+        else if (statistic == "Agility")
             GetStats().agility = checked((int)(GetStats().agility + value));
-        else if (a == "Vitality")
+        else if (statistic == "Vitality")
             GetStats().vitality = checked((int)(GetStats().vitality + value));
-        else if (a == "Magic")
+        else if (statistic == "Magic")
             GetStats().magic = checked((int)(GetStats().magic + value));
-        else if (a == "Regeneration")
+        else if (statistic == "Regeneration")
             GetStats().regeneration = GetStats().regeneration + value;
-        ((Creature)GetScript()).DetermineStatistics();
+        GetScript().DetermineStatistics();
     }
     
     public virtual void SwitchTransformations(int index1, int index2)
