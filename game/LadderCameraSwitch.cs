@@ -12,12 +12,12 @@ public class LadderCameraSwitch : UnityEngine.MonoBehaviour
     
     public virtual new void OnTriggerEnter(UnityEngine.Collider coll)
     {
-        if (!((UnityEngine.Transform)coll.gameObject.transform.Find("LadderCamera")))
+        if (!coll.gameObject.transform.Find("LadderCamera"))
         {
             return;
         }
         originalCamera = UnityEngine.Camera.main.gameObject;
-        ladderCamera = ((UnityEngine.Transform)coll.gameObject.transform.Find("LadderCamera")).gameObject;
+        ladderCamera = coll.gameObject.transform.Find("LadderCamera").gameObject;
         originalCamera.active = false;
         ladderCamera.active = true;
         // Re-tagging the ladder camera makes Camera.main find it while it is active.
@@ -26,7 +26,7 @@ public class LadderCameraSwitch : UnityEngine.MonoBehaviour
     
     public virtual new void OnTriggerExit(UnityEngine.Collider coll)
     {
-        if (!((UnityEngine.Transform)coll.gameObject.transform.Find("LadderCamera")) || !ladderCamera)
+        if (!coll.gameObject.transform.Find("LadderCamera") || !ladderCamera)
         {
             return;
         }

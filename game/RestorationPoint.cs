@@ -12,9 +12,9 @@ public class RestorationPoint : MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter( Collider coll )
 	{
-		if ( ((Component)coll).gameObject.tag == "Player" && (((Component)coll).gameObject.GetComponent(typeof(Player)) as Player).statistics.model == "Dysan" )
+		if ( coll.gameObject.tag == "Player" && (coll.gameObject.GetComponent(typeof(Player)) as Player).statistics.model == "Dysan" )
 		{
-			Player plrScript = ((Component)coll).gameObject.GetComponent(typeof(Player)) as Player;
+			Player plrScript = coll.gameObject.GetComponent(typeof(Player)) as Player;
 			if ( health )
 			{
 				// Passes -1 to both gain calls.

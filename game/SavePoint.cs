@@ -18,7 +18,7 @@ public class SavePoint : MonoBehaviour
 	
 	public virtual void OnTriggerEnter( Collider coll )
 	{
-		if ( ((Component)coll).gameObject.tag != "Player" )
+		if ( coll.gameObject.tag != "Player" )
 		{
 			return;
 		}
@@ -27,7 +27,7 @@ public class SavePoint : MonoBehaviour
 	
 	public virtual void OnTriggerExit( Collider coll )
 	{
-		if ( ((Component)coll).gameObject.tag != "Player" )
+		if ( coll.gameObject.tag != "Player" )
 		{
 			return;
 		}
@@ -61,7 +61,7 @@ public class SavePoint : MonoBehaviour
 			// name must match RemoveLockdown.
 			plrScript.Lockdown(new GameSpecific.CreatureLockdown("Save", float.PositiveInfinity));
 			// Keeps the player's own height so LookAt only turns them horizontally.
-			var target = new Vector3(((Component)this).transform.position.x, transf.position.y, ((Component)this).transform.position.z);
+			var target = new Vector3(transform.position.x, transf.position.y, transform.position.z);
 			transf.LookAt(target);
 			plrScript.Animate("energize");
 			UnityEngine.Object.Instantiate(ContentManager.Get().save, transf.position, transf.rotation);

@@ -11,11 +11,11 @@ public class SelfDestruction : MonoBehaviour
 		// Both calls destroy the object after delay seconds; only the call differs by game mode.
 		if ( GameManager.multiplayer )
 		{
-			UnityEngine.Object.DestroyObject(((Component)this).gameObject, delay);
+			UnityEngine.Object.DestroyObject(gameObject, delay);
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(((Component)this).gameObject, delay);
+			UnityEngine.Object.Destroy(gameObject, delay);
 		}
 	}
 	

@@ -14,13 +14,13 @@ public partial class Sombrero : MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerExit( Collider coll )
 	{
-		if ( ((Component)coll).gameObject.tag != "Player" )
+		if ( coll.gameObject.tag != "Player" )
 		{
 			return;
 		}
 		// Both positions go into this object's local axes before their x values are compared; 1 is
 		// passed when this object's x is greater, else 2.
-		if ( ((Component)this).transform.InverseTransformDirection(((Component)this).transform.position).x > ((Component)this).transform.InverseTransformDirection(((Component)coll).gameObject.transform.position).x )
+		if ( transform.InverseTransformDirection(transform.position).x > transform.InverseTransformDirection(coll.gameObject.transform.position).x )
 		{
 			StartCoroutine_Auto(HandleSide(1));
 		}
