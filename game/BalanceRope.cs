@@ -71,9 +71,9 @@ public class BalanceRope : UnityEngine.MonoBehaviour
         float distance = UnityEngine.Vector3.Distance(playerObject.transform.position, transform.position);
         // Two candidate spots lie the same distance out on each side of the rope, 0.1 above it.
         // The player is placed at the nearer one.
-        UnityEngine.Vector3 lePosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.left * distance)) + (UnityEngine.Vector3.up * 0.1f);
-        UnityEngine.Vector3 laPosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.right * distance)) + (UnityEngine.Vector3.up * 0.1f);
-        if (UnityEngine.Vector3.Distance(playerObject.transform.position, lePosition) < UnityEngine.Vector3.Distance(playerObject.transform.position, laPosition))
+        UnityEngine.Vector3 leftPosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.left * distance)) + (UnityEngine.Vector3.up * 0.1f);
+        UnityEngine.Vector3 rightPosition = (transform.position + transform.TransformDirection(UnityEngine.Vector3.right * distance)) + (UnityEngine.Vector3.up * 0.1f);
+        if (UnityEngine.Vector3.Distance(playerObject.transform.position, leftPosition) < UnityEngine.Vector3.Distance(playerObject.transform.position, rightPosition))
         {
             // The player turns to face along the rope away from its starting end. The invert flag
             // swaps both the facing and the end for ropes set up the other way round.
@@ -81,7 +81,7 @@ public class BalanceRope : UnityEngine.MonoBehaviour
             UnityEngine.Vector3 euler = playerObject.transform.eulerAngles;
             euler.y = angle;
             playerObject.transform.eulerAngles = euler;
-            playerObject.transform.position = (invert ? laPosition : lePosition);
+            playerObject.transform.position = (invert ? rightPosition : leftPosition);
         }
         else
         {
@@ -89,7 +89,7 @@ public class BalanceRope : UnityEngine.MonoBehaviour
             UnityEngine.Vector3 euler = playerObject.transform.eulerAngles;
             euler.y = angle;
             playerObject.transform.eulerAngles = euler;
-            playerObject.transform.position = (invert ? lePosition : laPosition);
+            playerObject.transform.position = (invert ? leftPosition : rightPosition);
         }
         playerObject.SendMessage("ApplyGravity");
         LockCamera();

@@ -156,17 +156,17 @@ public class Companion : Creature
         else
         {
             // One action is picked at random from those that qualify.
-            Action r = possibleChoices[UnityEngine.Random.Range(0, possibleChoices.Length)];
-            StartCoroutine(ExecuteAction(r));
+            Action choice = possibleChoices[UnityEngine.Random.Range(0, possibleChoices.Length)];
+            StartCoroutine(ExecuteAction(choice));
         }
     }
     
     private void TeleportBack(bool forced)
     {
-        UnityEngine.Transform Bone = transform.Find("Bip001/Bip001 Pelvis");
+        UnityEngine.Transform pelvis = transform.Find("Bip001/Bip001 Pelvis");
         // Unless forced, the teleport is skipped while the pelvis bone is on screen, so the player
         // never sees the jump.
-        if (!forced && (bool)Bone && Bone.renderer.isVisible)
+        if (!forced && (bool)pelvis && pelvis.renderer.isVisible)
         {
             return;
         }

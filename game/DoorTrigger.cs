@@ -31,15 +31,15 @@ public class DoorTrigger : UnityEngine.MonoBehaviour
     
     public virtual new void OnTriggerEnter(UnityEngine.Collider coll)
     {
-        QuestManager QM = ((QuestManager)UnityEngine.Object.FindObjectOfType(typeof(QuestManager)));
+        QuestManager questManager = ((QuestManager)UnityEngine.Object.FindObjectOfType(typeof(QuestManager)));
         {
             var str = questCompleted;
             for (int stri = 0, strLength = str.Length; stri < strLength; stri++)
             {
                 // Each listed identifier must resolve through QuestManager, and a QuestManager
                 // must exist in the scene.
-                Quest Quest = QM.GetQuest(str[stri]);
-                if (Quest.questState != QuestStatus.Finished)
+                Quest quest = questManager.GetQuest(str[stri]);
+                if (quest.questState != QuestStatus.Finished)
                 {
                     return;
                 }
@@ -69,13 +69,13 @@ public class DoorTrigger : UnityEngine.MonoBehaviour
     {
         // Exit runs the same checks as enter. If a quest changes state between the two, enter and
         // exit counts can stop matching.
-        QuestManager QM = ((QuestManager)UnityEngine.Object.FindObjectOfType(typeof(QuestManager)));
+        QuestManager questManager = ((QuestManager)UnityEngine.Object.FindObjectOfType(typeof(QuestManager)));
         {
             var str = questCompleted;
             for (int stri = 0, strLength = str.Length; stri < strLength; stri++)
             {
-                Quest Quest = QM.GetQuest(str[stri]);
-                if (Quest.questState != QuestStatus.Finished)
+                Quest quest = questManager.GetQuest(str[stri]);
+                if (quest.questState != QuestStatus.Finished)
                 {
                     return;
                 }

@@ -103,9 +103,9 @@ public class UseWaypoints2 : MonoBehaviour
 		var dir = (destination - transform.position).normalized;
 		// The facing target is flattened to this object's height so it turns only around the
 		// vertical axis.
-		var tmp = destination;
-		tmp.y = transform.position.y;
-		transform.LookAt(tmp);
+		var lookTarget = destination;
+		lookTarget.y = transform.position.y;
+		transform.LookAt(lookTarget);
 		// Move takes the full 3D direction, so height changes between points are followed as well.
 		ctrl.Move(dir * speed * Time.deltaTime);
 	}

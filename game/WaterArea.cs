@@ -36,9 +36,9 @@ public class WaterArea : MonoBehaviour
 		
 		if (!splashes.ContainsKey(coll.gameObject))
 		{
-			GameObject Splash = Instantiate(splashFX, Vector3.zero, Quaternion.identity) as GameObject;
-			WaterSplash Data = new WaterSplash(coll, coll.GetComponent<Creature>(), Splash, speedRatio, transform, this);
-			splashes.Add(coll.gameObject, Data);
+			GameObject splash = Instantiate(splashFX, Vector3.zero, Quaternion.identity) as GameObject;
+			WaterSplash data = new WaterSplash(coll, coll.GetComponent<Creature>(), splash, speedRatio, transform, this);
+			splashes.Add(coll.gameObject, data);
 		}
 	}
 	
