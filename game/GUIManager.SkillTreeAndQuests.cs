@@ -31,7 +31,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// Running horizontal offset along a branch. Nodes whose identifier contains "%" are small
 		// buttons that advance it by 1.6; other nodes are icon buttons that advance it by 3.5. For
 		// example, icon, "%" node, icon gives x offsets of 0, 3.5 and 5.1.
-		float num = 0f;
+		float offset = 0f;
 		int i = 0;
 		GameSpecific.SkillNode skillNode;
 		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch1); i = checked(i + 1))
@@ -45,11 +45,11 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					// Clicking an owned small node does nothing; the button is drawn only to show
 					// the "on" state.
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 54.7f, 1.5f, 2.25f), characterOn, "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 54.7f, 1.5f, 2.25f), characterOn, "Clear"))
 					{
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 54.7f, 1.5f, 2.25f), character, "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 54.7f, 1.5f, 2.25f), character, "Clear"))
 				{
 					// Unlock rule for this branch. The first node needs branch0[1] to be owned,
 					// and every later node needs the node just before it in the same branch. A
@@ -65,7 +65,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					}
 				}
-				num += 1.6f;
+				offset += 1.6f;
 			}
 			else
 			{
@@ -73,7 +73,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					// Owned icons load from "Spells/_Active/" and unowned icons from
 					// "Spells/_Quick/". The thumbnail name must exist under both folders.
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						// Clicking an owned icon selects its attack for preview through valueText;
 						// clicking an unowned one tries to buy it instead.
@@ -81,7 +81,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch1[checked(i - 1)].enabled)
 					{
@@ -92,12 +92,12 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					}
 				}
-				num += 3.5f;
+				offset += 3.5f;
 			}
 		}
 		// Each branch starts its own row at offset 0. The rows differ only in their y positions:
 		// 52.9, 44.9 and 36.9 for icons.
-		num = 0;
+		offset = 0;
 		i = 0;
 		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch2); i = checked(i + 1))
 		{
@@ -106,11 +106,11 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 46.7f, 1.5f, 2.25f), characterOn, "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 46.7f, 1.5f, 2.25f), characterOn, "Clear"))
 					{
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 46.7f, 1.5f, 2.25f), character, "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 46.7f, 1.5f, 2.25f), character, "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch2[checked(i - 1)].enabled)
 					{
@@ -121,19 +121,19 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					}
 				}
-				num = num + 1.6f;
+				offset = offset + 1.6f;
 			}
 			else
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch2[checked(i - 1)].enabled)
 					{
@@ -144,10 +144,10 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					}
 				}
-				num += 3.5f;
+				offset += 3.5f;
 			}
 		}
-		num = 0;
+		offset = 0;
 		i = 0;
 		// Same layout and unlock rule as branch1, one row higher.
 		for (; i < UnityScript.Lang.Extensions.get_length(transformation.skillTree.branch3); i = checked(i + 1))
@@ -157,11 +157,11 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 38.7f, 1.5f, 2.25f), characterOn, "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 38.7f, 1.5f, 2.25f), characterOn, "Clear"))
 					{
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 38.7f, 1.5f, 2.25f), character, "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 38.7f, 1.5f, 2.25f), character, "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch3[checked(i - 1)].enabled)
 					{
@@ -172,13 +172,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					}
 				}
-				num = num + 1.6f;
+				offset = offset + 1.6f;
 			}
 			else
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
@@ -186,7 +186,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + num, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch3[checked(i - 1)].enabled)
 						{
@@ -198,7 +198,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						}
 					}
 				}
-				num += 3.5f;
+				offset += 3.5f;
 			}
 		}
 		// The root pair: branch0[0] is the small node and branch0[1] is the icon that every branch
