@@ -37,7 +37,7 @@ public class PlayerTarget : MonoBehaviour
 				// Parks the marker far away instead of disabling it while nothing is targeted.
 				transform.position = new Vector3(9999f, 9999f, 9999f);
 			}
-			if ( (bool)Player.lockedTarget )
+			if ( Player.lockedTarget )
 			{
 				projectorMaterial.mainTexture = textureLocked;
 			}
