@@ -5,8 +5,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 	/// Draws the character screen each OnGUI pass. It shows a scrolling strip of forms, three form
 	/// hotkey slots and, for active forms only, three attack hotkey slots. Below that it shows
 	/// either the form's stats, an item's details or nothing, depending on the tab, followed by the
-	/// inventory grid. previewIndex1 is the chosen form, previewIndex2 the chosen inventory slot
-	/// and previewIndex3 the chosen attack within the form.
+	/// inventory grid.
 	/// </summary>
 	private void DisplayCharacters() {
 		GUIManager gui = (GUIManager)(this);
@@ -30,12 +29,12 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			}
 			// Strip positions past the active list are mapped into the passive range, which starts
 			// at 100. For example, with 5 active forms, position 5 becomes 100 and position 7
-			// becomes 102. Every place that compares against previewIndex1 must use this same
+			// becomes 102. Every place that compares against selectedForm must use this same
 			// mapping.
 			transformationInfo = PlayerManager.GetTransformation(index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length));
 			// The form already chosen is drawn as a plain texture rather than a button, so
 			// clicking it again does nothing.
-			if (previewIndex1 == (index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length))) {
+			if (selectedForm == (index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length))) {
 				global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight2/" + transformationInfo.assetIdentifier)));
 				if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10))) {
 					global::UnityEngine.GUI.tooltip = transformationInfo.Identifier();
@@ -51,13 +50,13 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						// Choosing a new form resets the item and attack choices. An attack index
 						// left over from the previous form could point past the end of this form's
 						// attackSpecial list.
-						previewIndex1 = index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length);
-						previewIndex2 = 0;
-						previewIndex3 = 0;
+						selectedForm = index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length);
+						selectedInventorySlot = 0;
+						selectedAttack = 0;
 					}
 				} else if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier + "Fade")), "Clear")) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
-					previewIndex3 = 0;
+					selectedAttack = 0;
 				}
 			}
 		}
@@ -66,7 +65,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(88.8f, 21, 3, 10), (global::UnityEngine.Texture)(scrollSmallRightOn), "Clear") && transformationOffset < PlayerManager.Get().transformations.Length + PlayerManager.Get().transformationsPassive.Length - 1) {
 			transformationOffset = transformationOffset + 1;
 		}
-		transformationInfo = PlayerManager.GetTransformation(previewIndex1);
+		transformationInfo = PlayerManager.GetTransformation(selectedForm);
 		// Small nudge for images on screens narrower than 1920 pixels. At 1920 it is 0; at a width
 		// of 1295 it is (1920 - 1295) / 625 = 1.
 		float screenOffset = (1920f - global::UnityEngine.Screen.width) / 625f;
@@ -77,10 +76,10 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		// Button() is called first so the slot is always drawn. A click only assigns the previewed
 		// form if that form is unlocked. The sound plays only when the slot actually changes.
 		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(11, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
-			if (PlayerManager.Get().transformation1 != previewIndex1) {
+			if (PlayerManager.Get().transformation1 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
-			PlayerManager.Get().transformation1 = previewIndex1;
+			PlayerManager.Get().transformation1 = selectedForm;
 		}
 		// An empty or locked slot shows no portrait and no key label.
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation1).available) {
@@ -95,10 +94,10 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(PlayerManager.Get().transformation2).Identifier();
 		}
 		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
-			if (PlayerManager.Get().transformation2 != previewIndex1) {
+			if (PlayerManager.Get().transformation2 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
-			PlayerManager.Get().transformation2 = previewIndex1;
+			PlayerManager.Get().transformation2 = selectedForm;
 		}
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation2).available) {
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(19.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation2).assetIdentifier)));
@@ -110,10 +109,10 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(PlayerManager.Get().transformation3).Identifier();
 		}
 		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(29, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
-			if (PlayerManager.Get().transformation3 != previewIndex1) {
+			if (PlayerManager.Get().transformation3 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
-			PlayerManager.Get().transformation3 = previewIndex1;
+			PlayerManager.Get().transformation3 = selectedForm;
 		}
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation3).available) {
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(28.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation3).assetIdentifier)));
@@ -123,88 +122,88 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		}
 		// Attack slots exist only for active forms, meaning indices below 100. Passive forms have
 		// no slots here.
-		if (previewIndex1 < 100) {
+		if (selectedForm < 100) {
 			// Each slot's tooltip and icon read attackSpecial at the stored index only when the index
 			// lies within the form's list.
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack1 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].available) {
-				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].Identifier();
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > PlayerManager.GetTransformation(selectedForm).attack1 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available) {
+				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].Identifier();
 			}
 			// When the slotted attack is unlocked, the slot shows that attack's icon. A click
-			// stores previewIndex3, but only if the attack it points to is unlocked too.
-			if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].thumbnail)), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-					if (PlayerManager.GetTransformation(previewIndex1).attack1 != previewIndex3) {
+			// stores selectedAttack, but only if the attack it points to is unlocked too.
+			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+					if (PlayerManager.GetTransformation(selectedForm).attack1 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
-					PlayerManager.GetTransformation(previewIndex1).attack1 = previewIndex3;
+					PlayerManager.GetTransformation(selectedForm).attack1 = selectedAttack;
 					// The player's current stats take the new attack right away only if this is
 					// the form the player is currently in. Other forms keep it stored until they
 					// are used.
-					if (PlayerManager.Get().transformationIndex == previewIndex1) {
-						PlayerManager.GetStats().attack1 = previewIndex3;
+					if (PlayerManager.Get().transformationIndex == selectedForm) {
+						PlayerManager.GetStats().attack1 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack1].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-				if (PlayerManager.GetTransformation(previewIndex1).attack1 != previewIndex3) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (PlayerManager.GetTransformation(selectedForm).attack1 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
-				PlayerManager.GetTransformation(previewIndex1).attack1 = previewIndex3;
-				if (PlayerManager.Get().transformationIndex == previewIndex1) {
-					PlayerManager.GetStats().attack1 = previewIndex3;
+				PlayerManager.GetTransformation(selectedForm).attack1 = selectedAttack;
+				if (PlayerManager.Get().transformationIndex == selectedForm) {
+					PlayerManager.GetStats().attack1 = selectedAttack;
 				}
 			}
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(40.3f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(37.8f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(40.8f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack1), "MainMenuText");
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack2 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) {
-				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].Identifier();
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > PlayerManager.GetTransformation(selectedForm).attack2 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) {
+				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].Identifier();
 			}
 			// The second slot requires at least two attacks to show its icon. Its fallback branch
 			// only requires one, and shows the empty slot when the stored index is past the list.
-			if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 1 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].thumbnail)), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-					if (PlayerManager.GetTransformation(previewIndex1).attack2 != previewIndex3) {
+			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 1 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+					if (PlayerManager.GetTransformation(selectedForm).attack2 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
-					PlayerManager.GetTransformation(previewIndex1).attack2 = previewIndex3;
-					if (PlayerManager.Get().transformationIndex == previewIndex1) {
-						PlayerManager.GetStats().attack2 = previewIndex3;
+					PlayerManager.GetTransformation(selectedForm).attack2 = selectedAttack;
+					if (PlayerManager.Get().transformationIndex == selectedForm) {
+						PlayerManager.GetStats().attack2 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length <= PlayerManager.GetTransformation(previewIndex1).attack2 || !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack2].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-				if (PlayerManager.GetTransformation(previewIndex1).attack2 != previewIndex3) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack2 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (PlayerManager.GetTransformation(selectedForm).attack2 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
-				PlayerManager.GetTransformation(previewIndex1).attack2 = previewIndex3;
-				if (PlayerManager.Get().transformationIndex == previewIndex1) {
-					PlayerManager.GetStats().attack2 = previewIndex3;
+				PlayerManager.GetTransformation(selectedForm).attack2 = selectedAttack;
+				if (PlayerManager.Get().transformationIndex == selectedForm) {
+					PlayerManager.GetStats().attack2 = selectedAttack;
 				}
 			}
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(49.72f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(47.22f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(50.17f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack2), "MainMenuText");
-			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > PlayerManager.GetTransformation(previewIndex1).attack3 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) {
-				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].Identifier();
+			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > PlayerManager.GetTransformation(selectedForm).attack3 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) {
+				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].Identifier();
 			}
 			// The third slot requires at least three attacks to show its icon. Its fallback branch
 			// only requires one, and shows the empty slot when the stored index is past the list.
-			if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 2 && PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].thumbnail)), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-					if (PlayerManager.GetTransformation(previewIndex1).attack3 != previewIndex3) {
+			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 2 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+					if (PlayerManager.GetTransformation(selectedForm).attack3 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
-					PlayerManager.GetTransformation(previewIndex1).attack3 = previewIndex3;
-					if (PlayerManager.Get().transformationIndex == previewIndex1) {
-						PlayerManager.GetStats().attack3 = previewIndex3;
+					PlayerManager.GetTransformation(selectedForm).attack3 = selectedAttack;
+					if (PlayerManager.Get().transformationIndex == selectedForm) {
+						PlayerManager.GetStats().attack3 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(previewIndex1).attackSpecial.Length <= PlayerManager.GetTransformation(previewIndex1).attack3 || !PlayerManager.GetTransformation(previewIndex1).attackSpecial[PlayerManager.GetTransformation(previewIndex1).attack3].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(previewIndex1).attackSpecial[previewIndex3].available) {
-				if (PlayerManager.GetTransformation(previewIndex1).attack3 != previewIndex3) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack3 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (PlayerManager.GetTransformation(selectedForm).attack3 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
-				PlayerManager.GetTransformation(previewIndex1).attack3 = previewIndex3;
-				if (PlayerManager.Get().transformationIndex == previewIndex1) {
-					PlayerManager.GetStats().attack3 = previewIndex3;
+				PlayerManager.GetTransformation(selectedForm).attack3 = selectedAttack;
+				if (PlayerManager.Get().transformationIndex == selectedForm) {
+					PlayerManager.GetStats().attack3 = selectedAttack;
 				}
 			}
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(58.8f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
@@ -218,7 +217,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		}
 		global::WildUtilities.WildUtilities.ArrayModifier<Item> arrayModifier = null;
 		if (tab == "Character") {
-			transformationInfo = PlayerManager.GetTransformation(previewIndex1);
+			transformationInfo = PlayerManager.GetTransformation(selectedForm);
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(8.5f, 33.5f, 9, 16), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier)));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(16.5f, 37, 15, 4), !(transformationInfo.Identifier() == "[Player]") ? transformationInfo.Identifier() : "Dysan", "MenuTextBig");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(17, 42, 15, 4), ContentManager.Get().GetOtherDialogText("family-" + transformationInfo.family.ToString()) + ", " + PlayerManager.Get().level, "MenuTextSmall2");
@@ -230,7 +229,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			}
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(15, 68, 15, 4), ContentManager.Get().GetOtherDialogText("system-statPoints") + " : " + PlayerManager.Get().statPoints, "MenuTextSmall2");
 			// Skill points are shown only for active forms, matching the attack slots above.
-			if (previewIndex1 < 100) {
+			if (selectedForm < 100) {
 				global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(43, 68, 15, 4), ContentManager.Get().GetOtherDialogText("system-skillPoints") + " : " + PlayerManager.Get().skillPoints, "MenuTextSmall2");
 			}
 			// Cleared again so the form or attack tooltip from above is not shown a second time
@@ -341,11 +340,11 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// The skill tree is drawn last in this tab, so it is drawn over the stat area.
 			gui.ShowSkillTree(transformationInfo);
 		} else if (tab == "Spell") {
-			transformationInfo = PlayerManager.GetTransformation(previewIndex1);
+			transformationInfo = PlayerManager.GetTransformation(selectedForm);
 		} else if (tab == "Item") {
-			// previewIndex2 must be a valid inventory index here. Removing items below resets it
+			// selectedInventorySlot must be a valid inventory index here. Removing items below resets it
 			// to 0 and leaves this tab once the inventory is empty.
-			Item item = PlayerManager.Get().inventory[previewIndex2];
+			Item item = PlayerManager.Get().inventory[selectedInventorySlot];
 			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 35, 9, 16), (global::UnityEngine.Texture)(gui.GetThumbnail("Items/" + item.thumbnail)));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 37, 20, 4), item.Identifier() + " (" + item.quantity + ")", "MenuTextBig");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 40, 35, 25), item.Description(), "MenuTextSmall");
@@ -362,8 +361,8 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						// An item is removed only when its count drops below 1. The selection then
 						// goes back to slot 0, because the old index may now be past the end of
 						// the list.
-						PlayerManager.Get().inventory = arrayModifier.RemoveFrom(PlayerManager.Get().inventory, previewIndex2);
-						previewIndex2 = 0;
+						PlayerManager.Get().inventory = arrayModifier.RemoveFrom(PlayerManager.Get().inventory, selectedInventorySlot);
+						selectedInventorySlot = 0;
 						// With nothing left to show, the screen falls back to the Character tab so
 						// that inventory[0] is never read on an empty list.
 						if (PlayerManager.Get().inventory.Length < 1) {
@@ -376,8 +375,8 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 					item.quantity = item.quantity - 1;
 					if (item.quantity < 1) {
 						arrayModifier = new global::WildUtilities.WildUtilities.ArrayModifier<Item>();
-						PlayerManager.Get().inventory = arrayModifier.RemoveFrom(PlayerManager.Get().inventory, previewIndex2);
-						previewIndex2 = 0;
+						PlayerManager.Get().inventory = arrayModifier.RemoveFrom(PlayerManager.Get().inventory, selectedInventorySlot);
+						selectedInventorySlot = 0;
 						if (PlayerManager.Get().inventory.Length < 1) {
 							tab = "Character";
 						}
@@ -397,7 +396,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(65.5f + (index % 5 * 5), 38 + index / 5 * 8.5f, 4, 8), (global::UnityEngine.Texture)(gui.GetThumbnail("Items/" + PlayerManager.Get().inventory[index].thumbnail)), "Clear")) {
 				// Clicking any item selects it and switches to the Item tab. The details are drawn
 				// on the next pass.
-				previewIndex2 = index;
+				selectedInventorySlot = index;
 				tab = "Item";
 			}
 		}

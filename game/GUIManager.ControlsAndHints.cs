@@ -326,7 +326,7 @@ public partial class GUIManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Shows one button per helpful hint and the picture of the selected hint. previewIndex5
+	/// Shows one button per helpful hint and the picture of the selected hint. selectedHint
 	/// indexes the full hints array, not the filtered list, and -1 means nothing is selected.
 	/// </summary>
 	void DisplayHints() {
@@ -339,12 +339,12 @@ public partial class GUIManager : MonoBehaviour {
 		for(int i=0; i<hints.Length; i++) {if (hints[i].isHelpfulHint == true) {helpfulHints.Add(hints[i]);}}
 		
 		//Instantiate the buttons
-		for(int i=0; i<helpfulHints.Count; i++) {if(GUI.Button(GUI2.Rect2(11, 25 + i * 4, 23, 3.5f), "Hint #" + (i + 1), "Clear")) previewIndex5 = GetHintIndex(helpfulHints[i].identifier);}
+		for(int i=0; i<helpfulHints.Count; i++) {if(GUI.Button(GUI2.Rect2(11, 25 + i * 4, 23, 3.5f), "Hint #" + (i + 1), "Clear")) selectedHint = GetHintIndex(helpfulHints[i].identifier);}
 		
 		//No need to draw if nothing is selected
-		if(previewIndex5 == -1) return;
+		if(selectedHint == -1) return;
 		
 		//Draw the texture
-		GUI.DrawTexture(GUI2.Rect2(42, 20, 45, 65), hints[previewIndex5].GetHint());
+		GUI.DrawTexture(GUI2.Rect2(42, 20, 45, 65), hints[selectedHint].GetHint());
 	}
 }

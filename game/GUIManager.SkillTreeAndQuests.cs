@@ -58,7 +58,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 					{
 						// AcquireSkill is called with the transformation index being previewed,
 						// not with any current transformation.
-						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+						PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 					}
 					else
 					{
@@ -77,7 +77,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 					{
 						// Clicking an owned icon selects its attack for preview through valueText;
 						// clicking an unowned one tries to buy it instead.
-						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -85,7 +85,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch1[checked(i - 1)].enabled)
 					{
-						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+						PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 					}
 					else
 					{
@@ -114,7 +114,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch2[checked(i - 1)].enabled)
 					{
-						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+						PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 					}
 					else
 					{
@@ -129,7 +129,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
-						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -137,7 +137,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch2[checked(i - 1)].enabled)
 					{
-						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+						PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 					}
 					else
 					{
@@ -165,7 +165,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch3[checked(i - 1)].enabled)
 					{
-						PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+						PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 					}
 					else
 					{
@@ -180,7 +180,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
-						this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -190,7 +190,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 					{
 						if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch3[checked(i - 1)].enabled)
 						{
-							PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+							PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 						}
 						else
 						{
@@ -216,14 +216,14 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(31f, 46.7f, 1.5f, 2.25f), character, "Clear"))
 			{
 				// branch0[0] has no prerequisite; it is the entry point of the whole tree.
-				PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+				PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 			}
 			skillNode = transformation.skillTree.branch0[1];
 			if (skillNode.enabled)
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -232,7 +232,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				// The root icon needs the root small node to be owned.
 				if (transformation.skillTree.branch0[0].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -259,7 +259,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				// on the small node just before it in branch0.
 				if (transformation.skillTree.branch1[1].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -271,7 +271,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -279,7 +279,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch0[2].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -297,7 +297,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch1[3].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -309,7 +309,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -317,7 +317,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch0[4].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -335,7 +335,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch1[5].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -347,7 +347,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -355,7 +355,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch0[6].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -373,7 +373,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch1[7].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -385,7 +385,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -393,7 +393,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch0[8].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -411,7 +411,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch1[9].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -423,7 +423,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -431,7 +431,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (transformation.skillTree.branch0[10].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -444,7 +444,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.previewIndex3 = PlayerManager.Get().GetAttackIndex2(this.previewIndex1, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -454,7 +454,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				// needs at least ten nodes.
 				if (transformation.skillTree.branch1[9].enabled && transformation.skillTree.branch2[9].enabled && transformation.skillTree.branch3[9].enabled)
 				{
-					PlayerManager.Get().AcquireSkill(this.previewIndex1, skillNode.identifier);
+					PlayerManager.Get().AcquireSkill(this.selectedForm, skillNode.identifier);
 				}
 				else
 				{
@@ -486,7 +486,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp((float)Screen.width * 0.2f, 300f, float.PositiveInfinity), UnityEngine.Mathf.Clamp((float)Screen.height * 0.15f, 135f, float.PositiveInfinity));
 		// The identifier comes from a tooltip, so it must match a node in the transformation being
 		// previewed.
-		GameSpecific.SkillNode skill = PlayerManager.Get().GetSkill(PlayerManager.GetTransformation(this.previewIndex1), spellIdentifier);
+		GameSpecific.SkillNode skill = PlayerManager.Get().GetSkill(PlayerManager.GetTransformation(this.selectedForm), spellIdentifier);
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
@@ -496,7 +496,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// description, without the cost and damage line.
 		if (!spellIdentifier.Contains("Concentration") && !spellIdentifier.Contains("Focus"))
 		{
-			Action attackDataForCreature = PlayerManager.Get().GetAttackDataForCreature(this.previewIndex1, skill.valueText);
+			Action attackDataForCreature = PlayerManager.Get().GetAttackDataForCreature(this.selectedForm, skill.valueText);
 			// When a target is required, the "target needed" text comes first. The mana text then
 			// starts with a newline, which puts mana cost and damage on the line below it.
 			string targetText = (!attackDataForCreature.targetRequired) ? string.Empty : ContentManager.Get().GetOtherDialogText("menu-targetNeeded");
