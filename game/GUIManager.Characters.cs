@@ -8,10 +8,9 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 	/// inventory grid.
 	/// </summary>
 	private void DisplayCharacters() {
-		GUIManager gui = (GUIManager)(this);
 		// The button is drawn on every pass, but the step left only applies when the strip is
 		// already scrolled, so transformationOffset never goes below zero.
-		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(9, 21, 3, 10), (global::UnityEngine.Texture)(scrollSmallLeftOn), "Clear") && transformationOffset > 0) {
+		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(9, 21, 3, 10), scrollSmallLeftOn, "Clear") && transformationOffset > 0) {
 			transformationOffset = transformationOffset - 1;
 		}
 		// Cleared so that only a hover found during this strip pass gives a tooltip. A leftover
@@ -35,7 +34,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// The form already chosen is drawn as a plain texture rather than a button, so
 			// clicking it again does nothing.
 			if (selectedForm == (index <= PlayerManager.Get().transformations.Length - 1 ? index : index + (100 - PlayerManager.Get().transformations.Length))) {
-				global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight2/" + transformationInfo.assetIdentifier)));
+				global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), GetThumbnail("Creatures/_Highlight2/" + transformationInfo.assetIdentifier));
 				if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10))) {
 					global::UnityEngine.GUI.tooltip = transformationInfo.Identifier();
 				}
@@ -44,7 +43,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 					global::UnityEngine.GUI.tooltip = transformationInfo.Identifier();
 				}
 				if (transformationInfo.available) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier)), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier), "Clear")) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 						tab = "Character";
 						// Choosing a new form resets the item and attack choices. An attack index
@@ -54,7 +53,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						selectedInventorySlot = 0;
 						selectedAttack = 0;
 					}
-				} else if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier + "Fade")), "Clear")) {
+				} else if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + (index - transformationOffset) * 6.5f, 21, 6, 10), GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier + "Fade"), "Clear")) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundFailure, 1f);
 					selectedAttack = 0;
 				}
@@ -62,7 +61,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		}
 		// Same as the left arrow. The offset may rise to the last combined index, so the strip can
 		// scroll until only one thumbnail is left.
-		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(88.8f, 21, 3, 10), (global::UnityEngine.Texture)(scrollSmallRightOn), "Clear") && transformationOffset < PlayerManager.Get().transformations.Length + PlayerManager.Get().transformationsPassive.Length - 1) {
+		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(88.8f, 21, 3, 10), scrollSmallRightOn, "Clear") && transformationOffset < PlayerManager.Get().transformations.Length + PlayerManager.Get().transformationsPassive.Length - 1) {
 			transformationOffset = transformationOffset + 1;
 		}
 		transformationInfo = PlayerManager.GetTransformation(selectedForm);
@@ -75,7 +74,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		}
 		// Button() is called first so the slot is always drawn. A click only assigns the previewed
 		// form if that form is unlocked. The sound plays only when the slot actually changes.
-		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(11, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
+		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(11, 76, 5, 8), character, "Clear") && transformationInfo.available) {
 			if (PlayerManager.Get().transformation1 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
@@ -83,41 +82,41 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 		}
 		// An empty or locked slot shows no portrait and no key label.
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation1).available) {
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation1).assetIdentifier)));
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(13.5f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation1).assetIdentifier));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(13.5f, 82, 1.5f, 2.25f), squareImg);
 			// The prefix text depends on whether the bound key is a numeric key. The key name
 			// itself is drawn just to the right of the prefix.
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyTransform1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(10.5f, 82, 6, 7.5f), (!IsNumericKey(package.keyTransform1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 82, 6, 7.5f), KeyCodeToString(package.keyTransform1), "MainMenuText");
 		}
 		if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 76, 5, 8))) {
 			global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(PlayerManager.Get().transformation2).Identifier();
 		}
-		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
+		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 76, 5, 8), character, "Clear") && transformationInfo.available) {
 			if (PlayerManager.Get().transformation2 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
 			PlayerManager.Get().transformation2 = selectedForm;
 		}
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation2).available) {
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(19.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation2).assetIdentifier)));
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(22.5f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(19.5f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyTransform2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(19.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation2).assetIdentifier));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(22.5f, 82, 1.5f, 2.25f), squareImg);
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(19.5f, 82, 6, 7.5f), (!IsNumericKey(package.keyTransform2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(22.92f, 82, 6, 7.5f), KeyCodeToString(package.keyTransform2), "MainMenuText");
 		}
 		if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(29, 76, 5, 8))) {
 			global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(PlayerManager.Get().transformation3).Identifier();
 		}
-		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(29, 76, 5, 8), (global::UnityEngine.Texture)(character), "Clear") && transformationInfo.available) {
+		if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(29, 76, 5, 8), character, "Clear") && transformationInfo.available) {
 			if (PlayerManager.Get().transformation3 != selectedForm) {
 				AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 			}
 			PlayerManager.Get().transformation3 = selectedForm;
 		}
 		if (PlayerManager.GetTransformation(PlayerManager.Get().transformation3).available) {
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(28.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation3).assetIdentifier)));
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(31.5f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(28.5f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyTransform3)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(28.5f + screenOffset, 75.25f + screenOffset, 3.6f, 6.5f), GetThumbnail("Creatures/_Highlight/" + PlayerManager.GetTransformation(PlayerManager.Get().transformation3).assetIdentifier));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(31.5f, 82, 1.5f, 2.25f), squareImg);
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(28.5f, 82, 6, 7.5f), (!IsNumericKey(package.keyTransform3)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(31.9f, 82, 6, 7.5f), KeyCodeToString(package.keyTransform3), "MainMenuText");
 		}
 		// Attack slots exist only for active forms, meaning indices below 100. Passive forms have
@@ -131,7 +130,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// When the slotted attack is unlocked, the slot shows that attack's icon. A click
 			// stores selectedAttack, but only if the attack it points to is unlocked too.
 			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].thumbnail), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 					if (PlayerManager.GetTransformation(selectedForm).attack1 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
@@ -143,7 +142,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						PlayerManager.GetStats().attack1 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack1].available && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(37.3f + screenOffset, 75.25f + screenOffset, 3.75f, 7), character, "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 				if (PlayerManager.GetTransformation(selectedForm).attack1 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
@@ -152,8 +151,8 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 					PlayerManager.GetStats().attack1 = selectedAttack;
 				}
 			}
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(40.3f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(37.8f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(40.3f, 82, 1.5f, 2.25f), squareImg);
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(37.8f, 82, 6, 7.5f), (!IsNumericKey(package.keyAttack1)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(40.8f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack1), "MainMenuText");
 			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > PlayerManager.GetTransformation(selectedForm).attack2 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].Identifier();
@@ -161,7 +160,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// The second slot requires at least two attacks to show its icon. Its fallback branch
 			// only requires one, and shows the empty slot when the stored index is past the list.
 			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 1 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].thumbnail), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 					if (PlayerManager.GetTransformation(selectedForm).attack2 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
@@ -170,7 +169,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						PlayerManager.GetStats().attack2 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack2 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack2 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack2].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(46.72f + screenOffset, 75.25f + screenOffset, 3.75f, 7), character, "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 				if (PlayerManager.GetTransformation(selectedForm).attack2 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
@@ -179,8 +178,8 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 					PlayerManager.GetStats().attack2 = selectedAttack;
 				}
 			}
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(49.72f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(47.22f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(49.72f, 82, 1.5f, 2.25f), squareImg);
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(47.22f, 82, 6, 7.5f), (!IsNumericKey(package.keyAttack2)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(50.17f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack2), "MainMenuText");
 			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7)) && PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > PlayerManager.GetTransformation(selectedForm).attack3 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].Identifier();
@@ -188,7 +187,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// The third slot requires at least three attacks to show its icon. Its fallback branch
 			// only requires one, and shows the empty slot when the stored index is past the list.
 			if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 2 && PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(gui.GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].thumbnail)), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), GetThumbnail("Spells/_Active/" + PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].thumbnail), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 					if (PlayerManager.GetTransformation(selectedForm).attack3 != selectedAttack) {
 						AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 					}
@@ -197,7 +196,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 						PlayerManager.GetStats().attack3 = selectedAttack;
 					}
 				}
-			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack3 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), (global::UnityEngine.Texture)(character), "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
+			} else if (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length > 0 && (PlayerManager.GetTransformation(selectedForm).attackSpecial.Length <= PlayerManager.GetTransformation(selectedForm).attack3 || !PlayerManager.GetTransformation(selectedForm).attackSpecial[PlayerManager.GetTransformation(selectedForm).attack3].available) && global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(55.8f + screenOffset, 75.25f + screenOffset, 3.75f, 7), character, "Clear") && PlayerManager.GetTransformation(selectedForm).attackSpecial[selectedAttack].available) {
 				if (PlayerManager.GetTransformation(selectedForm).attack3 != selectedAttack) {
 					AudioPlayer.Get().PlayAudio(ContentManager.Get().soundSuccess, 1f);
 				}
@@ -206,19 +205,19 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 					PlayerManager.GetStats().attack3 = selectedAttack;
 				}
 			}
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(58.8f, 82, 1.5f, 2.25f), (global::UnityEngine.Texture)(squareImg));
-			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(56.3f, 82, 6, 7.5f), (!gui.IsNumericKey(package.keyAttack3)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(58.8f, 82, 1.5f, 2.25f), squareImg);
+			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(56.3f, 82, 6, 7.5f), (!IsNumericKey(package.keyAttack3)) ? ContentManager.Get().GetOtherDialogText("menu-Key") : ContentManager.Get().GetOtherDialogText("menu-Num"), "MainMenuText");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(59.25f, 82, 6, 7.5f), KeyCodeToString(package.keyAttack3), "MainMenuText");
 		}
 		// The player form's name is stored as the "[Player]" placeholder and is swapped for the
 		// display name before the portrait is shown.
 		if (global::UnityEngine.GUI.tooltip != "") {
-			gui.DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip.Replace("[Player]", "Dysan"));
+			DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip.Replace("[Player]", "Dysan"));
 		}
 		global::WildUtilities.WildUtilities.ArrayModifier<Item> arrayModifier = null;
 		if (tab == "Character") {
 			transformationInfo = PlayerManager.GetTransformation(selectedForm);
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(8.5f, 33.5f, 9, 16), (global::UnityEngine.Texture)(gui.GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier)));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(8.5f, 33.5f, 9, 16), GetThumbnail("Creatures/_Highlight/" + transformationInfo.assetIdentifier));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(16.5f, 37, 15, 4), !(transformationInfo.Identifier() == "[Player]") ? transformationInfo.Identifier() : "Dysan", "MenuTextBig");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(17, 42, 15, 4), ContentManager.Get().GetOtherDialogText("family-" + transformationInfo.family.ToString()) + ", " + PlayerManager.Get().level, "MenuTextSmall2");
 			// Levels below 30 show how much experience is left until the next level. For example,
@@ -240,12 +239,12 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			}
 			// The Health and Mana icons are buttons only so that they are hit-tested. Clicking
 			// them does nothing.
-			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(16, 49, 5, 8), (global::UnityEngine.Texture)(iconHealth), "Clear")) {
+			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(16, 49, 5, 8), iconHealth, "Clear")) {
 			}
 			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 49, 5, 8))) {
 				global::UnityEngine.GUI.tooltip = ContentManager.Get().GetOtherDialogText("stat-Mana");
 			}
-			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 49, 5, 8), (global::UnityEngine.Texture)(iconMana), "Clear")) {
+			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 49, 5, 8), iconMana, "Clear")) {
 			}
 			// Cleared before the CursorIsWithin checks below. If it is still false after them,
 			// rectHover is reset to an empty Rect.
@@ -255,55 +254,55 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			// do nothing, so the layout stays the same.
 			if (PlayerManager.Get().statPoints > 0) {
 				if (CursorIsWithin(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8))) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), (global::UnityEngine.Texture)(iconAttackOn), "Clear")) {
-						gui.IncreaseStatistic("Attack");
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), iconAttackOn, "Clear")) {
+						IncreaseStatistic("Attack");
 					}
 				} else {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), (global::UnityEngine.Texture)(iconAttack), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), iconAttack, "Clear")) {
 					}
 				}
 				if (CursorIsWithin(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8))) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), (global::UnityEngine.Texture)(iconAgilityOn), "Clear")) {
-						gui.IncreaseStatistic("Agility");
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), iconAgilityOn, "Clear")) {
+						IncreaseStatistic("Agility");
 					}
 				} else {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), (global::UnityEngine.Texture)(iconAgility), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), iconAgility, "Clear")) {
 					}
 				}
 				if (CursorIsWithin(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8))) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), (global::UnityEngine.Texture)(iconVitalityOn), "Clear")) {
-						gui.IncreaseStatistic("Vitality");
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), iconVitalityOn, "Clear")) {
+						IncreaseStatistic("Vitality");
 					}
 				} else {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), (global::UnityEngine.Texture)(iconVitality), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), iconVitality, "Clear")) {
 					}
 				}
 				if (CursorIsWithin(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8))) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), (global::UnityEngine.Texture)(iconMagicOn), "Clear")) {
-						gui.IncreaseStatistic("Magic");
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), iconMagicOn, "Clear")) {
+						IncreaseStatistic("Magic");
 					}
 				} else {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), (global::UnityEngine.Texture)(iconMagic), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), iconMagic, "Clear")) {
 					}
 				}
 				if (CursorIsWithin(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8))) {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), (global::UnityEngine.Texture)(iconRegenerationOn), "Clear")) {
-						gui.IncreaseStatistic("Regeneration");
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), iconRegenerationOn, "Clear")) {
+						IncreaseStatistic("Regeneration");
 					}
 				} else {
-					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), (global::UnityEngine.Texture)(iconRegeneration), "Clear")) {
+					if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), iconRegeneration, "Clear")) {
 					}
 				}
 			} else {
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), (global::UnityEngine.Texture)(iconAttack), "Clear")) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 57, 5, 8), iconAttack, "Clear")) {
 				}
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), (global::UnityEngine.Texture)(iconAgility), "Clear")) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(14, 57, 5, 8), iconAgility, "Clear")) {
 				}
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), (global::UnityEngine.Texture)(iconVitality), "Clear")) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(18, 57, 5, 8), iconVitality, "Clear")) {
 				}
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), (global::UnityEngine.Texture)(iconMagic), "Clear")) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(22, 57, 5, 8), iconMagic, "Clear")) {
 				}
-				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), (global::UnityEngine.Texture)(iconRegeneration), "Clear")) {
+				if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(26, 57, 5, 8), iconRegeneration, "Clear")) {
 				}
 			}
 			if (!hoveredFrame) {
@@ -335,17 +334,17 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 				global::UnityEngine.GUI.tooltip = ContentManager.Get().GetOtherDialogText("stat-Regeneration");
 			}
 			if (global::UnityEngine.GUI.tooltip != "") {
-				gui.DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip);
+				DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip);
 			}
 			// The skill tree is drawn last in this tab, so it is drawn over the stat area.
-			gui.ShowSkillTree(transformationInfo);
+			ShowSkillTree(transformationInfo);
 		} else if (tab == "Spell") {
 			transformationInfo = PlayerManager.GetTransformation(selectedForm);
 		} else if (tab == "Item") {
 			// selectedInventorySlot must be a valid inventory index here. Removing items below resets it
 			// to 0 and leaves this tab once the inventory is empty.
 			Item item = PlayerManager.Get().inventory[selectedInventorySlot];
-			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 35, 9, 16), (global::UnityEngine.Texture)(gui.GetThumbnail("Items/" + item.thumbnail)));
+			global::UnityEngine.GUI.DrawTexture(global::WildUtilities.WildUtilities.GUI2.Rect2(10, 35, 9, 16), GetThumbnail("Items/" + item.thumbnail));
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 37, 20, 4), item.Identifier() + " (" + item.quantity + ")", "MenuTextBig");
 			global::UnityEngine.GUI.Label(global::WildUtilities.WildUtilities.GUI2.Rect2(20, 40, 35, 25), item.Description(), "MenuTextSmall");
 			// Quest items show no Use or Drop buttons, so they can't leave the inventory from this
@@ -393,7 +392,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			if (CursorIsWithinSimple(global::WildUtilities.WildUtilities.GUI2.Rect2(65.5f + (index % 5 * 5), 38 + index / 5 * 8.5f, 4, 8))) {
 				global::UnityEngine.GUI.tooltip = PlayerManager.Get().inventory[index].Identifier() + " (" + PlayerManager.Get().inventory[index].quantity + ")";
 			}
-			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(65.5f + (index % 5 * 5), 38 + index / 5 * 8.5f, 4, 8), (global::UnityEngine.Texture)(gui.GetThumbnail("Items/" + PlayerManager.Get().inventory[index].thumbnail)), "Clear")) {
+			if (global::UnityEngine.GUI.Button(global::WildUtilities.WildUtilities.GUI2.Rect2(65.5f + (index % 5 * 5), 38 + index / 5 * 8.5f, 4, 8), GetThumbnail("Items/" + PlayerManager.Get().inventory[index].thumbnail), "Clear")) {
 				// Clicking any item selects it and switches to the Item tab. The details are drawn
 				// on the next pass.
 				selectedInventorySlot = index;
@@ -401,7 +400,7 @@ public partial class GUIManager : global::UnityEngine.MonoBehaviour {
 			}
 		}
 		if (global::UnityEngine.GUI.tooltip != "") {
-			gui.DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip);
+			DisplayPortraitMouseOver(global::UnityEngine.GUI.tooltip);
 		}
 	}
 }

@@ -18,7 +18,6 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void ShowSkillTree(GameSpecific.TransformationInfo transformation)
 	{
-		GUIManager gUIManager = this;
 		// With no skill tree there is nothing to draw, and the hover panel is skipped for this
 		// call.
 		if (RuntimeServices.EqualityOperator(transformation.skillTree, null))
@@ -73,7 +72,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					// Owned icons load from "Spells/_Active/" and unowned icons from
 					// "Spells/_Quick/". The thumbnail name must exist under both folders.
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						// Clicking an owned icon selects its attack for preview through valueText;
 						// clicking an unowned one tries to buy it instead.
@@ -81,7 +80,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 52.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch1[checked(i - 1)].enabled)
 					{
@@ -127,13 +126,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
-				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch2[checked(i - 1)].enabled)
 					{
@@ -178,7 +177,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (skillNode.enabled)
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
@@ -186,7 +185,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
 						if (i == 0 && transformation.skillTree.branch0[1].enabled || i != 0 && transformation.skillTree.branch3[checked(i - 1)].enabled)
 						{
@@ -221,13 +220,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[1];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				// The root icon needs the root small node to be owned.
 				if (transformation.skillTree.branch0[0].enabled)
@@ -269,13 +268,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[3];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				if (transformation.skillTree.branch0[2].enabled)
 				{
@@ -307,13 +306,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[5];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				if (transformation.skillTree.branch0[4].enabled)
 				{
@@ -345,13 +344,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[7];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				if (transformation.skillTree.branch0[6].enabled)
 				{
@@ -383,13 +382,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[9];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				if (transformation.skillTree.branch0[8].enabled)
 				{
@@ -421,13 +420,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[11];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				if (transformation.skillTree.branch0[10].enabled)
 				{
@@ -442,13 +441,13 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			skillNode = transformation.skillTree.branch0[12];
 			if (skillNode.enabled)
 			{
-				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
 					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
-			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(gUIManager.GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
+			else if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Quick/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 			{
 				// It unlocks only when index 9 is owned in all three branches, so each branch
 				// needs at least ten nodes.
@@ -465,7 +464,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// Read after every button has been drawn, because the tooltip is only set by controls
 		// drawn earlier in the same pass. It is cleared again so that it does not carry into later
 		// GUI calls.
-		gUIManager.DisplaySpellMouseOver(UnityEngine.GUI.tooltip);
+		DisplaySpellMouseOver(UnityEngine.GUI.tooltip);
 		UnityEngine.GUI.tooltip = string.Empty;
 	}
 	/// <summary>
