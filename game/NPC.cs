@@ -107,7 +107,6 @@ public class NPC : Creature
 
 	public virtual void Update()
 	{
-		NPC npc = this;
 		if (Time.time < 1) return;
 
 		// When timeUpdate is true, updates are throttled to at most one every 0.015 seconds;
@@ -136,7 +135,7 @@ public class NPC : Creature
 		HandleAction();
 
 		// area controls
-		npc.HandleArea();
+		HandleArea();
 	}
 
 	public virtual IEnumerator HandleSleep()
@@ -146,17 +145,16 @@ public class NPC : Creature
 		Transform player = PlayerManager.GetObj().transform;
 		float distance = Vector3.Distance(player.position, transform.position);
 		
-		NPC npc = this;
 		// bSleeping ends up true only when the player is at least nSLEEPING_DIST away and the
 		// creature is not alwaysActive.
-		bool sleep = distance < nSLEEPING_DIST;
+		bool awake = distance < nSLEEPING_DIST;
 		
-		if (!sleep)
+		if (!awake)
 		{
-			sleep = statistics.alwaysActive;
+			awake = statistics.alwaysActive;
 		}
 		
-		npc.bSleeping = !sleep;
+		bSleeping = !awake;
 		
 		if (renderers == null)
 			renderers = GetComponentsInChildren<Renderer>(true);
@@ -193,7 +191,7 @@ public class NPC : Creature
 		if (targetObject != null && statistics.canFight)
 		{
 			HandleCombat();
-			StartCoroutine_Auto(SetFighting((float)2));
+			StartCoroutine_Auto(SetFighting(2f));
 		}
 		else
 			HandleIdle();
@@ -222,7 +220,7 @@ public class NPC : Creature
 		// wait 
 		yield return new WaitForSeconds(animation["death1"].clip.length * 0.75f);
 		animation.Stop();
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1f);
 
 		// In multiplayer the death is only sent as a network event and the method stops; the local
 		// death event, quest update, experience and Destroy below are skipped.
@@ -480,13 +478,12 @@ public class NPC : Creature
 
 	public virtual void HandleCombat()
 	{
-		NPC npc = this;
 		m_pVec3Destination = targetObject.transform.position;
 		m_pVec3Destination.y = transform.position.y;
 
 		if (Time.time > focusTarget) transform.LookAt(m_pVec3Destination);
 
-		if (npc.PlayerOverwhelmed() && Time.time > m_fNextParade && statistics.paradeAnims.Length > 0)
+		if (PlayerOverwhelmed() && Time.time > m_fNextParade && statistics.paradeAnims.Length > 0)
 		{
 			// The next parry cannot happen until the full parry clip plus 0.5 to 2.5 seconds has
 			// passed, while the lockdown lasts only half the clip plus 0.2 to 2.5 seconds.
