@@ -84,7 +84,6 @@ public class Player : Creature
     public virtual void SetupPlayer ()
     {
 
-        Player player = this;
 
         companion = GameObject.Find("Qwon");
 
@@ -116,7 +115,7 @@ public class Player : Creature
             // The transformation mana cost runs only offline; it loops for this object's lifetime,
             // started once although GameManager.StartGame sets the player up again.
             if(!initialized)
-                StartCoroutine(player.HandleTransformationCost());
+                StartCoroutine(HandleTransformationCost());
         }
 
         Camera.main.gameObject.SendMessage("Initialize", SendMessageOptions.DontRequireReceiver);
@@ -126,7 +125,6 @@ public class Player : Creature
 
     public virtual void Update ()
     {
-        Player player = this;
 
         if(initialized)
             PlayerManager.Get().UpdateStatistics(statistics);
@@ -135,7 +133,7 @@ public class Player : Creature
         if(dysanMaterial != null)
             dysanMaterial.mainTexture = ContentManager.Get().GetMemory("CarreRouge") == 1 ? dysanTexCarreRouge : dysanTex;
 
-        player.HandleGameInput();
+        HandleGameInput();
 
         // Gameplay input and targeting run at most every 0.01 s, while movement and idle below run
         // every frame.
@@ -148,25 +146,25 @@ public class Player : Creature
 
             HandleEnvironment();
 
-            StartCoroutine(player.HandleCombo());
+            StartCoroutine(HandleCombo());
 
             // Attacks and lockdowns stop new input and rotation, but not movement, which continues
             // below.
             if(statistics.attacking || statistics.lockdowns.Length > 0)
                 return;
 
-            player.HandlePlayerInput();
-            player.HandleRotation();
-            player.HandleTarget(false);
+            HandlePlayerInput();
+            HandleRotation();
+            HandleTarget(false);
         }
 
 
         if(statistics.flying)
-            player.FlightMovement();
+            FlightMovement();
         else
-            player.GroundMovement();
+            GroundMovement();
 
-        player.HandleIdle();
+        HandleIdle();
 
     }
 
@@ -202,10 +200,9 @@ public class Player : Creature
     private void HandlePlayerInput ()
     {
 
-        Player player = this;
 
         if(Input.GetKeyDown(GetInput("Target")))
-            player.ToggleLockTarget();
+            ToggleLockTarget();
 
 
         if(statistics.jumping || statistics.attacking || statistics.blocking)
@@ -223,7 +220,7 @@ public class Player : Creature
 
 
         // DODGING
-        if(!player.IsIllDysan() && statistics.model == "Dysan")
+        if(!IsIllDysan() && statistics.model == "Dysan")
         {
             if(Input.GetKeyDown(KeyCode.W))
                 StartCoroutine(Dodge(KeyCode.W));
@@ -237,7 +234,7 @@ public class Player : Creature
 
 
         // ATTACKS
-        if(!player.IsIllDysan())
+        if(!IsIllDysan())
         {
             if(statistics.model == "Dysan")
             {
@@ -271,7 +268,7 @@ public class Player : Creature
                 else if(!statistics.blocking && Input.GetKey(GetInput("Block")))
                 {
                     if(GameManager.multiplayer || ContentManager.Get().GetMemory("canDrain") > 0)
-                        StartCoroutine(player.HandleShield());
+                        StartCoroutine(HandleShield());
                 }
 
             }
@@ -294,9 +291,9 @@ public class Player : Creature
 
 
             if(Input.GetKeyDown(GetInput("PotionHealth")))
-                player.TryUsePotion("Health");
+                TryUsePotion("Health");
             else if(Input.GetKeyDown(GetInput("PotionMana")))
-                player.TryUsePotion("Mana");
+                TryUsePotion("Mana");
 
 
             if(Input.GetKeyDown(OptionManager.Get().keyTransform0))
@@ -312,7 +309,7 @@ public class Player : Creature
             // Action is checked again here for grabbing, so the same key press can also fire the
             // combat meter attack above.
             if(Input.GetKeyDown(GetInput("Action")))
-                StartCoroutine(player.HandleGrab());
+                StartCoroutine(HandleGrab());
 
 
             if(Input.GetAxis("Mouse X") != 0 || Input.GetAxis("Mouse Y") != 0)
@@ -328,7 +325,7 @@ public class Player : Creature
         if(Input.GetKeyDown(GetInput("Jump")))
         {
             if(statistics.canFly)
-                StartCoroutine(player.Takeoff());
+                StartCoroutine(Takeoff());
             else
                 StartCoroutine(Jump());
         }
@@ -484,7 +481,6 @@ public class Player : Creature
     private IEnumerator HandleGrab ()
     {
 
-        Player player = this;
 
 
         if(statistics.holding)
@@ -503,14 +499,14 @@ public class Player : Creature
             if(grabObject.GetComponent<Rigidbody>())
                 Destroy(grabObject.GetComponent<Rigidbody>());
 
-            player.Lockdown(new CreatureLockdown("Holding", Mathf.Infinity));
+            Lockdown(new CreatureLockdown("Holding", Mathf.Infinity));
 
-            player.Animate("grab");
+            Animate("grab");
 
             // Waits for 80% of the grab clip so the object attaches before the animation ends.
             yield return new WaitForSeconds(animation["grab"].clip.length * 0.8f);
 
-            player.RemoveLockdown("Holding");
+            RemoveLockdown("Holding");
 
 
             // Orient towards this object
@@ -541,13 +537,12 @@ public class Player : Creature
     public override IEnumerator Die ()
     {
 
-        Player player = this;
 
         statistics.dead = true;
 
         // The infinite "Dead" lockdown keeps all input blocked until the scene loads or the player
         // respawns.
-        player.Lockdown(new CreatureLockdown("Dead", Mathf.Infinity));
+        Lockdown(new CreatureLockdown("Dead", Mathf.Infinity));
 
         animation.Stop();
 
@@ -555,7 +550,7 @@ public class Player : Creature
             if(s.splashes.ContainsKey(gameObject))
                 s.splashes[gameObject].Restore();
 
-        player.Animate("energize");
+        Animate("energize");
 
         GameObject death = Instantiate(ContentManager.Get().transformation, transform.position, Quaternion.identity) as GameObject;
         death.transform.parent = gameObject.transform;
@@ -661,7 +656,6 @@ public class Player : Creature
 
     public virtual void HandleAction (int index)
     {
-        Player player = this;
 
 
         // Indices beyond the action list are ignored.
@@ -674,7 +668,7 @@ public class Player : Creature
         if(!action.available)
             return;
 
-        if(player.GetCooldown(action.identifier) > Time.time)
+        if(GetCooldown(action.identifier) > Time.time)
             return;
 
         // Mana cost is reduced by a percentage: cost 20 with a 25% reduction needs 15 mana.
@@ -695,18 +689,17 @@ public class Player : Creature
         }
 
 
-        player.StartCoroutine(player.ExecuteAction(action));
+        StartCoroutine(ExecuteAction(action));
 
     }
 
     protected virtual void HandleAction (Action action)
     {
-        Player player = this;
 
         if(!action.available)
             return;
 
-        if(player.GetCooldown(action.identifier) > Time.time)
+        if(GetCooldown(action.identifier) > Time.time)
             return;
 
         if(action.manaCost - (action.manaCost * statistics.manaCostReduction / 100) > statistics.mana.x)
@@ -726,7 +719,7 @@ public class Player : Creature
         }
 
 
-        player.StartCoroutine(player.ExecuteAction(action));
+        StartCoroutine(ExecuteAction(action));
     }
 
 
@@ -900,7 +893,6 @@ public class Player : Creature
     private IEnumerator HandleShield()
     {
 
-        Player player = this;
 
 
         if(!statistics.canBlock || statistics.blocking || statistics.jumping || statistics.flying || statistics.climbing || statistics.balancing || statistics.mana.x < 5)
@@ -942,9 +934,9 @@ public class Player : Creature
 
             // Blocking costs 0.25 mana per frame, so the drain depends on frame rate, and the
             // block ends once mana falls below 5.
-            player.LoseMana(0.25f);
+            LoseMana(0.25f);
 
-            player.Animate("block", 0.1f);
+            Animate("block", 0.1f);
 
 
             if(statistics.mana.x < 5)
