@@ -416,8 +416,8 @@ public class Player : Creature
         Vector2 stat = potionType == "Health" ? PlayerManager.GetStats().health : PlayerManager.GetStats().mana;
         // If the maximum (stat.y) is zero, the ratio is infinite or NaN, and a NaN ratio picks
         // "Full".
-        float rat = stat.x * 100 / stat.y;
-        identifier = (rat > 20 ? "Half" : "Full") + identifier;
+        float percent = stat.x * 100 / stat.y;
+        identifier = (percent > 20 ? "Half" : "Full") + identifier;
 
 
         Item item = ContentManager.Get().GetItem(identifier);
@@ -662,7 +662,7 @@ public class Player : Creature
         if(index >= statistics.actions.Length)
             return;
 
-        Action action = statistics.actions[index] as Action;
+        Action action = statistics.actions[index];
 
 
         if(!action.available)
@@ -1359,12 +1359,12 @@ public class Player : Creature
     {
         // The ill state exists only offline, where it is read from game memory; multiplayer is
         // never ill.
-        bool cond = !GameManager.multiplayer;
-        if(cond)
+        bool ill = !GameManager.multiplayer;
+        if(ill)
         {
-            cond = ContentManager.Get().GetMemory("isIll") > 0;
+            ill = ContentManager.Get().GetMemory("isIll") > 0;
         }
-        return cond;
+        return ill;
     }
 
     public override void Main () {}
