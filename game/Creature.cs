@@ -538,8 +538,6 @@ public class Creature : MonoBehaviour
 			}
 		}
 		
-		float totalWait = duration + recover;
-
 		animation.Rewind(mAnimation);
 		Animate(mAnimation, 0.1f);
 		
@@ -562,8 +560,8 @@ public class Creature : MonoBehaviour
 	Transform ladder;
 	Vector3 ladderPosition;
 	float ladderNext;
-	private float ladderGoBuffer = -1;
-	private float ladderDownBuffer = -1;
+	private float ladderTopHeight = -1;
+	private float ladderBottomHeight = -1;
 	void HandleLadder(GameObject ladderStep)
 	{
 		if (Time.time < ladderNext || !statistics.canClimb || statistics.balancing)
@@ -701,8 +699,8 @@ public class Creature : MonoBehaviour
 		}
 		
 		// Reset so that the next ladder looks up its own end height.
-		ladderGoBuffer = -1;
-		ladderDownBuffer = -1;
+		ladderTopHeight = -1;
+		ladderBottomHeight = -1;
 		ladder = null;
 		ladderNext = Time.time + 1.5f;
 		statistics.climbing = false;
@@ -717,10 +715,10 @@ public class Creature : MonoBehaviour
 			return;
 		
 		// The target height is cached once per climb; -1 means not yet looked up.
-		if (ladderGoBuffer == -1)
-			ladderGoBuffer = ladder.transform.Find("LadderTop").position.y;
+		if (ladderTopHeight == -1)
+			ladderTopHeight = ladder.transform.Find("LadderTop").position.y;
 
-		if (transform.position.y >= ladderGoBuffer)
+		if (transform.position.y >= ladderTopHeight)
 			StartCoroutine_Auto(LadderExit(true));
 		else
 		{
@@ -739,10 +737,10 @@ public class Creature : MonoBehaviour
 		if (!ladder || !statistics.climbing)
 			return;
 
-		if (ladderDownBuffer == -1)
-			ladderDownBuffer = ladder.transform.Find("LadderBottom").position.y;
+		if (ladderBottomHeight == -1)
+			ladderBottomHeight = ladder.transform.Find("LadderBottom").position.y;
 		
-		if (transform.position.y <= ladderDownBuffer)
+		if (transform.position.y <= ladderBottomHeight)
 			StartCoroutine_Auto(LadderExit(false));
 		else
 		{
@@ -911,10 +909,10 @@ public class Creature : MonoBehaviour
 			gameObject.SendMessage("Landing", SendMessageOptions.DontRequireReceiver);
 
 		// Pitch and roll ease back to level at 100 degrees per second.
-		float mX = Mathf.MoveTowardsAngle(transform.eulerAngles.x, 0, Time.deltaTime * 100);
-		transform.eulerAngles =  new Vector3(mX, transform.eulerAngles.y, transform.eulerAngles.z);
-		float mY = Mathf.MoveTowardsAngle(transform.eulerAngles.z, 0, Time.deltaTime * 100);
-		transform.eulerAngles =  new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, mY);
+		float pitch = Mathf.MoveTowardsAngle(transform.eulerAngles.x, 0, Time.deltaTime * 100);
+		transform.eulerAngles =  new Vector3(pitch, transform.eulerAngles.y, transform.eulerAngles.z);
+		float roll = Mathf.MoveTowardsAngle(transform.eulerAngles.z, 0, Time.deltaTime * 100);
+		transform.eulerAngles =  new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, roll);
 	}
 	
 	//Cast gravity against this creature's position, unless climbing.
@@ -1286,9 +1284,9 @@ public class Creature : MonoBehaviour
 		
 		// If the player's queued combo is unchanged 0.5 s after the window opens, the combo is
 		// dropped.
-		string buffer = ((Player)((PlayerManager.GetObj().GetComponent(typeof(Player))) as Player)).nextCombo;
+		string buffer = (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo;
 		yield return new WaitForSeconds(0.5f);
-		if (buffer == ((Player)((PlayerManager.GetObj().GetComponent(typeof(Player))) as Player)).nextCombo)
+		if (buffer == (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo)
 			DropCombo();
 		
 		GUIManager.Get().combo = false;
@@ -1359,8 +1357,8 @@ public class Creature : MonoBehaviour
 		}
 			
 		//Calculate guaranteed damage in advance for dynamic damage types.
-		float dmgBuffer = action.damage;
-		float dmgBuffer2 = action.damageOverTime.x;
+		float savedDamage = action.damage;
+		float savedDamageOverTime = action.damageOverTime.x;
 		if (action.type == ActionType.Light)
 			action.damage = (statistics.attack * 1.5f) / 100 * Random.Range(25, 76);
 		else if (action.type == ActionType.Strong)
@@ -1461,8 +1459,8 @@ public class Creature : MonoBehaviour
 				// skipped.
 				yield return new WaitForSeconds(animationTime - action.instantiateDelay - action.meleeDelay);
 				statistics.attacking = false;
-				action.damage = dmgBuffer;
-				action.damageOverTime.x = dmgBuffer2;
+				action.damage = savedDamage;
+				action.damageOverTime.x = savedDamageOverTime;
 				yield break;
 			}
 			
@@ -1489,8 +1487,8 @@ public class Creature : MonoBehaviour
 		
 		yield return new WaitForSeconds(animationTime - action.instantiateDelay - action.meleeDelay - ((statistics.player) ? 0.1f : 0));
 		statistics.attacking = false;
-		action.damage = dmgBuffer;
-		action.damageOverTime.x = dmgBuffer2;
+		action.damage = savedDamage;
+		action.damageOverTime.x = savedDamageOverTime;
 		
 		if (!targetObject) yield break;
 		try
