@@ -955,7 +955,7 @@ public class Creature : MonoBehaviour
 	
 	//Animate this creature according to certain idle restrictions.
 	float nextIdleAnim;
-	string _animation = string.Empty;
+	string idleAnimation = string.Empty;
 	public virtual void IdleAnimations()
 	{
 		if (isDead())
@@ -969,23 +969,23 @@ public class Creature : MonoBehaviour
 			{
 				// A new random idle is picked only after the previous clip's length has elapsed.
 				// Fighting, holding and balancing override it, in rising priority.
-				_animation = statistics.idleAnims[Random.Range(0, statistics.idleAnims.Length)];
-				nextIdleAnim = Time.time + animation[_animation].clip.length;
+				idleAnimation = statistics.idleAnims[Random.Range(0, statistics.idleAnims.Length)];
+				nextIdleAnim = Time.time + animation[idleAnimation].clip.length;
 			}
 			if (statistics.fighting)
-				_animation = "idlefight";
+				idleAnimation = "idlefight";
 			if (statistics.holding)
-				_animation = "grabidle";
+				idleAnimation = "grabidle";
 			if (statistics.balancing)
-				_animation = "idlerope";
+				idleAnimation = "idlerope";
 				
-			Animate(_animation);
+			Animate(idleAnimation);
 		}
 	}
 	
 	//Animate this creature according to certain idle restrictions.
 	float nextParadeAnim;
-	string _animation2 = string.Empty;
+	string paradeAnimation = string.Empty;
 	public virtual IEnumerator ParadeAnimations()
 	{
 		if (isDead())
@@ -993,8 +993,8 @@ public class Creature : MonoBehaviour
 
 		if (Time.time > nextParadeAnim)
 		{
-			_animation2 = statistics.paradeAnims[Random.Range(0, statistics.paradeAnims.Length)];
-			nextParadeAnim = Time.time + animation[_animation2].clip.length;
+			paradeAnimation = statistics.paradeAnims[Random.Range(0, statistics.paradeAnims.Length)];
+			nextParadeAnim = Time.time + animation[paradeAnimation].clip.length;
 		}
 		
 		if (statistics.player && (statistics.holding || statistics.balancing))
@@ -1003,7 +1003,7 @@ public class Creature : MonoBehaviour
 			return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 		}
 		
-		Animate(_animation2);
+		Animate(paradeAnimation);
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
 	protected bool sheating;
