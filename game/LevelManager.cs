@@ -30,8 +30,8 @@ public class LevelManager : MonoBehaviour
     private string sDB_PATH;
     private SqliteConnection db;
     private SqliteCommand dbcmd;
-    private XmlSerializer xw;
-    private StreamWriter xe;
+    private XmlSerializer serializer;
+    private StreamWriter writer;
     private MemoryStream ms;
     [HideInInspector]
     public string profile;
@@ -141,7 +141,7 @@ public class LevelManager : MonoBehaviour
         // Each level load finishes on a later frame, so the loop waits until the loading scene is
         // really active before starting the next load.
         while (Application.loadedLevelName != "25_Loading") { yield return null; }
-        var temp = Application.LoadLevelAsync(11);
+        Application.LoadLevelAsync(11);
         while (Application.loadedLevel != 11) { yield return null; }
         // Slot -1 makes RestorePlayer skip the database read, so a new game keeps the prefab's
         // default position.
@@ -379,9 +379,9 @@ public class LevelManager : MonoBehaviour
         data["options"] = gameOptions;
 
         // Events
-        GameEvent[] array = GameEvent.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
-        EventData[] events = new EventData[array.Length];
-        for (int i = 0; i < array.Length; i++) events[i] = array[i].data;
+        GameEvent[] gameEvents = GameEvent.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
+        EventData[] events = new EventData[gameEvents.Length];
+        for (int i = 0; i < gameEvents.Length; i++) events[i] = gameEvents[i].data;
         data["events"] = events;
 
         // Enemies
@@ -404,9 +404,9 @@ public class LevelManager : MonoBehaviour
 
         string serializedOptions = string.Empty;
         ms = new System.IO.MemoryStream();
-        xe = new System.IO.StreamWriter(ms, enc);
-        xw = new XmlSerializer(_options.GetType());
-        xw.Serialize(xe, _options);
+        writer = new System.IO.StreamWriter(ms, enc);
+        serializer = new XmlSerializer(_options.GetType());
+        serializer.Serialize(writer, _options);
         // The UTF-8 encoding is built without a byte-order mark, so the stored XML text does not
         // begin with a stray BOM character.
         serializedOptions = enc.GetString(ms.ToArray());
@@ -428,11 +428,11 @@ public class LevelManager : MonoBehaviour
         for (int i = 0; i < items.Length; i++)
         {
             ms = new System.IO.MemoryStream();
-            xe = new System.IO.StreamWriter(ms, enc);
+            writer = new System.IO.StreamWriter(ms, enc);
             // The serializer is built from the runtime type, so the deserializer types in
             // DeserializeGame must match these arrays exactly.
-            xw = new XmlSerializer(_data[items[i]].GetType());
-            xw.Serialize(xe, _data[items[i]]);
+            serializer = new XmlSerializer(_data[items[i]].GetType());
+            serializer.Serialize(writer, _data[items[i]]);
             serializedData[items[i]] = enc.GetString(ms.ToArray());
         }
         return serializedData;
@@ -444,9 +444,9 @@ public class LevelManager : MonoBehaviour
 
         var deserializedData = _data;
         var buffer = enc.GetBytes(_data["options"] as string);
-        xw = new XmlSerializer(new GameOptions().GetType());
+        serializer = new XmlSerializer(new GameOptions().GetType());
         ms = new MemoryStream(buffer);
-        deserializedData["options"] = xw.Deserialize(ms) as GameOptions;
+        deserializedData["options"] = serializer.Deserialize(ms) as GameOptions;
         return deserializedData;
     }
 
@@ -474,9 +474,9 @@ public class LevelManager : MonoBehaviour
         for (int i = 0; i < items.Length; i++)
         {
             var buffer = enc.GetBytes(_data[items[i]] as string);
-            xw = new XmlSerializer(types[Array.IndexOf(items, items[i])].GetType());
+            serializer = new XmlSerializer(types[Array.IndexOf(items, items[i])].GetType());
             ms = new MemoryStream(buffer);
-            deserializedData[items[i]] = xw.Deserialize(ms);
+            deserializedData[items[i]] = serializer.Deserialize(ms);
         }
         return deserializedData;
     }
@@ -523,9 +523,9 @@ public class LevelManager : MonoBehaviour
 
         var deserializedData = _data;
         var buffer = enc.GetBytes(_data["npcs"] as string);
-        xw = new XmlSerializer(new Statistics[0].GetType());
+        serializer = new XmlSerializer(new Statistics[0].GetType());
         ms = new MemoryStream(buffer);
-        deserializedData["npcs"] = xw.Deserialize(ms);
+        deserializedData["npcs"] = serializer.Deserialize(ms);
         return deserializedData;
     }
 
@@ -547,12 +547,12 @@ public class LevelManager : MonoBehaviour
         else if (!PlayerManager.Get().model.Contains("_ill")) PlayerManager.Get().model = PlayerManager.Get().model + "_ill";
 
         string path = "Creatures/" + PlayerManager.Get().model;
-        GameObject player = Resources.Load(path) as GameObject;
-        GameObject npc = PlayerManager.GetObj();
+        GameObject prefab = Resources.Load(path) as GameObject;
+        GameObject oldPlayer = PlayerManager.GetObj();
         GameObject newPlayer = null;
         // The new player takes the place and facing of the old player object when there is one.
-        if (npc) newPlayer = Instantiate(player, npc.transform.position, npc.transform.rotation) as GameObject;
-        else newPlayer = Instantiate(player, Vector3.zero, Quaternion.identity) as GameObject;
+        if (oldPlayer) newPlayer = Instantiate(prefab, oldPlayer.transform.position, oldPlayer.transform.rotation) as GameObject;
+        else newPlayer = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
 
         // Prefabs from Creatures may be plain NPCs; such a prefab is given a Player component that
         // takes a clone of the NPC statistics, so the two never share one object.
@@ -567,7 +567,7 @@ public class LevelManager : MonoBehaviour
         // The NPC component and the old player are destroyed at the end of the frame, so both
         // objects still exist for the rest of this method.
         Destroy(newPlayer.GetComponent(typeof(NPC)) as NPC);
-        Destroy(npc);
+        Destroy(oldPlayer);
 
         if (slot != -1) // The default Player preset should spawn at its default position, unless we init him.
         {
@@ -626,9 +626,9 @@ public class LevelManager : MonoBehaviour
 
         Hashtable deserializedData = new Hashtable();
         var buffer = enc.GetBytes(_data["player"] as string);
-        xw = new XmlSerializer(new Statistics().GetType());
+        serializer = new XmlSerializer(new Statistics().GetType());
         ms = new MemoryStream(buffer);
-        deserializedData["player"] = xw.Deserialize(ms);
+        deserializedData["player"] = serializer.Deserialize(ms);
         return deserializedData;
     }
 
@@ -646,9 +646,9 @@ public class LevelManager : MonoBehaviour
 
     public virtual IEnumerator _Screenshot(string path)
     {
-        int ratio = Screen.height;
+        int size = Screen.height;
         // The capture is a square as tall as the screen, taken from the horizontal center.
-        Texture2D screen = new Texture2D(ratio, ratio, TextureFormat.RGB24, false);
+        Texture2D screen = new Texture2D(size, size, TextureFormat.RGB24, false);
         // Keep this GameObject in the scene for a while if you want to have it blend with the auto-save effect.
         GameObject holder = new GameObject("date"); // Natty way to show the current time.
         // This works out to the viewport point (0.5, 0.7), whatever the screen size.
@@ -663,7 +663,7 @@ public class LevelManager : MonoBehaviour
         // that ReadPixels copies.
         yield return new WaitForEndOfFrame();
 
-        screen.ReadPixels(new Rect(Screen.width * 0.5f - screen.width * 0.5f, Screen.height - ratio, ratio, ratio), 0, 0); screen.Apply();
+        screen.ReadPixels(new Rect(Screen.width * 0.5f - screen.width * 0.5f, Screen.height - size, size, size), 0, 0); screen.Apply();
         byte[] bytes = screen.EncodeToPNG();
         File.WriteAllBytes(path, bytes);
 
@@ -731,7 +731,7 @@ public class LevelManager : MonoBehaviour
         // text must follow argument order.
         if (values != null) for (int i = 0; i < values.Length; i++) dbcmd.Parameters.Add(new SqliteParameter("@p" + i, values[i]));
         // The reader is never read or disposed; the statement runs when ExecuteReader is called.
-        var reader = dbcmd.ExecuteReader();
+        dbcmd.ExecuteReader();
         return true;
     }
 }
