@@ -15,7 +15,7 @@ public class EventManager : MonoBehaviour
     {
         // Every GameEvent in the scene whose identifier matches is launched, so duplicate
         // identifiers fire together; events with executionRemaining of 0 are skipped.
-        GameEvent[] eventArr = (GameEvent[])(UnityEngine.Object.FindObjectsOfType(typeof(GameEvent)) as GameEvent[]);
+        GameEvent[] eventArr = UnityEngine.Object.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
         foreach (GameEvent gameEvent in eventArr)
             if (gameEvent.data.identifier == identifier.Replace("%LANGUAGE%", OptionManager.Get().language.ToString()))
                 if (gameEvent.data.executionRemaining > 0 || gameEvent.data.executionRemaining == -1)
@@ -205,7 +205,7 @@ public class EventManager : MonoBehaviour
         object parameter = null;
         // With no target object, or a null first entry, the message is sent to this manager's own
         // object.
-        if (((Array)(action.data.GameObjects)).Length != 0 && action.data.GameObjects[0] != null)
+        if (action.data.GameObjects.Length != 0 && action.data.GameObjects[0] != null)
             go = action.data.GameObjects[0];
         else
             go = this.gameObject;

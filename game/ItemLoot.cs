@@ -35,7 +35,7 @@ public class ItemLoot : UnityEngine.MonoBehaviour
                 Item itemData = Array.Find(manager.items, item => item.identifier == str[stri]);
                 // Each item adds one line to the message, using the "game-Loot" text with %XYZ%
                 // replaced by the item identifier.
-                lootMessage += (ContentManager.Get().GetOtherDialogText("game-Loot").Replace("%XYZ%", (string)itemData.Identifier()) + "\n");
+                lootMessage += (ContentManager.Get().GetOtherDialogText("game-Loot").Replace("%XYZ%", itemData.Identifier()) + "\n");
             }
         }
         GUIManager.Get().MessageRequest(lootMessage);

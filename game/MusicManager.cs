@@ -56,7 +56,7 @@ public class MusicManager : MonoBehaviour
     [ContextMenu("exploration")]
     public virtual void PlayExploration()
     {
-        if ((UnityEngine.Object)current == (UnityEngine.Object)explorationMusic || (UnityEngine.Object)explorationMusic == (UnityEngine.Object)null)
+        if (current == explorationMusic || explorationMusic == null)
             return;
         explorationSource.clip = explorationMusic;
         // Inspector volume is on a 0-100 scale; the cast truncates a fractional value before the
@@ -73,7 +73,7 @@ public class MusicManager : MonoBehaviour
         // after the last call.
         CancelInvoke("StopCombat");
         Invoke("StopCombat", 5);
-        if ((UnityEngine.Object)current == (UnityEngine.Object)combatMusic || (UnityEngine.Object)combatMusic == (UnityEngine.Object)null)
+        if (current == combatMusic || combatMusic == null)
             return;
         combatSource.clip = combatMusic;
         StartCoroutine(VolumeFadeIn(combatSource, checked((int)combatVolume)));

@@ -18,7 +18,7 @@ public class SceneLoad : MonoBehaviour
 	{
 		// Ignores the trigger for two seconds after this object wakes, so a player spawned inside
 		// it is not sent straight back.
-		if ( ((Component)coll).gameObject.tag == "Player" && Time.time >= spawnTime + 2f )
+		if ( coll.gameObject.tag == "Player" && Time.time >= spawnTime + 2f )
 		{
 			LevelManager lvlMngr = LevelManager.Get();
 			// Spawn data must be set before SaveGame so the saved state carries it.

@@ -32,7 +32,7 @@ public class SoundFX : MonoBehaviour
 	{
 		// Skipped when the player is at or beyond maxDist, where the linear rolloff makes it
 		// silent anyway.
-		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, ((Component)this).transform.position) >= maxDist) )
+		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, transform.position) >= maxDist) )
 		{
 			StartCoroutine_Auto(PlaySoundFX(sound, 0));
 		}
@@ -44,16 +44,16 @@ public class SoundFX : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator PlaySoundFX( AudioClip sound, int volumeIndex )
 	{
-		if ( (bool)(((Component)this).GetComponent(typeof(AudioSource)) as AudioSource) )
+		if ( (bool)(GetComponent(typeof(AudioSource)) as AudioSource) )
 		{
-			((AudioSource)((Component)this).GetComponent(typeof(AudioSource))).clip = sound;
-			((AudioSource)((Component)this).GetComponent(typeof(AudioSource))).Play();
+			((AudioSource)GetComponent(typeof(AudioSource))).clip = sound;
+			((AudioSource)GetComponent(typeof(AudioSource))).Play();
 		}
 		else
 		{
-			var playerObject = new GameObject(RuntimeServices.op_Addition("SoundFX - ", ((UnityEngine.Object)sound).name));
-			playerObject.transform.position = ((Component)this).transform.position;
-			playerObject.transform.parent = ((Component)this).transform;
+			var playerObject = new GameObject(RuntimeServices.op_Addition("SoundFX - ", sound.name));
+			playerObject.transform.position = transform.position;
+			playerObject.transform.parent = transform;
 			var player = (AudioSource)playerObject.AddComponent(typeof(AudioSource));
 			player.rolloffMode = AudioRolloffMode.Linear;
 			player.minDistance = minDist;
@@ -129,7 +129,7 @@ public class SoundFX : MonoBehaviour
 	public virtual void PlaySoundFromList1()
 	{
 		// In scene "5_Dream" this plays at any distance.
-		if ( UnityEngine.Application.loadedLevelName == "5_Dream" || !(Vector3.Distance(PlayerManager.GetObj().transform.position, ((Component)this).transform.position) >= maxDist) )
+		if ( UnityEngine.Application.loadedLevelName == "5_Dream" || !(Vector3.Distance(PlayerManager.GetObj().transform.position, transform.position) >= maxDist) )
 		{
 			if ( UnityScript.Lang.Extensions.get_length(list1) > 0 )
 			{
@@ -152,7 +152,7 @@ public class SoundFX : MonoBehaviour
 	public virtual void PlaySoundFromList4()
 	{
 		// An empty list throws here too.
-		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, ((Component)this).transform.position) >= maxDist) )
+		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, transform.position) >= maxDist) )
 		{
 			StartCoroutine_Auto(PlaySoundFX(list4[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(list4))], 4));
 		}
@@ -160,7 +160,7 @@ public class SoundFX : MonoBehaviour
 	
 	public virtual void PlaySoundFromList5()
 	{
-		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, ((Component)this).transform.position) >= maxDist) )
+		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, transform.position) >= maxDist) )
 		{
 			StartCoroutine_Auto(PlaySoundFX(list5[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(list5))], 5));
 		}
@@ -168,7 +168,7 @@ public class SoundFX : MonoBehaviour
 	
 	public virtual void PlaySoundFromList6()
 	{
-		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, ((Component)this).transform.position) >= maxDist) )
+		if ( !(Vector3.Distance(PlayerManager.GetObj().transform.position, transform.position) >= maxDist) )
 		{
 			StartCoroutine_Auto(PlaySoundFX(list6[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(list6))], 6));
 		}
