@@ -11,7 +11,7 @@ public class EnterExitEvents : UnityEngine.MonoBehaviour
     
     public string eventIdentifierExit = string.Empty;
     
-    public virtual new void OnTriggerEnter(UnityEngine.Collider coll)
+    public virtual void OnTriggerEnter(UnityEngine.Collider coll)
     {
         if (coll.gameObject.tag != "Player")
         {
@@ -23,7 +23,7 @@ public class EnterExitEvents : UnityEngine.MonoBehaviour
         Enter();
     }
     
-    public virtual new void OnTriggerExit(UnityEngine.Collider coll)
+    public virtual void OnTriggerExit(UnityEngine.Collider coll)
     {
         if (coll.gameObject.tag != "Player")
         {
@@ -32,12 +32,12 @@ public class EnterExitEvents : UnityEngine.MonoBehaviour
         Invoke("Exit", 0.25f);
     }
     
-    protected virtual new void Enter()
+    protected virtual void Enter()
     {
         EventManager.Get().HandleEvent(eventIdentifierEnter);
     }
     
-    protected virtual new void Exit()
+    protected virtual void Exit()
     {
         EventManager.Get().HandleEvent(eventIdentifierExit);
     }

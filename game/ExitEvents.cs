@@ -9,7 +9,7 @@ public class ExitEvents : UnityEngine.MonoBehaviour
 {
     public string eventIdentifierExit = string.Empty;
     
-    public virtual new void OnTriggerExit(UnityEngine.Collider coll)
+    public virtual void OnTriggerExit(UnityEngine.Collider coll)
     {
         if (coll.gameObject.tag != "Player")
         {
@@ -18,7 +18,7 @@ public class ExitEvents : UnityEngine.MonoBehaviour
         Invoke("Exit", 0.25f);
     }
     
-    protected virtual new void Exit()
+    protected virtual void Exit()
     {
         EventManager.Get().HandleEvent(eventIdentifierExit);
     }

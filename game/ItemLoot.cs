@@ -19,7 +19,7 @@ public class ItemLoot : UnityEngine.MonoBehaviour
     /// Runs as a coroutine so a frame passes before the loot is recorded or the object is
     /// destroyed.
     /// </summary>
-    public virtual new System.Collections.IEnumerator OnTriggerEnter(UnityEngine.Collider coll)
+    public virtual System.Collections.IEnumerator OnTriggerEnter(UnityEngine.Collider coll)
     {
         if (coll.gameObject.tag != "Player")
         {

@@ -11,7 +11,7 @@ public class MapReveal : UnityEngine.MonoBehaviour
     
     public bool revealOnTrigger = true;
     
-    public virtual new void OnTriggerEnter(UnityEngine.Collider coll)
+    public virtual void OnTriggerEnter(UnityEngine.Collider coll)
     {
         if (!revealOnTrigger || coll.gameObject.tag != "Player")
         {
@@ -23,7 +23,7 @@ public class MapReveal : UnityEngine.MonoBehaviour
     /// <summary>
     /// Public so other scripts can reveal the area when revealOnTrigger is off.
     /// </summary>
-    public virtual new void Reveal()
+    public virtual void Reveal()
     {
         ContentManager.Get().RevealMap(location);
     }
