@@ -1273,8 +1273,8 @@ public class Creature : MonoBehaviour
 		case "Target": return OptionManager.Get().keyTarget;
 		case "Map": return OptionManager.Get().keyMap;
 		}
-		// Unknown identifiers map to KeyCode 0, which is KeyCode.None.
-		return 0;
+		// Unknown identifiers map to KeyCode.None.
+		return KeyCode.None;
 	}
 
 	private IEnumerator SetCombo(float duration)
