@@ -44,7 +44,7 @@ public class AttackSentry : MonoBehaviour
 	{
 		foreach (string target in targets)
 		{
-			object[] allObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+			GameObject[] allObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
 
 			foreach (GameObject obj in allObjects)
 			{

@@ -28,11 +28,11 @@ public class ItemLoot : UnityEngine.MonoBehaviour
         ContentManager manager = ContentManager.Get();
         string lootMessage = string.Empty;
         {
-            var str = items;
-            for (int stri = 0, strLength = str.Length; stri < strLength; stri++)
+            var identifiers = items;
+            for (int i = 0, count = identifiers.Length; i < count; i++)
             {
-                manager.LootItem(str[stri]);
-                Item itemData = Array.Find(manager.items, item => item.identifier == str[stri]);
+                manager.LootItem(identifiers[i]);
+                Item itemData = Array.Find(manager.items, item => item.identifier == identifiers[i]);
                 // Each item adds one line to the message, using the "game-Loot" text with %XYZ%
                 // replaced by the item identifier.
                 lootMessage += (ContentManager.Get().GetOtherDialogText("game-Loot").Replace("%XYZ%", itemData.Identifier()) + "\n");

@@ -92,12 +92,12 @@ public class MusicManager : MonoBehaviour
             player.Play();
         // Stamps this fade with a ticket; a newer fade-in bumps the counter so an older one still
         // waiting exits instead of running late.
-        int ind = fade1inde = checked(fade1inde + 1);
+        int ticket = fade1inde = checked(fade1inde + 1);
         // Waits while either fade is active, so a fade-in and a fade-out never step volumes at the
         // same time.
         while (fade1 || fade2)
         {
-            if (fade1inde != ind)
+            if (fade1inde != ticket)
                 yield break;
             yield return null;
         }
@@ -117,10 +117,10 @@ public class MusicManager : MonoBehaviour
     
     private IEnumerator VolumeFadeOut(AudioSource player)
     {
-        int ind = fade2inde = checked(fade2inde + 1);
+        int ticket = fade2inde = checked(fade2inde + 1);
         while (fade1 || fade2)
         {
-            if (fade2inde != ind)
+            if (fade2inde != ticket)
                 yield break;
             yield return null;
         }
