@@ -508,8 +508,8 @@ public class Creature : MonoBehaviour
 		if ((statistics.player && statistics.attacking) || statistics.jumping || statistics.climbing || statistics.dead || !animation["hurt1"] || animation.IsPlaying("energize"))
 			yield break;
 		
-		string mAnimation = (statistics.flying ? "flighthurt" : "hurt1");
-		float duration = animation[mAnimation].clip.length;
+		string hurtAnimation = (statistics.flying ? "flighthurt" : "hurt1");
+		float duration = animation[hurtAnimation].clip.length;
 		float recover = 0;
 		
 		if (statistics.player)
@@ -538,8 +538,8 @@ public class Creature : MonoBehaviour
 			}
 		}
 		
-		animation.Rewind(mAnimation);
-		Animate(mAnimation, 0.1f);
+		animation.Rewind(hurtAnimation);
+		Animate(hurtAnimation, 0.1f);
 		
 		yield return new WaitForSeconds(duration);
 		
@@ -1103,41 +1103,41 @@ public class Creature : MonoBehaviour
 	public virtual IEnumerator ShowImpactWithPosition(Vector3 position)
 	{
 		GameObject effect = ContentManager.Get().impact;
-		GameObject type = effect;
+		GameObject familyEffect = effect;
 		switch (statistics.family)
 		{
 		case CreatureFamily.Critter:
-			type = ContentManager.Get().impactCritter;
+			familyEffect = ContentManager.Get().impactCritter;
 			break;
 		case CreatureFamily.Human:
-			type = ContentManager.Get().impactHuman;
+			familyEffect = ContentManager.Get().impactHuman;
 			break;
 		case CreatureFamily.Monster:
-			type = ContentManager.Get().impactMonster;
+			familyEffect = ContentManager.Get().impactMonster;
 			break;
 		case CreatureFamily.Undead:
-			type = ContentManager.Get().impactUndead;
+			familyEffect = ContentManager.Get().impactUndead;
 			break;
 		case CreatureFamily.Qwon:
-			type = ContentManager.Get().impactQwon;
+			familyEffect = ContentManager.Get().impactQwon;
 			break;
 		case CreatureFamily.Orc:
-			type = ContentManager.Get().impactOrc;
+			familyEffect = ContentManager.Get().impactOrc;
 			break;
 		case CreatureFamily.Drakeling:
-			type = ContentManager.Get().impactDrakeling;
+			familyEffect = ContentManager.Get().impactDrakeling;
 			break;
 		case CreatureFamily.Elemental:
-			type = ContentManager.Get().impactElemental;
+			familyEffect = ContentManager.Get().impactElemental;
 			break;
 		case CreatureFamily.Brigand:
-			type = ContentManager.Get().impactBrigand;
+			familyEffect = ContentManager.Get().impactBrigand;
 			break;
 		case CreatureFamily.Wildlife:
-			type = ContentManager.Get().impactWildlife;
+			familyEffect = ContentManager.Get().impactWildlife;
 			break;
 		case CreatureFamily.Mechanical:
-			type = ContentManager.Get().impactMechanical;
+			familyEffect = ContentManager.Get().impactMechanical;
 			break;
 		}
 		
@@ -1151,13 +1151,13 @@ public class Creature : MonoBehaviour
 
 			networkManager.SendMessage("SpawnEffect", info);
 
-			info["effect"] = type;
+			info["effect"] = familyEffect;
 			networkManager.SendMessage("SpawnEffect", info);
 		}
 		else
 		{
 			Instantiate(effect, position, Quaternion.identity);
-			Instantiate(type, position, Quaternion.identity);
+			Instantiate(familyEffect, position, Quaternion.identity);
 		}
 
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
@@ -1418,10 +1418,10 @@ public class Creature : MonoBehaviour
 		// meleeDelay.
 		yield return new WaitForSeconds(action.instantiateDelay - action.meleeDelay);
 		
-		GameObject _object = Resources.Load("Spells/" + action.instantiateModel) as GameObject;
+		GameObject spellPrefab = Resources.Load("Spells/" + action.instantiateModel) as GameObject;
 		GameObject spawn = null;
 		
-		if (_object != null)
+		if (spellPrefab != null)
 		{
 			Transform spawnTransform = transform;
 			if (action.instantiateType == ActionSpawnType.TargetRelative && targetObject != null)	spawnTransform = targetObject.transform;
@@ -1431,7 +1431,7 @@ public class Creature : MonoBehaviour
 			if (GameManager.multiplayer)
 			{
 				var spawnInfo = new Hashtable();
-				spawnInfo["effect"] = _object;
+				spawnInfo["effect"] = spellPrefab;
 				spawnInfo["position"] = spawnPosition;
 				spawnInfo["rotation"] = transform.rotation;
 				spawnInfo["caster"] = gameObject;
@@ -1466,7 +1466,7 @@ public class Creature : MonoBehaviour
 			
 			// The spell gets its caster and action below in this same frame, before a physics step
 			// can meet its trigger.
-			spawn = Instantiate(_object, spawnPosition, transform.rotation) as GameObject;
+			spawn = Instantiate(spellPrefab, spawnPosition, transform.rotation) as GameObject;
 		}
 		
 		if (statistics.player)
