@@ -15,8 +15,8 @@ public class EventManager : MonoBehaviour
     {
         // Every GameEvent in the scene whose identifier matches is launched, so duplicate
         // identifiers fire together; events with executionRemaining of 0 are skipped.
-        GameEvent[] eventArr = UnityEngine.Object.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
-        foreach (GameEvent gameEvent in eventArr)
+        GameEvent[] gameEvents = UnityEngine.Object.FindObjectsOfType(typeof(GameEvent)) as GameEvent[];
+        foreach (GameEvent gameEvent in gameEvents)
             if (gameEvent.data.identifier == identifier.Replace("%LANGUAGE%", OptionManager.Get().language.ToString()))
                 if (gameEvent.data.executionRemaining > 0 || gameEvent.data.executionRemaining == -1)
                     StartCoroutine (LaunchEvent(gameEvent));
@@ -31,13 +31,13 @@ public class EventManager : MonoBehaviour
             @event.data.executionRemaining--;
         for (int i = 0; i < @event.actions.Length; ++i)
         {
-            EventSpecific.EventAction ea = @event.actions[i];
+            EventSpecific.EventAction eventAction = @event.actions[i];
             // Non-wait actions are started and not awaited, so consecutive actions run in the same
             // frame; only a Wait action delays the actions after it, by floats[0] seconds.
-            if (ea.action != EventSpecific.EventActionType.Wait)
-                StartCoroutine (LaunchAction(ea));
+            if (eventAction.action != EventSpecific.EventActionType.Wait)
+                StartCoroutine (LaunchAction(eventAction));
             else
-                yield return new WaitForSeconds(ea.data.floats[0]);
+                yield return new WaitForSeconds(eventAction.data.floats[0]);
             // Options are refreshed after every action, including after each wait resumes.
             GameManager.Get().UpdateOptions();
         }
