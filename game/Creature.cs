@@ -1284,9 +1284,9 @@ public class Creature : MonoBehaviour
 		
 		// If the player's queued combo is unchanged 0.5 s after the window opens, the combo is
 		// dropped.
-		string buffer = (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo;
+		string queuedCombo = (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo;
 		yield return new WaitForSeconds(0.5f);
-		if (buffer == (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo)
+		if (queuedCombo == (PlayerManager.GetObj().GetComponent(typeof(Player)) as Player).nextCombo)
 			DropCombo();
 		
 		GUIManager.Get().combo = false;

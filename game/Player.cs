@@ -798,7 +798,7 @@ public class Player : Creature
 
     }
 
-    private void HandleTarget (bool camera)
+    private void HandleTarget (bool fromCamera)
     {
 
         if(lockedTarget != null)
@@ -824,10 +824,10 @@ public class Player : Creature
         ray.origin = transform.position + transform.TransformDirection(Vector3.back) + Vector3.up;
         ray.direction = transform.TransformDirection(Vector3.forward);
 
-        if(camera)
+        if(fromCamera)
             ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
 
-        float size = camera ? 1 : 2;
+        float size = fromCamera ? 1 : 2;
         RaycastHit[] raycasts = Physics.SphereCastAll(ray, size, statistics.rangeMaximum);
 
         // The hits come in no set order and the last valid one is kept: farthest first, so the nearest wins.
