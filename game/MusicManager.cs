@@ -23,8 +23,8 @@ public class MusicManager : MonoBehaviour
     private AudioClip current; //Currently playing track
     public bool fade1 = false;
     public bool fade2 = false;
-    public static int fade1inde = 0;
-    public static int fade2inde = 0;
+    public static int fadeInTicket = 0;
+    public static int fadeOutTicket = 0;
     public static int fadeIndex;
     
     public static MusicManager Instance()
@@ -92,12 +92,12 @@ public class MusicManager : MonoBehaviour
             player.Play();
         // Stamps this fade with a ticket; a newer fade-in bumps the counter so an older one still
         // waiting exits instead of running late.
-        int ticket = fade1inde = checked(fade1inde + 1);
+        int ticket = fadeInTicket = checked(fadeInTicket + 1);
         // Waits while either fade is active, so a fade-in and a fade-out never step volumes at the
         // same time.
         while (fade1 || fade2)
         {
-            if (fade1inde != ticket)
+            if (fadeInTicket != ticket)
                 yield break;
             yield return null;
         }
@@ -117,10 +117,10 @@ public class MusicManager : MonoBehaviour
     
     private IEnumerator VolumeFadeOut(AudioSource player)
     {
-        int ticket = fade2inde = checked(fade2inde + 1);
+        int ticket = fadeOutTicket = checked(fadeOutTicket + 1);
         while (fade1 || fade2)
         {
-            if (fade2inde != ticket)
+            if (fadeOutTicket != ticket)
                 yield break;
             yield return null;
         }
