@@ -76,7 +76,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 					{
 						// Clicking an owned icon selects its attack for preview through valueText;
 						// clicking an unowned one tries to buy it instead.
-						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -128,7 +128,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 44.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
-						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -179,7 +179,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				{
 					if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(36.25f + offset, 36.9f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 					{
-						this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+						this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 						AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 					}
 				}
@@ -222,7 +222,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(32.6f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -270,7 +270,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(37.85f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -308,7 +308,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(42f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -346,7 +346,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(46.25f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -384,7 +384,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(50.4f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -422,7 +422,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(54.65f, 62.1f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}
@@ -443,7 +443,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 			{
 				if (UnityEngine.GUI.Button(WildUtilities.WildUtilities.GUI2.Rect2(58.25f, 44.7f, 3.5f, 6f), new UnityEngine.GUIContent(GetThumbnail(RuntimeServices.op_Addition("Spells/_Active/", skillNode.thumbnail)), skillNode.identifier), "Clear"))
 				{
-					this.selectedAttack = PlayerManager.Get().GetAttackIndex2(this.selectedForm, skillNode.valueText);
+					this.selectedAttack = PlayerManager.Get().GetSpecialAttackIndex(this.selectedForm, skillNode.valueText);
 					AudioPlayer.Get().PlayAudio(GUIManager.Get().rectClickSound, 1f);
 				}
 			}

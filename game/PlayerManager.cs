@@ -284,9 +284,9 @@ public class PlayerManager : MonoBehaviour
         return 0;
     }
     
-    public virtual int GetAttackIndex2(int statisticIndex, string identifier)
+    public virtual int GetSpecialAttackIndex(int transformationIndex, string identifier)
     {
-        Action[] a = GetTransformation(statisticIndex).attackSpecial;
+        Action[] a = GetTransformation(transformationIndex).attackSpecial;
         int i;
         for (i = 0; i < a.Length; i = checked(i + 1))
             if (a[i].identifier == identifier)
