@@ -171,7 +171,7 @@ public class Minigame1 : MonoBehaviour
 		{
 			// Arrows move here, once a frame, rather than in OnGUI, which Unity calls several times
 			// per frame.
-			spawnsPosition[i] = new Vector2(spawnsPosition[i].x, spawnsPosition[i].y + Time.deltaTime * (float)speed);
+			spawnsPosition[i] = new Vector2(spawnsPosition[i].x, spawnsPosition[i].y + Time.deltaTime * speed);
 			// The hit window is the band just below y = 75, range units tall. The newest arrow
 			// inside it wins.
 			if (spawnsPosition[i].y > 75 && spawnsPosition[i].y < 75 + range)
@@ -219,7 +219,7 @@ public class Minigame1 : MonoBehaviour
 		totalSpawn = checked(totalSpawn + 1);
 		spawns.Add(arrow);
 		// Range's int max is exclusive, so boardWidth 40 gives x in 30..69.
-		spawnsPosition.Add(new Vector2((float)checked(UnityEngine.Random.Range((100 - boardWidth) / 2, (100 - boardWidth) / 2 + boardWidth)), 0f));
+		spawnsPosition.Add(new Vector2(checked(UnityEngine.Random.Range((100 - boardWidth) / 2, (100 - boardWidth) / 2 + boardWidth)), 0f));
 		nextSpawn = Time.time + rate;
 	}
 

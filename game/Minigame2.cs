@@ -64,7 +64,7 @@ public class Minigame2 : MonoBehaviour
 		player.transform.rotation = rot;
 		GameObject _opponent = (GameObject)Instantiate(opponent, p2, rot);
 		ctrlO = (CharacterController)_opponent.GetComponent(typeof(CharacterController));
-		((NPC)_opponent.GetComponent(typeof(NPC))).Lockdown(new CreatureLockdown("Minigame", checked((float)(countdown + 1))));
+		((NPC)_opponent.GetComponent(typeof(NPC))).Lockdown(new CreatureLockdown("Minigame", checked(countdown + 1)));
 		Camera.main.gameObject.SendMessage("FocusPlayer");
 		player.animation.CrossFade("idle1");
 		playing = false;
@@ -153,7 +153,7 @@ public class Minigame2 : MonoBehaviour
 		speed = Mathf.Clamp(speed + acceleration, 0f, speedMax);
 		// Each press sways the heading by stepRotation: negative for key1, positive for key2.
 		// Steering above pulls it back.
-		float yaw = player.transform.eulerAngles.y + (float)checked(stepRotation * ((key != key1) ? 1 : (-1)));
+		float yaw = player.transform.eulerAngles.y + checked(stepRotation * ((key != key1) ? 1 : (-1)));
 		Vector3 eulerAngles = player.transform.eulerAngles;
 		eulerAngles.y = yaw;
 		player.transform.eulerAngles = eulerAngles;

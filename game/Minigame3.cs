@@ -175,23 +175,23 @@ public class Minigame3 : MonoBehaviour
 				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(currentX - 2.5f, 65f, 5f, 10f), markerX);
 				if (runningX)
 				{
-					currentX += Time.deltaTime * (float)speedX * (float)directionX;
+					currentX += Time.deltaTime * speedX * directionX;
 				}
 				// Integer halving: sizeX 15 bounces between 43 and 57, and sizeY 20 between 40 and
 				// 60.
-				if (currentX > (float)checked(50 + sizeX / 2) || currentX < (float)checked(50 - sizeX / 2))
+				if (currentX > checked(50 + sizeX / 2) || currentX < checked(50 - sizeX / 2))
 				{
-					currentX = Mathf.Clamp(currentX, checked((float)(50 - sizeX / 2)), checked((float)(50 + sizeX / 2)));
+					currentX = Mathf.Clamp(currentX, checked(50 - sizeX / 2), checked(50 + sizeX / 2));
 					directionX = checked(directionX * -1);
 				}
 				GUI.DrawTexture(WildUtilities.WildUtilities.GUI2.Rect2(35f, currentY - 3.5f, 6f, 7f), markerY);
 				if (runningY)
 				{
-					currentY += Time.deltaTime * (float)speedY * (float)directionY;
+					currentY += Time.deltaTime * speedY * directionY;
 				}
-				if (currentY > (float)checked(50 + sizeY / 2) || currentY < (float)checked(50 - sizeY / 2))
+				if (currentY > checked(50 + sizeY / 2) || currentY < checked(50 - sizeY / 2))
 				{
-					currentY = Mathf.Clamp(currentY, checked((float)(50 - sizeY / 2)), checked((float)(50 + sizeY / 2)));
+					currentY = Mathf.Clamp(currentY, checked(50 - sizeY / 2), checked(50 + sizeY / 2));
 					directionY = checked(directionY * -1);
 				}
 			}
@@ -203,7 +203,7 @@ public class Minigame3 : MonoBehaviour
 		shooting = true;
 		// Marker values act as screen percentages. Y is flipped because GUI y grows downward:
 		// height 1000 and currentY 40 give 600 px from the bottom.
-		Vector3 screenPoint = new Vector3((float)Screen.width / 100f * currentX, (float)Screen.height - (float)Screen.height / 100f * currentY, 1f);
+		Vector3 screenPoint = new Vector3(Screen.width / 100f * currentX, Screen.height - Screen.height / 100f * currentY, 1f);
 		Vector3 hitPoint = Vector3.zero;
 		Ray aimRay = Camera.main.ScreenPointToRay(screenPoint);
 		RaycastHit hit;
@@ -218,7 +218,7 @@ public class Minigame3 : MonoBehaviour
 		// The dart covers the distance in 15 equal steps, one per frame, spinning 46..49 degrees
 		// each step.
 		Vector3 step = (hitPoint - Dart().position) / 15f;
-		float spinAngle = (float)UnityEngine.Random.Range(46, 50);
+		float spinAngle = UnityEngine.Random.Range(46, 50);
 		for (int stepIndex = 0; stepIndex < 15; stepIndex = checked(stepIndex + 1))
 		{
 			Dart().position = Dart().position + step;
