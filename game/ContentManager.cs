@@ -125,7 +125,7 @@ public class ContentManager : MonoBehaviour
 			int num2 = 0;
 			while (true)
 			{
-				if (num2 >= UnityScript.Lang.Extensions.get_length((Array)array[num].gameObjects))
+				if (num2 >= UnityScript.Lang.Extensions.get_length(array[num].gameObjects))
 				{
 					break;
 				}
@@ -215,7 +215,7 @@ public class ContentManager : MonoBehaviour
 	public virtual void DropItem(string identifier)
 	{
 		WildUtilities.WildUtilities.ArrayModifier<Item> arrayModifier = new WildUtilities.WildUtilities.ArrayModifier<Item>();
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length((Array)PlayerManager.Get().inventory); i = checked(i + 1))
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(PlayerManager.Get().inventory); i = checked(i + 1))
 		{
 			if (PlayerManager.Get().inventory[i].identifier == identifier)
 			{
@@ -237,7 +237,7 @@ public class ContentManager : MonoBehaviour
 			// Only one pending message is held. A second unlock within 2.5 s replaces the first
 			// message's text.
 			achievementBuffer = achievement.Display();
-			((MonoBehaviour)this).Invoke("InvokeAchievementUnlock", 2.5f);
+			Invoke("InvokeAchievementUnlock", 2.5f);
 		}
 	}
 
@@ -285,11 +285,11 @@ public class ContentManager : MonoBehaviour
 	public virtual Texture2D GetThumbnail(string path)
 	{
 		// Only successful loads are cached. A missing texture is looked up again on every call.
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thumbnails[(object)path], null))
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(thumbnails[path], null))
 		{
-			thumbnails[(object)path] = ((UnityEngine.Object)Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Thumbnails/", path)) as Texture2D);
+			thumbnails[path] = (Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Thumbnails/", path)) as Texture2D);
 		}
-		return thumbnails[(object)path] as Texture2D;
+		return thumbnails[path] as Texture2D;
 	}
 
 	public virtual GameSpecific.DialogText GetDialog(int id)
@@ -571,12 +571,12 @@ public class ContentManager : MonoBehaviour
 
 	public virtual void TransformInto(int creatureIndex)
 	{
-		((MonoBehaviour)this).StartCoroutine(TransformInto(false, creatureIndex));
+		StartCoroutine(TransformInto(false, creatureIndex));
 	}
 
 	public virtual void ForceTransformInto(int creatureIndex)
 	{
-		((MonoBehaviour)this).StartCoroutine(TransformInto(true, creatureIndex));
+		StartCoroutine(TransformInto(true, creatureIndex));
 	}
 
 	/// <summary>
@@ -605,7 +605,7 @@ public class ContentManager : MonoBehaviour
 		{
 			// In multiplayer the index selects an entry in multiplayerCreatures, and the room
 			// check uses that prefab's name.
-			string assetIdentifier = ((UnityEngine.Object)multiplayerCreatures[creatureIndex]).name;
+			string assetIdentifier = multiplayerCreatures[creatureIndex].name;
 			if (!TransformationCleared(PlayerManager.GetObj().transform.position, assetIdentifier))
 			{
 				if (!forced)
@@ -619,8 +619,8 @@ public class ContentManager : MonoBehaviour
 				}
 				waitingTransform = false;
 			}
-			((Creature)PlayerManager.GetScript()).Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
-			((Creature)PlayerManager.GetScript()).IdleAnimations();
+			PlayerManager.GetScript().Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
+			PlayerManager.GetScript().IdleAnimations();
 			GameObject.Find("$NetworkManager").SendMessage("TransformInto", creatureIndex);
 			yield break;
 		}
@@ -672,7 +672,7 @@ public class ContentManager : MonoBehaviour
 		{
 			yield break;
 		}
-		((Creature)player).LoseMana(manaRequired);
+		player.LoseMana(manaRequired);
 		// This cancels any pending revert first, so only the newest form's timer can fire.
 		CancelInvoke("RevertTransformation");
 		Invoke("RevertTransformation", maximumDuration);
@@ -681,7 +681,7 @@ public class ContentManager : MonoBehaviour
 		GameSpecific.StatisticModifier[] modifiers = player.statistics.modifiers;
 		for (int i = 0; i < modifiers.Length; i = checked(i + 1))
 		{
-			((MonoBehaviour)player).StartCoroutine(((Creature)player).RemoveModifier(modifiers[i]));
+			player.StartCoroutine(player.RemoveModifier(modifiers[i]));
 		}
 		// Forced requests, such as the timed revert, poll every 0.5 s until the space is clear.
 		if (!TransformationCleared(playerObject.transform.position, target.assetIdentifier))
@@ -697,8 +697,8 @@ public class ContentManager : MonoBehaviour
 			}
 		}
 		Camera.main.gameObject.SendMessage("MoveMaxDist", SendMessageOptions.DontRequireReceiver);
-		((Creature)player).Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
-		((Creature)player).IdleAnimations();
+		player.Lockdown(new GameSpecific.CreatureLockdown("Transformation", float.PositiveInfinity));
+		player.IdleAnimations();
 		if (GameManager.multiplayer)
 		{
 			GameObject.Find("$NetworkManager").SendMessage("TransformInto", creatureIndex);
@@ -710,8 +710,8 @@ public class ContentManager : MonoBehaviour
 		GameObject model = Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Creatures/", target.assetIdentifier)) as GameObject;
 		// The new body spawns 2 units above the old one, so it is not created inside the ground.
 		GameObject spawn = (GameObject)UnityEngine.Object.Instantiate(model, playerObject.transform.position + Vector3.up * 2, playerObject.transform.rotation);
-		Player spawnScript = ((!(bool)(UnityEngine.Object)(Player)(object)spawn.GetComponent(typeof(Player))) ? ((Player)(object)spawn.AddComponent(typeof(Player))) : ((Player)(object)spawn.GetComponent(typeof(Player))));
-		if ((bool)(UnityEngine.Object)(NPC)(object)spawn.GetComponent(typeof(NPC)))
+		Player spawnScript = ((!(bool)(Player)(object)spawn.GetComponent(typeof(Player))) ? ((Player)(object)spawn.AddComponent(typeof(Player))) : ((Player)(object)spawn.GetComponent(typeof(Player))));
+		if ((bool)(NPC)(object)spawn.GetComponent(typeof(NPC)))
 		{
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((NPC)(object)spawn.GetComponent(typeof(NPC))).statistics.waypoints, null))
 			{
@@ -725,15 +725,15 @@ public class ContentManager : MonoBehaviour
 		// The tags are swapped so that FindWithTag("Player") resolves to the new body after the
 		// old one is destroyed.
 		spawn.tag = "Player";
-		if (!(bool)(UnityEngine.Object)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
+		if (!(bool)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
 		{
 			spawn.AddComponent(typeof(AudioListener));
 		}
-		if ((bool)(UnityEngine.Object)spawn.transform.Find("LadderCamera"))
+		if ((bool)spawn.transform.Find("LadderCamera"))
 		{
-			((Component)spawn.transform.Find("LadderCamera")).gameObject.active = false;
+			spawn.transform.Find("LadderCamera").gameObject.active = false;
 		}
-		((Component)player).gameObject.tag = "Untagged";
+		player.gameObject.tag = "Untagged";
 		PlayerManager.GetObj();
 		spawnScript.statistics.attacking = false;
 		spawnScript.statistics.identifier = target.assetIdentifier;
@@ -784,7 +784,7 @@ public class ContentManager : MonoBehaviour
 		yield return new WaitForSeconds(0.25f);
 		playerObject = GameObject.FindWithTag("Player");
 		player = (Player)(object)playerObject.GetComponent(typeof(Player));
-		((Creature)player).RemoveLockdown("Transformation");
+		player.RemoveLockdown("Transformation");
 		// All lockdowns are cleared, not only "Transformation", so the new body starts free to
 		// act.
 		player.statistics.lockdowns = new GameSpecific.CreatureLockdown[0];
@@ -793,7 +793,7 @@ public class ContentManager : MonoBehaviour
 		int length2 = array2.Length;
 		for (; i2 < length2; i2 = checked(i2 + 1))
 		{
-			((MonoBehaviour)player).StartCoroutine(((Creature)player).ApplyModifier(array2[i2]));
+			player.StartCoroutine(player.ApplyModifier(array2[i2]));
 		}
 		Creature.meleesTime = float.NegativeInfinity;
 		// Offline the waiting flag is cleared only here. A forced transform that is still polling
@@ -810,8 +810,8 @@ public class ContentManager : MonoBehaviour
 		Player playerScript = PlayerManager.GetScript();
 		GameSpecific.TransformationInfo target = null;
 		target = PlayerManager.GetTransformation(creatureIndex);
-		Player spawnScript = ((!(bool)(UnityEngine.Object)(Player)(object)spawn.GetComponent(typeof(Player))) ? ((Player)(object)spawn.AddComponent(typeof(Player))) : ((Player)(object)spawn.GetComponent(typeof(Player))));
-		if ((bool)(UnityEngine.Object)(NPC)(object)spawn.GetComponent(typeof(NPC)))
+		Player spawnScript = ((!(bool)(Player)(object)spawn.GetComponent(typeof(Player))) ? ((Player)(object)spawn.AddComponent(typeof(Player))) : ((Player)(object)spawn.GetComponent(typeof(Player))));
+		if ((bool)(NPC)(object)spawn.GetComponent(typeof(NPC)))
 		{
 			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((NPC)(object)spawn.GetComponent(typeof(NPC))).statistics.waypoints, null))
 			{
@@ -821,16 +821,16 @@ public class ContentManager : MonoBehaviour
 		spawnScript.statistics = playerScript.statistics;
 		UnityEngine.Object.Destroy((NPC)(object)spawn.GetComponent(typeof(NPC)));
 		spawn.tag = "Player";
-		if (!(bool)(UnityEngine.Object)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
+		if (!(bool)(AudioListener)(object)spawn.GetComponent(typeof(AudioListener)))
 		{
 			spawn.AddComponent(typeof(AudioListener));
 		}
 		Transform transform = spawn.transform.Find("LadderCamera");
 		if (transform != null)
 		{
-			((Component)transform).gameObject.active = false;
+			transform.gameObject.active = false;
 		}
-		((Component)playerScript).gameObject.tag = "Untagged";
+		playerScript.gameObject.tag = "Untagged";
 		PlayerManager.GetObj();
 		spawnScript.statistics.identifier = target.assetIdentifier;
 		spawnScript.statistics.family = target.family;
@@ -887,7 +887,7 @@ public class ContentManager : MonoBehaviour
 		{
 			gameObject = Resources.Load(assetIdentifier) as GameObject;
 		}
-		if (!(bool)(UnityEngine.Object)gameObject)
+		if (!(bool)gameObject)
 		{
 			return false;
 		}
@@ -905,7 +905,7 @@ public class ContentManager : MonoBehaviour
 		{
 			// Triggers and anything tagged "Player" do not block. Any other collider in the
 			// capsule or along the upward ray does.
-			if (!array2[i].collider.isTrigger && ((Component)array2[i].collider).gameObject.tag != "Player")
+			if (!array2[i].collider.isTrigger && array2[i].collider.gameObject.tag != "Player")
 			{
 				return false;
 			}
@@ -916,7 +916,7 @@ public class ContentManager : MonoBehaviour
 		int length2 = array3.Length;
 		for (; j < length2; j = checked(j + 1))
 		{
-			if (!array3[j].collider.isTrigger && ((Component)array3[j].collider).gameObject.tag != "Player")
+			if (!array3[j].collider.isTrigger && array3[j].collider.gameObject.tag != "Player")
 			{
 				return false;
 			}
@@ -929,7 +929,7 @@ public class ContentManager : MonoBehaviour
 	/// </summary>
 	public virtual void RevertTransformation()
 	{
-		((MonoBehaviour)this).StartCoroutine(TransformInto(true, 0));
+		StartCoroutine(TransformInto(true, 0));
 	}
 
 	public static string RandomString(int size)

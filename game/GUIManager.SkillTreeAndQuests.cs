@@ -482,7 +482,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		// Input.mousePosition measures y from the bottom and GUI measures it from the top, hence
 		// the flip. The panel is 20% of the screen width but at least 300, and 15% of the height
 		// but at least 135. At 1920x1080 that gives 384x162; at 1280x720 it gives 300x135.
-		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp((float)Screen.width * 0.2f, 300f, float.PositiveInfinity), UnityEngine.Mathf.Clamp((float)Screen.height * 0.15f, 135f, float.PositiveInfinity));
+		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp(Screen.width * 0.2f, 300f, float.PositiveInfinity), UnityEngine.Mathf.Clamp(Screen.height * 0.15f, 135f, float.PositiveInfinity));
 		// The identifier comes from a tooltip, so it must match a node in the transformation being
 		// previewed.
 		GameSpecific.SkillNode skill = PlayerManager.Get().GetSkill(PlayerManager.GetTransformation(this.selectedForm), spellIdentifier);
@@ -517,7 +517,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 		float height = Screen.height;
 		// Width is 6.5% of the screen but never less than 11 per character of the text, and height
 		// is at least 45. A 20-character name needs 220, which beats 124.8 at a 1920-wide screen.
-		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp((float)Screen.width * 0.065f, (float)checked(portraitText.Length * 11), float.PositiveInfinity), UnityEngine.Mathf.Clamp((float)Screen.height * 0.05f, 45f, float.PositiveInfinity));
+		UnityEngine.Rect rect = new UnityEngine.Rect(mouseX, height - Input.mousePosition.y, UnityEngine.Mathf.Clamp(Screen.width * 0.065f, checked(portraitText.Length * 11), float.PositiveInfinity), UnityEngine.Mathf.Clamp(Screen.height * 0.05f, 45f, float.PositiveInfinity));
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
 		UnityEngine.GUI.Box(rect, string.Empty);
@@ -648,7 +648,7 @@ public partial class GUIManager : UnityEngine.MonoBehaviour
 				// Objectives without a description fall back to the objective type and parameter.
 				// Progress is appended as "( current/required )", and rows are 4.6 apart from 42.
 				string text = (!(questObjective.Description() != string.Empty)) ? RuntimeServices.op_Addition(RuntimeServices.op_Addition(questObjective.objectiveType.ToString(), " "), questObjective.objectiveParameter) : questObjective.Description();
-				UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(45f, 42f + (float)objectiveIndex * 4.6f, 40f, 4f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, " ( "), questObjective.valueCurrent), "/"), questObjective.valueRequired), " )"), "MenuTextSmall");
+				UnityEngine.GUI.Label(WildUtilities.WildUtilities.GUI2.Rect2(45f, 42f + objectiveIndex * 4.6f, 40f, 4f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text, " ( "), questObjective.valueCurrent), "/"), questObjective.valueRequired), " )"), "MenuTextSmall");
 				objectiveIndex = checked(objectiveIndex + 1);
 			}
 		}

@@ -153,7 +153,7 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	public virtual void  TryCompletion( string _identifier ) {
-		TryCompletion( _identifier, (QuestCompletion) null );
+		TryCompletion( _identifier, null );
 	}
 
 	/// <summary>
