@@ -87,8 +87,8 @@ public class PlayerManager : MonoBehaviour
         "You just reached level %LEVEL% !",
         "Vous etes maintenant niveau %LEVEL% !"
     };
-    private ParticleEmitter par1;
-    private ParticleEmitter par2;
+    private ParticleEmitter leftBracerEmitter;
+    private ParticleEmitter rightBracerEmitter;
     private bool destroyingAudio = false;
     public virtual IEnumerator ReceiveExperience(int xp)
     {
@@ -237,14 +237,14 @@ public class PlayerManager : MonoBehaviour
     {
         // Particle emitters are looked up on the model named Dysan only; for other forms they stay
         // null and only the rage sound is switched.
-        if (par1 == null && GetStats().model == "Dysan")
-            par1 = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L").GetComponent(typeof(ParticleEmitter));
-        if (par2 == null && GetStats().model == "Dysan")
-            par2 = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bracer_R").GetComponent(typeof(ParticleEmitter));
+        if (leftBracerEmitter == null && GetStats().model == "Dysan")
+            leftBracerEmitter = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bracer_L").GetComponent(typeof(ParticleEmitter));
+        if (rightBracerEmitter == null && GetStats().model == "Dysan")
+            rightBracerEmitter = (ParticleEmitter)GetObj().transform.Find(bodyPath + "Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bracer_R").GetComponent(typeof(ParticleEmitter));
         try
         {
-            if (par1 != null)
-                par1.emit = par2.emit = value;
+            if (leftBracerEmitter != null)
+                leftBracerEmitter.emit = rightBracerEmitter.emit = value;
             // The rage sound is found by its object name, so it must not be renamed where it is
             // spawned.
             GameObject rageAudio = GameObject.Find("Audio - RageEffect");
